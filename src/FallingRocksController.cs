@@ -147,8 +147,7 @@ new Vector3(801, -181.5f, 0)
     }
 
     /// <summary>
-    /// Six waves that use every index 0–18 exactly once; the waits read cooldownLeftLittlePlatform,
-    /// not cooldownRightMediumPlatform.
+    /// Six waves that use every index 0–18 exactly once, one cooldown apart.
     /// </summary>
     private IEnumerator RightMediumPlatform()
     {
@@ -160,28 +159,28 @@ new Vector3(801, -181.5f, 0)
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[0], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[6], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[14], Quaternion.identity);
-        yield return new WaitForSeconds(cooldownLeftLittlePlatform);
+        yield return new WaitForSeconds(cooldownRightMediumPlatform);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[3], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[9], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[12], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[15], Quaternion.identity);
-        yield return new WaitForSeconds(cooldownLeftLittlePlatform);
+        yield return new WaitForSeconds(cooldownRightMediumPlatform);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[1], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[7], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[16], Quaternion.identity);
-        yield return new WaitForSeconds(cooldownLeftLittlePlatform);
+        yield return new WaitForSeconds(cooldownRightMediumPlatform);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[4], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[10], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[13], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[17], Quaternion.identity);
-        yield return new WaitForSeconds(cooldownLeftLittlePlatform);
+        yield return new WaitForSeconds(cooldownRightMediumPlatform);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[2], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[8], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[18], Quaternion.identity);
-        yield return new WaitForSeconds(cooldownLeftLittlePlatform);
+        yield return new WaitForSeconds(cooldownRightMediumPlatform);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[5], Quaternion.identity);
         Instantiate(rockSolid, spawnPositionsRightMediumPlatform[11], Quaternion.identity);
-        yield return new WaitForSeconds(cooldownLeftLittlePlatform);
+        yield return new WaitForSeconds(cooldownRightMediumPlatform);
         runningRightMediumPlatformCoroutine = false;
     }
 

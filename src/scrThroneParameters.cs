@@ -10,7 +10,7 @@ public class scrThroneParameters : MonoBehaviour
 
     private static readonly int ShaderCamZ = Shader.PropertyToID("_CamZ");
     private static readonly int MinZ = Shader.PropertyToID("_MinZ");
-    private static readonly int MaxZ = Shader.PropertyToID("MaxZ");
+    private static readonly int MaxZ = Shader.PropertyToID("_MaxZ");
     
     private MaterialPropertyBlock _properties;
 

@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.Animator, a plain holder: it keeps its parameters; no clips run.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Animator : Behaviour
+    {
+        private readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+
+        /// <summary>A stable hash of the name (FNV-1a).</summary>
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                uint hash = 2166136261;
+                foreach (char c in name) hash = (hash ^ c) * 16777619;
+                return (int)hash;
+            }
+        }
+
+        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
+        public void SetInteger(int id, int value) => parameters[id] = value;
+        public int GetInteger(string name) => Get<int>(StringToHash(name));
+        public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
+        public float GetFloat(string name) => Get<float>(StringToHash(name));
+        public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
+        public bool GetBool(string name) => Get<bool>(StringToHash(name));
+
+        /// <summary>Sets the trigger; it stays set until a transition would consume it.</summary>
+        public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
+
+        private T Get<T>(int id) => parameters.TryGetValue(id, out object value) && value is T typed ? typed : default;
+    }
+}

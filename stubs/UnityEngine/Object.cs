@@ -1,0 +1,50 @@
+// Stand-in for UnityEngine.Object: the base of every engine object, with Unity's fake null (a
+// destroyed object compares equal to null and tests false), Instantiate, Destroy and the finds.
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        [NonSerialized] internal bool destroyed;
+
+        public virtual string name { get; set; } = "";
+
+        private bool IsAlive => !destroyed;
+
+        public static implicit operator bool(Object exists) => (object)exists != null && exists.IsAlive;
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = (object)a == null || !a.IsAlive;
+            bool bNull = (object)b == null || !b.IsAlive;
+            if (aNull || bNull) return aNull && bNull;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) => !(a == b);
+
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && !IsAlive;
+
+        public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
+
+        public override string ToString() => name + " (" + GetType().FullName + ")";
+
+        /// <summary>Copies the object and its whole hierarchy as Unity's serializer does; the copy is a
+        /// root at the given position and rotation.</summary>
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            var copy = (T)Engine.Clone(original, out GameObject copyRoot);
+            copyRoot.transform.SetPositionAndRotation(position, rotation);
+            Engine.Activate(copyRoot);
+            return copy;
+        }
+
+        /// <summary>Destroys the object at the end of the frame, or after t seconds.</summary>
+        public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
+
+        public static T FindObjectOfType<T>() where T : Object => Engine.LiveComponents(false).OfType<T>().FirstOrDefault();
+    }
+}

@@ -1,0 +1,88 @@
+// Stand-in for UnityEngine.Quaternion: rotations, with Unity's Euler order (z, then x, then y).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Quaternion
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            Vector3 n = axis.normalized;
+            double half = angle * Mathf.Deg2Rad * 0.5;
+            float s = (float)Math.Sin(half);
+            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
+        }
+
+        public static Quaternion Euler(float x, float y, float z) =>
+            AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+
+        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
+
+        public static Quaternion Inverse(Quaternion q)
+        {
+            float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
+            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+        }
+
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                Vector3 right = this * Vector3.right, up = this * Vector3.up, forward = this * Vector3.forward;
+                // Rotation matrix entries m[row, col]; columns are the rotated axes.
+                float m12 = forward.y, m02 = forward.x, m22 = forward.z, m10 = right.y, m11 = up.y, m00 = right.x, m20 = right.z;
+                float ex, ey, ez;
+                if (Math.Abs(m12) > 0.99999f)
+                {
+                    ex = m12 < 0 ? 90f : -90f;
+                    ey = (float)Math.Atan2(-m20, m00) * Mathf.Rad2Deg;
+                    ez = 0f;
+                }
+                else
+                {
+                    ex = (float)Math.Asin(-m12) * Mathf.Rad2Deg;
+                    ey = (float)Math.Atan2(m02, m22) * Mathf.Rad2Deg;
+                    ez = (float)Math.Atan2(m10, m11) * Mathf.Rad2Deg;
+                }
+                return new Vector3(Repeat360(ex), Repeat360(ey), Repeat360(ez));
+            }
+            set => this = Euler(value);
+        }
+
+        private static float Repeat360(float angle)
+        {
+            angle %= 360f;
+            if (angle < 0) angle += 360f;
+            return angle >= 359.9999f ? 0f : angle;
+        }
+
+        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+            a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
+            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            // v + 2w(u x v) + 2u x (u x v), with u the vector part.
+            Vector3 u = new Vector3(q.x, q.y, q.z);
+            Vector3 t = 2f * Cross(u, v);
+            return v + q.w * t + Cross(u, t);
+        }
+
+        private static Vector3 Cross(Vector3 a, Vector3 b) =>
+            new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+
+        public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
+    }
+}

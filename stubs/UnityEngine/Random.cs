@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Random: the shared random generator.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        private static readonly System.Random Generator = new System.Random();
+
+        /// <summary>Min included, max excluded (max when max is not above min).</summary>
+        public static int Range(int minInclusive, int maxExclusive) =>
+            maxExclusive > minInclusive ? Generator.Next(minInclusive, maxExclusive) : minInclusive;
+
+        /// <summary>Both ends included.</summary>
+        public static float Range(float minInclusive, float maxInclusive) =>
+            minInclusive + (float)Generator.NextDouble() * (maxInclusive - minInclusive);
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Rendering.ShaderPropertyType: the kinds of shader property.
+namespace UnityEngine.Rendering
+{
+    public enum ShaderPropertyType
+    {
+        Color,
+        Vector,
+        Float,
+        Range,
+        Texture
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for UnityEngine.Rigidbody2D: a dynamic body that Physics2D moves each fixed step by its
+// velocity, after gravity and the forces added since the last step (no bounce, no push-out).
+namespace UnityEngine
+{
+    public sealed class Rigidbody2D : Component
+    {
+        private Vector2 pendingForce;
+        private Vector2 pendingImpulse;
+
+        [field: SerializeField] public float mass { get; set; } = 1f;
+
+        [field: SerializeField] public float gravityScale { get; set; } = 1f;
+
+        public Vector2 velocity { get; set; }
+
+        /// <summary>Degrees per second about z.</summary>
+        public float angularVelocity { get; set; }
+
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            if (mode == ForceMode2D.Impulse) pendingImpulse += force;
+            else pendingForce += force;
+        }
+
+        /// <summary>A force given in the body's own axes.</summary>
+        public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) =>
+            AddForce(transform.rotation * relativeForce, mode);
+
+        internal void Simulate(float deltaTime)
+        {
+            velocity += (pendingForce * deltaTime + pendingImpulse) / mass + Physics2D.gravity * (gravityScale * deltaTime);
+            pendingForce = pendingImpulse = Vector2.zero;
+            transform.position += (Vector3)(velocity * deltaTime);
+            if (angularVelocity != 0f)
+                transform.rotation = Quaternion.AngleAxis(angularVelocity * deltaTime, Vector3.forward) * transform.rotation;
+        }
+    }
+}

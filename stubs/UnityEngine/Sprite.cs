@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.Sprite: a rectangle of a texture, in pixels.
+namespace UnityEngine
+{
+    public sealed class Sprite : Object
+    {
+        private Sprite() { }
+
+        public Texture2D texture { get; private set; }
+
+        public Rect rect { get; private set; }
+
+        public float pixelsPerUnit { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
+            new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+    }
+}
