@@ -23,7 +23,8 @@ namespace UnityEngine
         // ---------------------------------------------------------------- host calls
 
         /// <summary>One frame: Start, the fixed steps due (FixedUpdate, physics and its messages),
-        /// Update, invokes and coroutines, LateUpdate, visibility, deferred destroys.</summary>
+        /// Update, invokes and coroutines, LateUpdate, visibility, end-of-frame coroutines, deferred
+        /// destroys and scene loads.</summary>
         public static void Step(float deltaTime = 0.02f)
         {
             Time.frameCount++;
@@ -41,6 +42,7 @@ namespace UnityEngine
                 {
                     SendAll("FixedUpdate");
                     Physics2D.Simulate(Time.fixedDeltaTime);
+                    ResumeCoroutines(typeof(WaitForFixedUpdate));
                 }
                 finally
                 {
@@ -50,10 +52,12 @@ namespace UnityEngine
             RunStarts();
             SendAll("Update");
             RunInvokes();
-            ResumeCoroutines();
+            ResumeCoroutines(null);
             SendAll("LateUpdate");
             Renderer.UpdateVisibility();
+            ResumeCoroutines(typeof(WaitForEndOfFrame));
             RunDestroys();
+            SceneManagement.SceneManager.LoadPending();
         }
 
         /// <summary>Steps frames of 0.02 s until that much time has passed.</summary>
@@ -78,6 +82,7 @@ namespace UnityEngine
             invokes.Clear();
             destroys.Clear();
             Time.Reset();
+            SceneManagement.SceneManager.Reset();
             Physics2D.Reset();
             Input.Reset();
         }
@@ -124,6 +129,13 @@ namespace UnityEngine
         {
             if (gameObject.isPrefab) return;
             foreach (MonoBehaviour behaviour in gameObject.GetComponentsInChildren<MonoBehaviour>(true)) Sync(behaviour);
+        }
+
+        /// <summary>Destroys every object that DontDestroyOnLoad doesn't keep, as a scene load does.</summary>
+        internal static void DestroyScene()
+        {
+            foreach (GameObject gameObject in liveObjects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToList())
+                DestroyNow(gameObject);
         }
 
         internal static void ScheduleDestroy(Object target, float delay)
@@ -422,11 +434,15 @@ namespace UnityEngine
             }
         }
 
-        private static void ResumeCoroutines()
+        /// <summary>Resumes the coroutines whose wait ends at this point of the frame: after a fixed
+        /// step (phase WaitForFixedUpdate), at the end of the frame (WaitForEndOfFrame), or after
+        /// Update (phase null) for the other waits.</summary>
+        private static void ResumeCoroutines(Type phase)
         {
             foreach (Coroutine coroutine in coroutines.ToList())
             {
-                if (coroutine.done || coroutine.frame == Time.frameCount) continue;
+                if (coroutine.done || PhaseOf(coroutine.waitingFor) != phase) continue;
+                if (phase == null && coroutine.frame == Time.frameCount) continue;
                 bool ready = coroutine.waitingFor switch
                 {
                     WaitForSeconds _ => coroutine.resumeAt <= Time.timeNow + 1e-6,
@@ -436,5 +452,7 @@ namespace UnityEngine
                 if (ready) Advance(coroutine);
             }
         }
+
+        private static Type PhaseOf(object wait) => wait is WaitForFixedUpdate || wait is WaitForEndOfFrame ? wait.GetType() : null;
     }
 }

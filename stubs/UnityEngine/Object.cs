@@ -45,6 +45,13 @@ namespace UnityEngine
         /// <summary>Destroys the object at the end of the frame, or after t seconds.</summary>
         public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
 
+        /// <summary>Keeps the object's root through scene loads.</summary>
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject gameObject = target is Component component ? component.gameObject : target as GameObject;
+            if (gameObject != null) gameObject.transform.root.gameObject.keepOnLoad = true;
+        }
+
         public static T FindObjectOfType<T>() where T : Object => Engine.LiveComponents(false).OfType<T>().FirstOrDefault();
     }
 }

@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.Physics2D, plain: each fixed step moves the bodies, then each pair of
 // overlapping colliders where one has a Rigidbody2D gets OnTriggerEnter2D/Stay2D/Exit2D (if either
-// is a trigger) or OnCollisionEnter2D/Stay2D/Exit2D.
+// is a trigger) or OnCollisionEnter2D/Stay2D/Exit2D. Casts test the bounds of the enabled colliders
+// of active objects on the layers asked, nearest hit first; a cast that starts inside a collider
+// hits it at distance 0.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,7 +13,63 @@ namespace UnityEngine
     {
         private static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
         public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
+            int layerMask = DefaultRaycastLayers) =>
+            Cast(origin, Vector2.zero, direction, distance, layerMask).FirstOrDefault();
+
+        public static int Raycast(Vector2 origin, Vector2 direction, ContactFilter2D contactFilter, List<RaycastHit2D> results,
+            float distance = float.PositiveInfinity)
+        {
+            results.Clear();
+            results.AddRange(Cast(origin, Vector2.zero, direction, distance, contactFilter.useLayerMask ? contactFilter.layerMask.value : -1));
+            return results.Count;
+        }
+
+        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results,
+            float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            int count = 0;
+            foreach (RaycastHit2D hit in Cast(origin, Vector2.zero, direction, distance, layerMask).Take(results.Length))
+                results[count++] = hit;
+            return count;
+        }
+
+        /// <summary>Sweeps a box of the given size (the angle is not used: no rotation).</summary>
+        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction,
+            float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Cast(origin, size, direction, distance, layerMask).FirstOrDefault();
+
+        /// <summary>Sweeps a box (a ray when size is zero) against each collider's bounds grown by half
+        /// the box: the slab test of a ray against a box.</summary>
+        private static IEnumerable<RaycastHit2D> Cast(Vector2 origin, Vector2 size, Vector2 direction, float distance, int layerMask)
+        {
+            Vector2 dir = direction.normalized;
+            var hits = new List<RaycastHit2D>();
+            foreach (Collider2D collider in Engine.LiveComponents(false).OfType<Collider2D>())
+            {
+                if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0) continue;
+                Bounds b = collider.bounds;
+                Vector2 min = (Vector2)b.min - size / 2f, max = (Vector2)b.max + size / 2f;
+                float enter = 0f, exit = distance;
+                if (!Slab(origin.x, dir.x, min.x, max.x, ref enter, ref exit) || !Slab(origin.y, dir.y, min.y, max.y, ref enter, ref exit))
+                    continue;
+                hits.Add(new RaycastHit2D { collider = collider, distance = enter, point = origin + dir * enter });
+            }
+            return hits.OrderBy(h => h.distance);
+        }
+
+        private static bool Slab(float start, float step, float min, float max, ref float enter, ref float exit)
+        {
+            if (Math.Abs(step) < 1e-8f) return start >= min && start <= max;
+            float t1 = (min - start) / step, t2 = (max - start) / step;
+            enter = Math.Max(enter, Math.Min(t1, t2));
+            exit = Math.Min(exit, Math.Max(t1, t2));
+            return enter <= exit;
+        }
 
         internal static void Simulate(float deltaTime)
         {

@@ -37,6 +37,8 @@ namespace UnityEngine
             set => SetParent(value);
         }
 
+        public Transform root => m_Parent == null ? this : m_Parent.root;
+
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];

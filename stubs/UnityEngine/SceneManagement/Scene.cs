@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.SceneManagement.Scene: a scene, known by its name.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        internal Scene(string name) { this.name = name; }
+
+        public string name { get; }
+    }
+}
