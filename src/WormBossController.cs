@@ -5,7 +5,6 @@ using MoreMountains.CorgiEngine;
 using MoreMountains.Feedbacks;
 using NaughtyAttributes;
 using UnityEngine;
-using KingVariables = KingControllUtils._KingVariables;
 
 /// <summary>
 /// Worm boss state machine: spawn, crawl with bites, a hard attack that can be hit, then minions

@@ -23,8 +23,10 @@ namespace UnityEngine
         public int GetInteger(string name) => Get<int>(StringToHash(name));
         public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
         public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
+        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+        public void SetBool(int id, bool value) => parameters[id] = value;
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
+        public bool GetBool(int id) => Get<bool>(id);
 
         /// <summary>Sets the trigger; it stays set until a transition would consume it.</summary>
         public void SetTrigger(string name) => parameters[StringToHash(name)] = true;

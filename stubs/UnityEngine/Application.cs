@@ -18,6 +18,11 @@ namespace UnityEngine
             }
         }
 
+        public delegate void LowMemoryCallback();
+
+        /// <summary>Raised when the system runs low on memory; the host never does here.</summary>
+        public static event LowMemoryCallback lowMemory;
+
         /// <summary>Always in play mode: there is no editor here.</summary>
         public static bool isPlaying => true;
     }

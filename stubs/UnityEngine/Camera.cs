@@ -15,6 +15,9 @@ namespace UnityEngine
 
         [field: SerializeField] public float aspect { get; set; } = 16f / 9f;
 
+        /// <summary>The part of the screen it draws to, in 0..1 screen coordinates.</summary>
+        [field: SerializeField] public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+
         internal Rect ViewRect
         {
             get

@@ -29,6 +29,8 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 
+        public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
+
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
 
         public bool CompareTag(string tag) => owner.CompareTag(tag);

@@ -57,7 +57,7 @@ namespace UnityEngine
             Renderer.UpdateVisibility();
             ResumeCoroutines(typeof(WaitForEndOfFrame));
             RunDestroys();
-            SceneManagement.SceneManager.LoadPending();
+            if (SceneManagement.SceneManager.LoadPending()) RunDestroys();
         }
 
         /// <summary>Steps frames of 0.02 s until that much time has passed.</summary>
@@ -121,8 +121,7 @@ namespace UnityEngine
                 behaviour.enableSent = false;
                 Send(behaviour, "OnDisable");
             }
-            if (!behaviour.owner.activeInHierarchy)
-                foreach (Coroutine coroutine in coroutines.Where(c => c.owner == (object)behaviour).ToList()) Finish(coroutine);
+            if (!behaviour.owner.activeInHierarchy) StopAllCoroutines(behaviour);
         }
 
         internal static void SyncHierarchy(GameObject gameObject)
@@ -391,6 +390,11 @@ namespace UnityEngine
         internal static void StopCoroutine(Coroutine coroutine)
         {
             if (coroutine != null) Finish(coroutine);
+        }
+
+        internal static void StopAllCoroutines(MonoBehaviour owner)
+        {
+            foreach (Coroutine coroutine in coroutines.Where(c => c.owner == (object)owner).ToList()) Finish(coroutine);
         }
 
         private static void Finish(Coroutine coroutine)

@@ -109,6 +109,12 @@ namespace UnityEngine
             foreach (Transform child in gameObject.transform) Collect(child.gameObject, includeInactive, found);
         }
 
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
+
+        /// <summary>The first active object of that name.</summary>
+        public static GameObject Find(string name) =>
+            Engine.LiveComponents(false).OfType<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.name == name);
+
         public T GetComponentInParent<T>()
         {
             for (Transform current = transform; current != null; current = current.parent)

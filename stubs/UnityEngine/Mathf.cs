@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Mathf: float math helpers.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -14,5 +15,26 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f);
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+
+        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+
+        public static float Min(float a, float b) => a < b ? a : b;
+
+        public static int Min(int a, int b) => a < b ? a : b;
+
+        public static int Min(params int[] values) => values.Length == 0 ? 0 : values.Min();
+
+        public static float Max(float a, float b) => a > b ? a : b;
+
+        public static int Max(int a, int b) => a > b ? a : b;
+
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+
+        /// <summary>From a to b by t, t clamped to 0..1.</summary>
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0f, 1f);
+
+        /// <summary>Equal within a small tolerance relative to their size.</summary>
+        public static bool Approximately(float a, float b) =>
+            Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
     }
 }

@@ -15,6 +15,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 
+        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
+
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
 
         /// <summary>Cancels every pending Invoke of this behaviour.</summary>

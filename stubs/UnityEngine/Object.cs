@@ -52,6 +52,14 @@ namespace UnityEngine
             if (gameObject != null) gameObject.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => Engine.LiveComponents(false).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
+
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object =>
+            Engine.LiveComponents(includeInactive).OfType<T>().FirstOrDefault();
+
+        public static Object FindObjectOfType(Type type) => Engine.LiveComponents(false).FirstOrDefault(type.IsInstanceOfType);
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object =>
+            Engine.LiveComponents(includeInactive).OfType<T>().ToArray();
     }
 }

@@ -14,6 +14,8 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
         public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
+        public static Rect zero => new Rect(0, 0, 0, 0);
+
         public float xMin => x;
         public float yMin => y;
         public float xMax => x + width;

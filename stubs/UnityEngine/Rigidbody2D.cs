@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Rigidbody2D: a dynamic body that Physics2D moves each fixed step by its
-// velocity, after gravity and the forces added since the last step (no bounce, no push-out).
+// Stand-in for UnityEngine.Rigidbody2D: a body that Physics2D moves each fixed step by its velocity,
+// after gravity and the forces added since the last step if it is dynamic (no bounce, no push-out).
 namespace UnityEngine
 {
     public sealed class Rigidbody2D : Component
@@ -11,7 +11,15 @@ namespace UnityEngine
 
         [field: SerializeField] public float gravityScale { get; set; } = 1f;
 
+        [field: SerializeField] public RigidbodyType2D bodyType { get; set; }
+
         public Vector2 velocity { get; set; }
+
+        public Vector2 position
+        {
+            get => transform.position;
+            set => transform.position = new Vector3(value.x, value.y, transform.position.z);
+        }
 
         /// <summary>Degrees per second about z.</summary>
         public float angularVelocity { get; set; }
@@ -28,7 +36,8 @@ namespace UnityEngine
 
         internal void Simulate(float deltaTime)
         {
-            velocity += (pendingForce * deltaTime + pendingImpulse) / mass + Physics2D.gravity * (gravityScale * deltaTime);
+            if (bodyType == RigidbodyType2D.Dynamic)
+                velocity += (pendingForce * deltaTime + pendingImpulse) / mass + Physics2D.gravity * (gravityScale * deltaTime);
             pendingForce = pendingImpulse = Vector2.zero;
             transform.position += (Vector3)(velocity * deltaTime);
             if (angularVelocity != 0f)

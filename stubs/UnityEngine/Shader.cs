@@ -23,6 +23,13 @@ namespace UnityEngine
             return id;
         }
 
+        private static readonly Dictionary<int, float> globalFloats = new Dictionary<int, float>();
+
+        public static void SetGlobalFloat(int nameID, float value) => globalFloats[nameID] = value;
+
+        /// <summary>The value set for every shader. // host side</summary>
+        public static float GetGlobalFloat(int nameID) => globalFloats.TryGetValue(nameID, out float value) ? value : 0f;
+
         public int GetPropertyCount() => properties.Count;
         public string GetPropertyName(int propertyIndex) => properties[propertyIndex].name;
         public int GetPropertyNameId(int propertyIndex) => PropertyToID(properties[propertyIndex].name);

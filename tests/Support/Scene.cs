@@ -11,6 +11,10 @@ public abstract class EngineTest
     {
         Engine.Reset();
         Spawned.Positions.Clear();
+        // Each test saves into a folder of its own.
+        string saves = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", saves);
+        ESAsync.ResetInitialized();
     }
 }
 

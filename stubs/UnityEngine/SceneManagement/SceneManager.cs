@@ -18,13 +18,15 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => pending = sceneName;
 
-        internal static void LoadPending()
+        /// <summary>Loads the scene asked for, if any; true when one was loaded.</summary>
+        internal static bool LoadPending()
         {
-            if (pending == null) return;
+            if (pending == null) return false;
             active = new Scene(pending);
             pending = null;
             Engine.DestroyScene();
             sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+            return true;
         }
 
         internal static void Reset()

@@ -1,0 +1,26 @@
+using MoreMountains.CorgiEngine;
+using Scripts.Controller;
+using UnityEngine;
+
+/// <summary>
+/// The King's own setup: as the King wakes, it records his parts in KingVariables, before the
+/// scripts that read them start.
+/// </summary>
+public class KingControllUtils : MonoBehaviour
+{
+    private void Awake()
+    {
+        KingVariables._theKing = gameObject;
+        KingVariables._Character = GetComponent<Character>();
+        KingVariables._health = GetComponent<Health>();
+        KingVariables._kingAnimator = GetComponent<Animator>();
+        KingVariables._corgiController = GetComponent<CorgiController>();
+        KingVariables._rigidbody2D = GetComponent<Rigidbody2D>();
+        KingVariables._skillController = GetComponentInChildren<SkillController>();
+        KingVariables._bowController = GetComponentInChildren<BowController>();
+        KingVariables._healthController = GetComponentInChildren<HealthController>();
+        KingVariables._characterSoul = GetComponentInChildren<CharacterSoul>();
+        KingVariables._characterMagnetItems = GetComponentInChildren<CharacterMagnetItems>();
+        KingVariables._darkMatterSpawner = GetComponentInChildren<DarkMatterSpawner>();
+    }
+}

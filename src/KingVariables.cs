@@ -1,0 +1,29 @@
+using MoreMountains.CorgiEngine;
+using Scripts.Controller;
+using UnityEngine;
+
+/// <summary>
+/// The game's registry of the player character, the King: KingControllUtils fills it when the King
+/// is created, and every script reads the King's parts from here.
+/// </summary>
+public static class KingVariables
+{
+    public static GameObject _theKing;
+    public static Character _Character;
+    public static Health _health;
+    public static Animator _kingAnimator;
+    public static CorgiController _corgiController;
+    public static Rigidbody2D _rigidbody2D;
+    public static SkillController _skillController;
+    public static BowController _bowController;
+    public static HealthController _healthController;
+    public static CharacterSoul _characterSoul;
+    public static CharacterMagnetItems _characterMagnetItems;
+    public static DarkMatterSpawner _darkMatterSpawner;
+
+    /// <summary>Levels of the faster-healing perk, 0 to 2.</summary>
+    public static int _healSpeedPerks;
+
+    /// <summary>Healing resource gained per second; 0 turns the gain off.</summary>
+    public static float _totalBloodPerSecond;
+}

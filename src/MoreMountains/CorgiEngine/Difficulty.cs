@@ -1,0 +1,12 @@
+namespace MoreMountains.CorgiEngine
+{
+    /// <summary>
+    /// The difficulty chosen for a save slot; saved under "difficulty".
+    /// </summary>
+    public enum Difficulty
+    {
+        Easy,
+        Normal,
+        Hard
+    }
+}

@@ -1,0 +1,4 @@
+// Namespaces that the scripts' usings name and that hold nothing the scripts use.
+namespace Scripts.Singleton { }
+namespace MoreMountains.Corgi { }
+namespace Scripts.Controller.LanguageControllers { }

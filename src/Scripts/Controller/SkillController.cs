@@ -1,0 +1,38 @@
+using MoreMountains.Feedbacks;
+using UnityEngine;
+
+namespace Scripts.Controller
+{
+    /// <summary>
+    /// The King's skills: the scythe and the basic attacks, whose animator bools the heal clears,
+    /// and the level-up feedback.
+    /// </summary>
+    public class SkillController : MonoBehaviour
+    {
+        [SerializeField] private string[] scytheBools = new string[0];
+        [SerializeField] private string[] basicAttackBools = new string[0];
+        [SerializeField] private MMFeedbacks scytheFeedbacks;
+        [SerializeField] private MMFeedbacks levelUpFeedbacks;
+
+        /// <summary>True while a skill is being performed.</summary>
+        public bool SkillInProgress { get; private set; }
+
+        public void StopScythe()
+        {
+            scytheFeedbacks?.StopFeedbacks();
+            SkillInProgress = false;
+        }
+
+        public void StopScytheBools()
+        {
+            foreach (string parameter in scytheBools) KingVariables._kingAnimator.SetBool(parameter, false);
+        }
+
+        public void StopBasicAttackBools()
+        {
+            foreach (string parameter in basicAttackBools) KingVariables._kingAnimator.SetBool(parameter, false);
+        }
+
+        public void PlayLevelUpFeedback() => levelUpFeedbacks?.PlayFeedbacks();
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Corgi Engine's MoreMountains.InventoryEngine.InventoryItem: the asset that an
+// inventory item is.
+using UnityEngine;
+
+namespace MoreMountains.InventoryEngine
+{
+    public class InventoryItem : ScriptableObject
+    {
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for Corgi Engine's MoreMountains.CorgiEngine.LevelManager: the level's players and
+// checkpoints; GotoLevel loads the scene, ToggleCharacterPause pauses or resumes the players.
+using System.Collections.Generic;
+using System.Linq;
+using MoreMountains.Tools;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace MoreMountains.CorgiEngine
+{
+    public class LevelManager : Singleton<LevelManager>
+    {
+        /// <summary>The characters of the scene that the players control.</summary>
+        public List<Character> SceneCharacters = new List<Character>();
+
+        public List<Character> Players { get; protected set; } = new List<Character>();
+
+        /// <summary>The level's checkpoints, in the order the scene holds them.</summary>
+        public List<CheckPoint> Checkpoints { get; protected set; } = new List<CheckPoint>();
+
+        public CheckPoint CurrentCheckPoint { get; set; }
+
+        protected override void Awake()
+        {
+            base.Awake();
+            Players = new List<Character>(SceneCharacters);
+        }
+
+        protected virtual void Start()
+        {
+            Checkpoints = FindObjectsOfType<CheckPoint>().ToList();
+            if (CurrentCheckPoint == null) CurrentCheckPoint = Checkpoints.FirstOrDefault();
+        }
+
+        public virtual void GotoLevel(string levelName) => SceneManager.LoadScene(levelName);
+
+        public virtual void ToggleCharacterPause()
+        {
+            foreach (Character player in Players)
+            {
+                if (player.ConditionState.CurrentState == CharacterStates.CharacterConditions.Paused)
+                    player.ConditionState.RestorePreviousState();
+                else
+                    player.ConditionState.ChangeState(CharacterStates.CharacterConditions.Paused);
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in for DOTween's DG.Tweening.TweenCallback: the callbacks of a tween.
+namespace DG.Tweening
+{
+    public delegate void TweenCallback<in T>(T value);
+}
