@@ -1,12 +1,17 @@
 using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The save layer over Easy Save 3: one file per save slot ("Save{n}/SaveFile.es3") and a global
 /// file shared by every slot (options, language, achievements). Saves go to Easy Save's cache, so
-/// the next Load sees them at once; SaveGame writes the cached files to disk.
+/// the next Load sees them at once, and reach the disk asynchronously, at the end of the frame;
+/// SaveGame writes the cached files to disk at once.
 /// </summary>
 public static class ESAsync
 {
+    private static readonly HashSet<string> _unwritten = new HashSet<string>();
+    private static Writer _writer;
     private const string GlobalFile = "GlobalSave.es3";
 
     private static ES3Settings _slot;
@@ -63,19 +68,27 @@ public static class ESAsync
 
     public static void Save<T>(string key, T value)
     {
-        if (_slot != null) ES3.Save(key, value, _slot);
+        if (_slot == null) return;
+        ES3.Save(key, value, _slot);
+        WriteLater(SlotFile(CurrentSlot));
     }
 
     public static bool KeyExists(string key) => _slot != null && ES3.KeyExists(key, _slot);
 
     public static void DeleteKey(string key)
     {
-        if (_slot != null) ES3.DeleteKey(key, _slot);
+        if (_slot == null) return;
+        ES3.DeleteKey(key, _slot);
+        WriteLater(SlotFile(CurrentSlot));
     }
 
     public static T LoadGlobal<T>(string key, T defaultValue) => ES3.Load(key, defaultValue, Global);
 
-    public static void SaveGlobal<T>(string key, T value) => ES3.Save(key, value, Global);
+    public static void SaveGlobal<T>(string key, T value)
+    {
+        ES3.Save(key, value, Global);
+        WriteLater(GlobalFile);
+    }
 
     public static bool KeyExistsGlobal(string key) => ES3.KeyExists(key, Global);
 
@@ -83,8 +96,32 @@ public static class ESAsync
     /// slot's file.</summary>
     public static void SaveGame(bool onlyGlobal)
     {
-        ES3.StoreCachedFile(GlobalFile);
-        if (!onlyGlobal && _slot != null) ES3.StoreCachedFile(SlotFile(CurrentSlot));
+        Write(GlobalFile);
+        if (!onlyGlobal && _slot != null) Write(SlotFile(CurrentSlot));
         ForceSaving = false;
+    }
+
+    private static void Write(string file)
+    {
+        ES3.StoreCachedFile(file);
+        _unwritten.Remove(file);
+    }
+
+    private static void WriteLater(string file)
+    {
+        _unwritten.Add(file);
+        if (_writer != null) return;
+        var writer = new GameObject("ESAsync writer");
+        Object.DontDestroyOnLoad(writer);
+        _writer = writer.AddComponent<Writer>();
+    }
+
+    /// <summary>Writes the saves of the frame once the frame's scripts have run.</summary>
+    private sealed class Writer : MonoBehaviour
+    {
+        private void LateUpdate()
+        {
+            foreach (string file in new List<string>(_unwritten)) Write(file);
+        }
     }
 }

@@ -2,3 +2,4 @@
 namespace Scripts.Singleton { }
 namespace MoreMountains.Corgi { }
 namespace Scripts.Controller.LanguageControllers { }
+namespace _PELVOLIN.Scripts.Cosas_multijugador_Pelnorix.Misceláneo { }

@@ -19,12 +19,12 @@ public class GameManagerTests : EngineTest
         ESAsync.Save("Progress.deathCounter", 7);
         ESAsync.Save("HitsRecieved", 30);
         ESAsync.Save("difficulty", Difficulty.Hard);
-        ESAsync.Save("Throne.Discovered." + World.Level, true);
+        ESAsync.Save("Throne.Discovered." + Scenes.Level, true);
         ESAsync.Save("Quest.Quest9", 1);
         ESAsync.Save("CharacterHealing.CurrentLoads", 2);
         ESAsync.SaveGlobal("HaveSubtitles", false);
 
-        SceneManager.LoadScene(World.Level);
+        SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
 
         GameManager manager = GameManager.Instance;
@@ -43,14 +43,14 @@ public class GameManagerTests : EngineTest
         Assert.Equal(1, QuestManager.Instance.GetQuestStage(QuestManager.QuestId.Quest9));
         Assert.Equal(2, KingVariables._theKing.GetComponent<CharacterHealing>().CurrentHealingLoads);
         Assert.Equal(1f, manager.CurrentSceneConfig.zoneLevel);
-        Assert.Same(World.DefaultPipeline, UnityEngine.Rendering.GraphicsSettings.renderPipelineAsset);
+        Assert.Same(Scenes.DefaultPipeline, UnityEngine.Rendering.GraphicsSettings.renderPipelineAsset);
     }
 
     [Fact]
     public void PauseEventsStopTimeShowThePauseScreenAndPauseTheKing()
     {
         World.Start(1);
-        SceneManager.LoadScene(World.Level);
+        SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
         Character king = KingVariables._Character;
         var inventory = Object.FindObjectOfType<InventoryInputManager>();
@@ -82,7 +82,7 @@ public class GameManagerTests : EngineTest
     public void MapAndInventoryPausesFollowTheirOwnRules()
     {
         World.Start(1);
-        SceneManager.LoadScene(World.Level);
+        SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
 
         CorgiEngineEvent.Trigger(CorgiEngineEventTypes.Map);
@@ -107,7 +107,7 @@ public class GameManagerTests : EngineTest
     [Fact]
     public void PointsOfEntryKeepOneEntryPerLevel()
     {
-        GameManager manager = World.Managers();
+        GameManager manager = Scenes.Managers();
 
         manager.StorePointsOfEntry("Forge", 1, Character.FacingDirections.Left);
         manager.StorePointsOfEntry("Crypt", 4, Character.FacingDirections.Right);
@@ -126,10 +126,10 @@ public class GameManagerTests : EngineTest
     {
         World.Start(1);
         SceneManager.sceneLoaded += (scene, mode) => Throne("Throne of the forge", new Vector3(12, 1));
-        SceneManager.LoadScene(World.Level);
+        SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
         GameManager manager = GameManager.Instance;
-        manager.LastThroneScene = World.Level;
+        manager.LastThroneScene = Scenes.Level;
         manager.LastThroneCheckPointOtherScene = "Throne of the forge";
         manager.MustRespawninTrhone = true;
         KingVariables._health.CurrentHealth = 1;
@@ -140,13 +140,13 @@ public class GameManagerTests : EngineTest
         Assert.Equal(KingVariables._health.InitialHealth, KingVariables._health.CurrentHealth);
         Assert.False(manager.MustRespawninTrhone);
 
-        SceneManager.LoadScene(World.Menu);
+        SceneManager.LoadScene(Scenes.Menu);
         Engine.Step();
         manager.MustRespawninTrhone = true;
         manager.RespawninThrone();
         Engine.Run(0.1f);
 
-        Assert.Equal(World.Level, SceneManager.GetActiveScene().name);
+        Assert.Equal(Scenes.Level, SceneManager.GetActiveScene().name);
         Assert.Equal(new Vector3(12, 1), KingVariables._theKing.transform.position);
         Assert.False(manager.MustRespawninTrhone);
     }
@@ -159,14 +159,14 @@ public class GameManagerTests : EngineTest
         SceneManager.LoadScene("Crypt");
         Engine.Run(0.1f);
         GameManager manager = GameManager.Instance;
-        manager.LastThroneScene = World.Level;
+        manager.LastThroneScene = Scenes.Level;
         manager.LastThroneCheckPointOtherScene = "Throne of the forge";
         Time.timeScale = 0f;
 
         manager.ReloadDifficultyMode();
         Engine.Run(0.1f);
 
-        Assert.Equal(World.Level, SceneManager.GetActiveScene().name);
+        Assert.Equal(Scenes.Level, SceneManager.GetActiveScene().name);
         Assert.Equal(new Vector3(-6, 1), KingVariables._theKing.transform.position);
         Assert.Equal(1f, Time.timeScale);
     }
@@ -181,13 +181,13 @@ public class GameManagerTests : EngineTest
         Screen.height = 1200;
         try
         {
-            World.Managers();
+            Scenes.Managers();
             Engine.Step();
             Assert.Equal(new Rect(0, 0.05f, 1, 0.9f).ToString(), mapCamera.rect.ToString());
 
             Screen.width = 2560;
             Screen.height = 1080;
-            World.Managers();
+            Scenes.Managers();
             Engine.Step();
             Assert.Equal(new Rect(0.125f, 0, 0.75f, 1).ToString(), mapCamera.rect.ToString());
         }
@@ -201,7 +201,7 @@ public class GameManagerTests : EngineTest
     [Fact]
     public void TheSceneConfigTableComesFromTheCsvFile()
     {
-        GameManager manager = World.Managers()
+        GameManager manager = Scenes.Managers()
             .With("sceneConfigFile", new TextAsset("sceneName,zoneLevel,worldMapZoneName\n\nForge,2.5,North\nCrypt,x,South\n"));
 
         Engine.Step();

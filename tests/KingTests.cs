@@ -11,7 +11,7 @@ public class KingTests : EngineTest
     private static CharacterHealing Level()
     {
         World.Start(1);
-        SceneManager.LoadScene(World.Level);
+        SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
         return KingVariables._theKing.GetComponent<CharacterHealing>();
     }
@@ -139,7 +139,7 @@ public class KingTests : EngineTest
     {
         Level();
         GameManager.Instance.currentCoins = 10;
-        CoinItem coin = Object.Instantiate(World.CoinPrefab(), new Vector3(3, 1), Quaternion.identity);
+        CoinItem coin = Object.Instantiate(Scenes.CoinPrefab(), new Vector3(3, 1), Quaternion.identity);
         coin.value = 25;
 
         Engine.Run(0.4f);
@@ -149,7 +149,7 @@ public class KingTests : EngineTest
         Assert.False(coin.gameObject.activeSelf);
         Assert.Equal(35, GameManager.Instance.currentCoins);
 
-        CoinItem far = Object.Instantiate(World.CoinPrefab(), new Vector3(12, 1), Quaternion.identity);
+        CoinItem far = Object.Instantiate(Scenes.CoinPrefab(), new Vector3(12, 1), Quaternion.identity);
         Engine.Run(1.5f);
         Assert.Equal(new Vector3(12, 1), far.transform.position);
     }
@@ -162,7 +162,7 @@ public class KingTests : EngineTest
         manager.currentDarkMatter = 1000;
         manager.currentPlayerLevel = 3;
         KingVariables._health.CurrentHealth = 2;
-        DarkMatterPebbleItem pebble = Object.Instantiate(World.PebblePrefab(), new Vector3(-4, 6), Quaternion.identity);
+        DarkMatterPebbleItem pebble = Object.Instantiate(Scenes.PebblePrefab(), new Vector3(-4, 6), Quaternion.identity);
         pebble.value = 100;
 
         Engine.Run(0.6f);

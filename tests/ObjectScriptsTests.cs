@@ -9,7 +9,7 @@ public class ObjectScriptsTests : EngineTest
     [Fact]
     public void DisableInBuildTurnsItsObjectOffAsItWakes()
     {
-        GameObject debugPanel = Scene.Asleep("Debug panel");
+        GameObject debugPanel = Scenes.Asleep("Debug panel");
         debugPanel.AddComponent<DisableInBuild>();
 
         debugPanel.SetActive(true);
@@ -40,9 +40,9 @@ public class ObjectScriptsTests : EngineTest
         prefab.AddComponent<Spawned>();
         GameObject prefab2 = Engine.NewPrefab("Smoke");
         prefab2.AddComponent<Spawned>();
-        GameObject spawner = Scene.Asleep("Spawner", 2, 3);
+        GameObject spawner = Scenes.Asleep("Spawner", 2, 3);
         spawner.AddComponent<InstantiateGameobject>().With("prefab", prefab).With("prefab2", prefab2);
-        GameObject quiet = Scene.Asleep("Quiet spawner");
+        GameObject quiet = Scenes.Asleep("Quiet spawner");
         quiet.AddComponent<InstantiateGameobject>().With("prefab", prefab).With("noInstantiateOnEnable", true);
 
         spawner.SetActive(true);
@@ -59,7 +59,7 @@ public class ObjectScriptsTests : EngineTest
     {
         GameObject sounds = Engine.NewPrefab("Sounds");
         sounds.AddComponent<Spawned>();
-        GameObject deadSprite = Scene.Asleep("Dead"), particles = Scene.Asleep("Particles"), live = new GameObject("Live");
+        GameObject deadSprite = Scenes.Asleep("Dead"), particles = Scenes.Asleep("Particles"), live = new GameObject("Live");
         var plant = new GameObject("Plant").AddComponent<VegetationController>();
         plant.transform.position = new Vector3(4, 1);
         plant.deadSprite = deadSprite;
@@ -96,7 +96,7 @@ public class ObjectScriptsTests : EngineTest
     [Fact]
     public void DefaultAnimatorParameterSetsEachNamedParameterOnWake()
     {
-        GameObject door = Scene.Asleep("Door");
+        GameObject door = Scenes.Asleep("Door");
         Animator animator = door.AddComponent<Animator>();
         door.AddComponent<DefaultAnimatorParameter>()
             .With("floatName", "Speed").With("floatValue", 2.5f)
@@ -115,7 +115,7 @@ public class ObjectScriptsTests : EngineTest
     [Fact]
     public void HudAlwaysOnShowsTheHud()
     {
-        GameObject hud = Scene.Asleep("HUD");
+        GameObject hud = Scenes.Asleep("HUD");
         Animator animator = hud.AddComponent<Animator>();
         hud.AddComponent<HudAlwaysOn>();
 
@@ -146,7 +146,7 @@ public class ObjectScriptsTests : EngineTest
     [Fact]
     public void UISliderShowsAndHidesAfterItsDelay()
     {
-        GameObject panel = Scene.Asleep("Panel");
+        GameObject panel = Scenes.Asleep("Panel");
         Animator animator = panel.AddComponent<Animator>();
         var slider = panel.AddComponent<UISlider>().With("autoHide", true).With("hideDelay", 1f);
         panel.SetActive(true);
@@ -240,7 +240,7 @@ public class ObjectScriptsTests : EngineTest
     {
         GameObject rock = Engine.NewPrefab("Rock");
         rock.AddComponent<Spawned>();
-        GameObject area = Scene.Asleep("Rocks area");
+        GameObject area = Scenes.Asleep("Rocks area");
         area.AddComponent<FallingRocksController>().With("rockSolid", rock)
             .With("cooldownBigPlatform", 1f).With("cooldownLeftLittlePlatform", 0.5f).With("cooldownRightMediumPlatform", 2f);
         area.SetActive(true);
@@ -261,7 +261,7 @@ public class ObjectScriptsTests : EngineTest
     [Fact]
     public void FlyShooterProjectileWaitsThenFliesToItsTargetAndExpires()
     {
-        GameObject shot = Scene.Asleep("Shot");
+        GameObject shot = Scenes.Asleep("Shot");
         var projectile = shot.AddComponent<FlyShooterProjectileController>()
             .With("speed", 10f).With("shootDelay", 0.1f).With("destroyTime", 1f);
         shot.SetActive(true);

@@ -9,7 +9,7 @@ public class PhysicsScriptsTests : EngineTest
     {
         GameObject splash = Engine.NewPrefab("Splash");
         splash.AddComponent<Spawned>();
-        GameObject pit = Scene.Asleep("Pit");
+        GameObject pit = Scenes.Asleep("Pit");
         var pitBox = pit.AddComponent<BoxCollider2D>();
         pitBox.isTrigger = true;
         pitBox.size = new Vector2(10, 10);
@@ -50,7 +50,7 @@ public class PhysicsScriptsTests : EngineTest
     public void JumperOffSwapsTheJumpersForThePlatformWhenTheKingEnters()
     {
         var jumpers = new List<GameObject> { new GameObject("Jumper 1"), new GameObject("Jumper 2") };
-        GameObject platform = Scene.Asleep("Platform");
+        GameObject platform = Scenes.Asleep("Platform");
         var zone = new GameObject("Zone");
         zone.AddComponent<BoxCollider2D>().isTrigger = true;
         var jumperOff = zone.AddComponent<JumperOff>();
@@ -91,7 +91,7 @@ public class PhysicsScriptsTests : EngineTest
     [Fact]
     public void InitialForceSetsTheVelocityOnceAndLetsTheAddedForceAct()
     {
-        GameObject stone = Scene.Asleep("Stone");
+        GameObject stone = Scenes.Asleep("Stone");
         stone.AddComponent<InitialForce2D>()
             .With("applyForce", true).With("forceMode", ForceMode2D.Impulse).With("force", new Vector2(0, 2))
             .With("applyVelocity", true).With("velocity", new Vector2(3, 5));
@@ -109,7 +109,7 @@ public class PhysicsScriptsTests : EngineTest
     [Fact]
     public void FakeGravityPullsHeavierBodiesHarder()
     {
-        GameObject crate = Scene.Asleep("Crate");
+        GameObject crate = Scenes.Asleep("Crate");
         var body = crate.AddComponent<Rigidbody2D>();
         body.mass = 2f;
         body.gravityScale = 0f;
@@ -128,7 +128,7 @@ public class PhysicsScriptsTests : EngineTest
         GameObject heart = Engine.NewPrefab("Heart");
         heart.AddComponent<Rigidbody2D>().gravityScale = 0f;
         heart.AddComponent<Spawned>();
-        GameObject sceneKey = Scene.Asleep("Key");
+        GameObject sceneKey = Scenes.Asleep("Key");
         Rigidbody2D keyBody = sceneKey.AddComponent<Rigidbody2D>();
         keyBody.gravityScale = 0f;
         var chest = new GameObject("Chest").AddComponent<ItemDropScript>().With("itemToDropPrefab", heart);

@@ -13,7 +13,7 @@ public class QuestAndAchievementTests : EngineTest
     public void SettingAQuestStageSavesItAndPaysTheStagesReward()
     {
         World.Start(1);
-        SceneManager.LoadScene(World.Level);
+        SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
         QuestManager quests = QuestManager.Instance;
         int coins = GameManager.Instance.currentCoins;
@@ -38,7 +38,7 @@ public class QuestAndAchievementTests : EngineTest
     public void AQuestsDarkMatterComesAsPebblesOnlyToAKingWithHisSoul()
     {
         World.Start(1);
-        SceneManager.LoadScene(World.Level);
+        SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
         QuestManager quests = QuestManager.Instance;
         Quest withDarkMatter = quests.QuestList.First(q => q.Stages.Last().Reward?.DarkMatter > 0);
@@ -60,13 +60,14 @@ public class QuestAndAchievementTests : EngineTest
         World.Start(1);
         SceneManager.sceneLoaded += (scene, mode) => new GameObject("Localization").AddComponent<Fungus.Localization>()
             .With("localizationFile", new TextAsset(
-                "Key,Description,Standard,es\n" +
+                "Key,Description,Standard,Spanish\n" +
                 "Quest.Quest9.title,,A bloody weapon,Un arma sangrienta\n" +
                 "Quest.Quest9.stage_1.description,,Find the forge,\n"));
-        GameManager.Instance.gameLanguage = "es";
+        ESAsync.SaveGlobal("FirstStartLanguage", true);
+        ESAsync.SaveGlobal("GameLanguage", "Spanish");
         ESAsync.Save("Quest.Quest9", 1);
 
-        SceneManager.LoadScene(World.Level);
+        SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
 
         Quest quest = QuestManager.Instance.QuestList.First(q => q.Id == QuestId.Quest9);
@@ -81,7 +82,7 @@ public class QuestAndAchievementTests : EngineTest
     {
         World.Start(1);
         GameManager.Instance._difficulty = Difficulty.Normal;
-        SceneManager.LoadScene(World.Level);
+        SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
         QuestManager quests = QuestManager.Instance;
 

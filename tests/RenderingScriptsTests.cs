@@ -64,7 +64,7 @@ public class RenderingScriptsTests : EngineTest
         material.SetFloat("_Power", 0.5f);
         var lamp = new GameObject("Lamp");
         lamp.AddComponent<MeshRenderer>().sharedMaterial = material;
-        GameObject debug = Scene.Asleep("Debug");
+        GameObject debug = Scenes.Asleep("Debug");
         debug.AddComponent<ScrDebugShaders>().With("obj", new[] { lamp });
         debug.SetActive(true);
 
@@ -83,7 +83,7 @@ public class RenderingScriptsTests : EngineTest
     {
         var shader = new ComputeShader();
         var sprites = Enumerable.Range(0, 3).Select(i => new GameObject("Sprite " + i).AddComponent<SpriteRenderer>().gameObject).ToList();
-        GameObject menu = Scene.Asleep("Save menu");
+        GameObject menu = Scenes.Asleep("Save menu");
         menu.AddComponent<scrComputeShaderSaveMenu>().With("objectsVis", sprites);
         var script = menu.GetComponent<scrComputeShaderSaveMenu>();
         script.computeShader = shader;
@@ -102,7 +102,7 @@ public class RenderingScriptsTests : EngineTest
     [Fact]
     public void HudMaterialRectGetsTheSpriteUVs()
     {
-        GameObject icon = Scene.Asleep("Icon");
+        GameObject icon = Scenes.Asleep("Icon");
         var image = icon.AddComponent<Image>();
         image.sprite = Sprite.Create(new Texture2D(256, 256), new Rect(64, 0, 32, 128), Vector2.zero);
         image.material = new Material(new Shader("UI/HUD"));
@@ -142,7 +142,7 @@ public class RenderingScriptsTests : EngineTest
     public void RandomSeedGoesIntoTheRenderersOwnMaterial()
     {
         var shared = new Material(new Shader("Sprites/Noise"));
-        GameObject cloud = Scene.Asleep("Cloud");
+        GameObject cloud = Scenes.Asleep("Cloud");
         var renderer = cloud.AddComponent<SpriteRenderer>();
         renderer.sharedMaterial = shared;
         cloud.AddComponent<scrMaterialRandomSeed>().With("randomSeed", new Vector2(10, 20)).With("paramName", "_Seed");
@@ -160,7 +160,7 @@ public class RenderingScriptsTests : EngineTest
     {
         var target = new GameObject("Target") { transform = { position = new Vector3(7, 8) } };
         Renderer[] renderers = { new GameObject("Front").AddComponent<SpriteRenderer>(), new GameObject("Back").AddComponent<MeshRenderer>() };
-        GameObject feeder = Scene.Asleep("Feeder");
+        GameObject feeder = Scenes.Asleep("Feeder");
         var script = feeder.AddComponent<scrMaterialSetParameterArrayMultipleMats>().With("rend", renderers);
         Type type = script.GetType();
         script.With("startparameters", Parameters(type, "StartParameter",
@@ -191,7 +191,7 @@ public class RenderingScriptsTests : EngineTest
         material.SetInt("_Cols", 4);
         material.SetInt("_Rows", 4);
         material.SetInt("_AnimFPS", 8);
-        GameObject torch = Scene.Asleep("Torch");
+        GameObject torch = Scenes.Asleep("Torch");
         var renderer = torch.AddComponent<SpriteRenderer>();
         renderer.sharedMaterial = material;
         torch.AddComponent<scrShaderFlipbookParameters>().With("randomDelay", new Vector2(1, 1));
@@ -214,7 +214,7 @@ public class RenderingScriptsTests : EngineTest
     [Fact]
     public void ThroneParametersWriteTheZRangeIntoEverySpriteBelow()
     {
-        GameObject throne = Scene.Asleep("Throne");
+        GameObject throne = Scenes.Asleep("Throne");
         throne.AddComponent<scrThroneParameters>().With("minZ", 1f).With("maxZ", 4f);
         var seat = new GameObject("Seat");
         seat.transform.SetParent(throne.transform);

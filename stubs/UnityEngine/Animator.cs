@@ -20,7 +20,8 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
         public void SetInteger(int id, int value) => parameters[id] = value;
-        public int GetInteger(string name) => Get<int>(StringToHash(name));
+        public int GetInteger(string name) => GetInteger(StringToHash(name));
+        public int GetInteger(int id) => Get<int>(id);
         public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
         public float GetFloat(string name) => Get<float>(StringToHash(name));
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Application: the running game. Its saves go to the folder named by the
 // environment variable GAME_DATA_PATH, else to a folder under the system's temp folder.
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -25,5 +26,29 @@ namespace UnityEngine
 
         /// <summary>Always in play mode: there is no editor here.</summary>
         public static bool isPlaying => true;
+
+        /// <summary>The game's version: the Game assembly's.</summary>
+        public static string version => typeof(Application).Assembly.GetName().Version.ToString(3);
+
+        /// <summary>The system's language, from its culture; the host may set another.</summary>
+        public static SystemLanguage systemLanguage { get; set; } = FromCulture(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
+
+        /// <summary>True once the game asked to quit. // host side</summary>
+        public static bool QuitRequested { get; private set; }
+
+        public static void Quit() => QuitRequested = true;
+
+        private static SystemLanguage FromCulture(string code) => code switch
+        {
+            "en" => SystemLanguage.English,
+            "es" => SystemLanguage.Spanish,
+            "de" => SystemLanguage.German,
+            "fr" => SystemLanguage.French,
+            "pt" => SystemLanguage.Portuguese,
+            "ru" => SystemLanguage.Russian,
+            "ja" => SystemLanguage.Japanese,
+            "zh" => SystemLanguage.Chinese,
+            _ => SystemLanguage.Unknown
+        };
     }
 }

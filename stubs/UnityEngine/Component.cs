@@ -34,5 +34,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
 
         public bool CompareTag(string tag) => owner.CompareTag(tag);
+
+        public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
     }
 }

@@ -50,6 +50,9 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => this.tag == tag;
 
+        /// <summary>Calls the method on every script of the object, as a message.</summary>
+        public void SendMessage(string methodName, object value) => Engine.SendToObject(this, methodName, value);
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -110,6 +113,10 @@ namespace UnityEngine
         }
 
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
+
+        /// <summary>The first active object with the tag.</summary>
+        public static GameObject FindGameObjectWithTag(string tag) =>
+            Engine.LiveComponents(false).OfType<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.CompareTag(tag));
 
         /// <summary>The first active object of that name.</summary>
         public static GameObject Find(string name) =>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -18,18 +17,9 @@ public abstract class EngineTest
     }
 }
 
-/// <summary>Builds objects as a scene holds them: a component's serialized fields are set by name
-/// while its object is still inactive, and the object wakes when it is activated.</summary>
+/// <summary>The tests' own scene helpers, beside the scenes of the start (Scenes).</summary>
 public static class Scene
 {
-    public static GameObject Asleep(string name, float x = 0, float y = 0)
-    {
-        var gameObject = new GameObject(name);
-        gameObject.SetActive(false);
-        gameObject.transform.position = new Vector3(x, y);
-        return gameObject;
-    }
-
     /// <summary>An active object with a box collider and a body that gravity doesn't pull.</summary>
     public static GameObject Body(string name, float x, float y, float size = 1f, string tag = "Untagged")
     {
@@ -56,23 +46,17 @@ public static class Scene
         }
         return log.ToString();
     }
+}
 
-    public static T With<T>(this T target, string field, object value)
+/// <summary>Starts the game on a save slot, as the title menu does when it continues a game.</summary>
+public static class World
+{
+    public static void Start(int slot)
     {
-        Field(target.GetType(), field).SetValue(target, value);
-        return target;
-    }
-
-    public static T Read<T>(this object target, string field) => (T)Field(target.GetType(), field).GetValue(target);
-
-    private static FieldInfo Field(System.Type type, string name)
-    {
-        for (; type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null) return field;
-        }
-        throw new System.MissingFieldException(name);
+        Scenes.Start();
+        ESAsync.Initialize();
+        ESAsync.SetCurrentSlot(slot);
+        MoreMountains.CorgiEngine.GameManager.Instance.ActualFileName = $"Save{slot}/SaveFile.es3";
     }
 }
 

@@ -1,0 +1,10 @@
+// Stand-in for Rewired's Rewired.ControllerType: the kinds of controller.
+namespace Rewired
+{
+    public enum ControllerType
+    {
+        Keyboard,
+        Mouse,
+        Joystick
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for TextMeshPro's TMPro.TMP_Text, a plain holder of a text and its style; nothing is
+// drawn.
+using UnityEngine;
+
+namespace TMPro
+{
+    public class TMP_Text : MonoBehaviour
+    {
+        [field: SerializeField] public string text { get; set; } = "";
+
+        [field: SerializeField] public FontStyles fontStyle { get; set; }
+    }
+}
