@@ -49,9 +49,7 @@ public class GameManagerTests : EngineTest
     [Fact]
     public void PauseEventsStopTimeShowThePauseScreenAndPauseTheKing()
     {
-        World.Start(1);
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Run(0.1f);
+        World.InLevel();
         Character king = KingVariables._Character;
         var inventory = Object.FindObjectOfType<InventoryInputManager>();
 
@@ -81,9 +79,7 @@ public class GameManagerTests : EngineTest
     [Fact]
     public void MapAndInventoryPausesFollowTheirOwnRules()
     {
-        World.Start(1);
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Run(0.1f);
+        World.InLevel();
 
         CorgiEngineEvent.Trigger(CorgiEngineEventTypes.Map);
         Assert.Equal(0f, Time.timeScale);

@@ -10,9 +10,7 @@ public class KingTests : EngineTest
 {
     private static CharacterHealing Level()
     {
-        World.Start(1);
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Run(0.1f);
+        World.InLevel();
         return KingVariables._theKing.GetComponent<CharacterHealing>();
     }
 

@@ -263,9 +263,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void ThePauseButtonPausesOrStepsBackThroughTheInGameMenu()
     {
-        World.Start(1);
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Run(0.1f);
+        World.InLevel();
         MainMenuController options = Object.FindObjectOfType<MainMenuController>(true);
 
         options.GoToOptionsMenu();

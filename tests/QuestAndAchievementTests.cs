@@ -12,9 +12,7 @@ public class QuestAndAchievementTests : EngineTest
     [Fact]
     public void SettingAQuestStageSavesItAndPaysTheStagesReward()
     {
-        World.Start(1);
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Run(0.1f);
+        World.InLevel();
         QuestManager quests = QuestManager.Instance;
         int coins = GameManager.Instance.currentCoins;
 
@@ -37,9 +35,7 @@ public class QuestAndAchievementTests : EngineTest
     [Fact]
     public void AQuestsDarkMatterComesAsPebblesOnlyToAKingWithHisSoul()
     {
-        World.Start(1);
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Run(0.1f);
+        World.InLevel();
         QuestManager quests = QuestManager.Instance;
         Quest withDarkMatter = quests.QuestList.First(q => q.Stages.Last().Reward?.DarkMatter > 0);
 

@@ -58,6 +58,14 @@ public static class World
         ESAsync.SetCurrentSlot(slot);
         MoreMountains.CorgiEngine.GameManager.Instance.ActualFileName = $"Save{slot}/SaveFile.es3";
     }
+
+    /// <summary>Starts the game on slot 1 and loads the level.</summary>
+    public static void InLevel()
+    {
+        Start(1);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Level);
+        Engine.Run(0.1f);
+    }
 }
 
 /// <summary>A script for the prefabs of tests: records where each live copy wakes.</summary>
