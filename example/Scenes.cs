@@ -23,6 +23,7 @@ public static class Scenes
 {
     public const string Menu = "MainMenuV2";
     public const string Level = "EntranceForge";
+    public const string Credits = "FinalCredits";
 
     public static readonly UnityEngine.Rendering.RenderPipelineAsset DefaultPipeline = new UnityEngine.Rendering.RenderPipelineAsset();
 
@@ -34,6 +35,11 @@ public static class Scenes
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             Managers();
+            if (scene.name == Credits)
+            {
+                EndGame();
+                return;
+            }
             if (scene.name != Menu)
             {
                 LevelScene();
@@ -49,8 +55,8 @@ public static class Scenes
     }
 
     /// <summary>The persistent managers: GameManager with ResetKingSkills, PipelinesManager,
-    /// SoundManager, AchievementController and ProgressController on its object, QuestManager and
-    /// Rewired's input manager.</summary>
+    /// SoundManager, AchievementController, MobsCollectionController and ProgressController on its
+    /// object, QuestManager and Rewired's input manager.</summary>
     public static GameManager Managers()
     {
         GameObject managers = Asleep("GameManager");
@@ -67,6 +73,7 @@ public static class Scenes
         managers.AddComponent<PipelinesManager>().With("defaultPipeline", DefaultPipeline);
         managers.AddComponent<SoundManager>();
         managers.AddComponent<AchievementController>();
+        managers.AddComponent<Scripts.Controller.MobsCollectionControllers.MobsCollectionController>();
         managers.AddComponent<ProgressController>();
         managers.SetActive(true);
         new GameObject("QuestManager").AddComponent<QuestManager>();
@@ -151,7 +158,7 @@ public static class Scenes
         GameObject level = Asleep("LevelManager");
         level.AddComponent<LevelManager>().SceneCharacters.Add(king.GetComponent<Character>());
         GUIManager gui = level.AddComponent<GUIManager>();
-        gui.PauseScreen = Asleep("Pause screen");
+        gui.PauseScreen = QuestLog();
         gui.MapScreen = Asleep("Map screen");
         level.SetActive(true);
         new GameObject("Checkpoint").AddComponent<CheckPoint>();
@@ -166,6 +173,19 @@ public static class Scenes
         Animator hudAnimator = hud.AddComponent<Animator>();
         hud.AddComponent<DarkMatterHUD>().With("animator", hudAnimator);
         hud.AddComponent<HealingAbilityHUD>().With("animator", hudAnimator);
+        hud.AddComponent<SecretsHUD>().With("secretsCounterText", Child(hud, "Secrets").AddComponent<TextMeshProUGUI>());
+        hud.AddComponent<SkillsHUD>().With("animator", hudAnimator)
+            .With("skillImage", Child(hud, "Dark shield").AddComponent<Image>())
+            .With("cooldownImage", Child(hud, "Dark shield cooldown").AddComponent<Image>())
+            .With("normalColor", new Color(1, 1, 1)).With("parryColor", new Color(1, 0, 0));
+        var potions = new Animator[3];
+        for (int i = 0; i < potions.Length; i++) potions[i] = Child(hud, "Potion " + i).AddComponent<Animator>();
+        hud.AddComponent<PotionHUDScript>().With("potionAnimatorList", potions);
+        GameObject itemPanel = Child(hud, "Item obtained");
+        itemPanel.AddComponent<Animator>();
+        hud.AddComponent<ItemObtainedInfoText>().With("textTMP", Child(itemPanel, "Text").AddComponent<TextMeshProUGUI>())
+            .With("timeBetweenLetters", 0.02f).With("timeBeforeShowingText", 0.1f).With("timeAfterTextShows", 1f);
+        hud.AddComponent<QuestInfoText>().With("noticeText", Child(hud, "Quest notice").AddComponent<TextMeshProUGUI>());
         hud.SetActive(true);
         MainMenu(true);
         new GameObject("EventSystem").AddComponent<EventSystem>();
@@ -189,6 +209,7 @@ public static class Scenes
         king.AddComponent<HealthController>();
         king.AddComponent<CharacterSoul>();
         king.AddComponent<CharacterPause>();
+        king.AddComponent<CharacterJump>();
         king.AddComponent<CharacterMagnetItems>().With("magnetCoins", true).With("magnetCoinsDelay", 0.5f);
 
         GameObject particles = Child(king, "Healing particles");
@@ -207,6 +228,55 @@ public static class Scenes
             .With("darkMatterPrefab", PebblePrefab())
             .With("coinItemPrefab", CoinPrefab());
         return king;
+    }
+
+    /// <summary>The pause screen, asleep, with the quest log: its list of quests and the
+    /// description of the one selected.</summary>
+    public static GameObject QuestLog()
+    {
+        GameObject screen = Asleep("Pause screen");
+        RectTransform Rect(GameObject parent, string name, float width, float height)
+        {
+            var rect = Child(parent, name).AddComponent<RectTransform>();
+            rect.pivot = new Vector2(0, 1);
+            rect.sizeDelta = new Vector2(width, height);
+            return rect;
+        }
+        RectTransform viewport = Rect(screen, "List viewport", 400, 300);
+        RectTransform descriptionViewport = Rect(screen, "Description viewport", 400, 300);
+        var description = Rect(descriptionViewport.gameObject, "Description", 400, 600).gameObject.AddComponent<TextMeshProUGUI>();
+
+        GameObject item = Engine.NewPrefab("Quest item");
+        var itemRect = item.AddComponent<RectTransform>();
+        itemRect.pivot = new Vector2(0, 1);
+        itemRect.sizeDelta = new Vector2(400, 50);
+        item.AddComponent<Animator>();
+        item.AddComponent<UnityEngine.UI.LayoutElement>();
+        GameObject icon = Engine.NewPrefab("Icon");
+        icon.AddComponent<Image>();
+        icon.transform.SetParent(item.transform, false);
+        GameObject title = Engine.NewPrefab("Title");
+        title.AddComponent<TextMeshProUGUI>();
+        title.transform.SetParent(item.transform, false);
+
+        screen.AddComponent<QuestListMenuHUD>().With("itemPrefab", item.AddComponent<QuestItem>())
+            .With("listViewport", viewport).With("listContent", Rect(viewport.gameObject, "List content", 400, 1800))
+            .With("listScrollUpImage", Rect(screen, "List up", 10, 10)).With("listScrollDownImage", Rect(screen, "List down", 10, 10))
+            .With("descriptionViewport", descriptionViewport).With("descriptionText", description)
+            .With("descriptionScrollUpImage", Rect(screen, "Description up", 10, 10))
+            .With("descriptionScrollDownImage", Rect(screen, "Description down", 10, 10));
+        return screen;
+    }
+
+    /// <summary>The end of the game: its statistics.</summary>
+    public static ProgressEndGame EndGame()
+    {
+        GameObject credits = Asleep("Credits");
+        TextMeshProUGUI Text(string name) => Child(credits, name).AddComponent<TextMeshProUGUI>();
+        ProgressEndGame statistics = credits.AddComponent<ProgressEndGame>().With("deathsText", Text("Deaths"))
+            .With("hitsRecievedText", Text("Hits")).With("playedTimeText", Text("Time")).With("progressPercentText", Text("Percent"));
+        credits.SetActive(true);
+        return statistics;
     }
 
     public static CoinItem CoinPrefab()

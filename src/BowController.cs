@@ -5,5 +5,8 @@ using UnityEngine;
 /// </summary>
 public class BowController : MonoBehaviour
 {
+    /// <summary>Whether the crystal (teleport) arrow may be shot.</summary>
+    public bool crystalArrowPermitted;
+
     public bool IsAiming { get; private set; }
 }

@@ -48,10 +48,11 @@ public class DarkMatterSpawner : MonoBehaviour
     
     /// <summary>
     /// Coins use their own spawn points and the same per-item split and truncation as the pebbles.
+    /// With showIndicator, coins appear even for a zero amount, to show a reward.
     /// </summary>
-    public void SpawnCoins(int amount, int waves, bool force = false)
+    public void SpawnCoins(int amount, int waves = 1, bool showIndicator = false)
     {
-        if(!force)
+        if(!showIndicator)
         {
             if(amount <= 0 || waves <= 0){ return; }
         }

@@ -22,5 +22,6 @@ public class KingControllUtils : MonoBehaviour
         KingVariables._characterSoul = GetComponentInChildren<CharacterSoul>();
         KingVariables._characterMagnetItems = GetComponentInChildren<CharacterMagnetItems>();
         KingVariables._darkMatterSpawner = GetComponentInChildren<DarkMatterSpawner>();
+        KingVariables._characterJump = GetComponentInChildren<CharacterJump>();
     }
 }

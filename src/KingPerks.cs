@@ -14,7 +14,8 @@ public static class KingPerks
         TheDoctor,
         AutoReloadWhenHeal,
         WarlockSoul,
-        MegaMagnet
+        MegaMagnet,
+        ParryShield
     }
 
     public class Perk

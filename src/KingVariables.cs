@@ -20,6 +20,7 @@ public static class KingVariables
     public static CharacterSoul _characterSoul;
     public static CharacterMagnetItems _characterMagnetItems;
     public static DarkMatterSpawner _darkMatterSpawner;
+    public static CharacterJump _characterJump;
 
     /// <summary>Levels of the faster-healing perk, 0 to 2.</summary>
     public static int _healSpeedPerks;

@@ -3,3 +3,4 @@ namespace Scripts.Singleton { }
 namespace MoreMountains.Corgi { }
 namespace Scripts.Controller.LanguageControllers { }
 namespace _PELVOLIN.Scripts.Cosas_multijugador_Pelnorix.Misceláneo { }
+namespace Corgi.Story { }

@@ -57,6 +57,22 @@ public class QuestManager : PersistentSingleton<QuestManager>
     }
 
     /// <summary>
+    /// The stages of Quest3 that the bestiary moves the quest between; each value is the stage's
+    /// index.
+    /// </summary>
+    public enum DialogStage
+    {
+        Index3 = 3,
+        Index4 = 4,
+        Index7 = 7,
+        Index8 = 8,
+        Index11 = 11,
+        Index12 = 12,
+        Index16 = 16,
+        Index17 = 17
+    }
+
+    /// <summary>
     /// Only Updated is written here, as the suffix of a per-quest flag key "Quest.{Id}.Updated";
     /// renaming a member changes that key.
     /// </summary>

@@ -16,10 +16,13 @@ namespace DG.Tweening
         internal float elapsed;
         internal Ease ease = Ease.OutQuad;
         internal bool killed;
+        internal object target;
+        internal TweenCallback onComplete;
 
-        protected Tween(float duration)
+        protected Tween(float duration, object target = null)
         {
             this.duration = duration;
+            this.target = target;
             running.Add(this);
             if (runner == null) runner = new GameObject("[DOTween]").AddComponent<DOTweenRunner>();
         }
@@ -43,11 +46,20 @@ namespace DG.Tweening
                 if (tween.killed) continue;
                 tween.elapsed += deltaTime;
                 tween.Apply();
-                if (tween.elapsed >= tween.duration) tween.killed = true;
+                if (tween.elapsed < tween.duration) continue;
+                tween.killed = true;
+                tween.onComplete?.Invoke();
             }
             running.RemoveAll(t => t.killed);
         }
 
         internal static void KillAll() => running.Clear();
+
+        /// <summary>Kills the target's tweens without completing them.</summary>
+        internal static void Kill(object target)
+        {
+            foreach (Tween tween in running)
+                if (ReferenceEquals(tween.target, target)) tween.killed = true;
+        }
     }
 }

@@ -9,6 +9,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>Called when the tween completes (not when it is killed).</summary>
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onComplete = action;
+            return t;
+        }
+
         /// <summary>Tweens are killed when they complete, so this only confirms it.</summary>
         public static T SetAutoKill<T>(this T t) where T : Tween => t;
     }

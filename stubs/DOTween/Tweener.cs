@@ -8,7 +8,7 @@ namespace DG.Tweening
         private readonly float to;
         private readonly TweenCallback<float> onUpdate;
 
-        internal Tweener(float from, float to, float duration, TweenCallback<float> onUpdate) : base(duration)
+        internal Tweener(float from, float to, float duration, TweenCallback<float> onUpdate, object target = null) : base(duration, target)
         {
             this.from = from;
             this.to = to;

@@ -1,5 +1,5 @@
-// Stand-in for Rewired's Rewired.Player: a player's buttons by action id and its controller's
-// vibration (kept, nothing shakes). The host presses and releases the buttons.
+// Stand-in for Rewired's Rewired.Player: a player's buttons and axes by action id and its
+// controller's vibration (kept, nothing shakes). The host presses the buttons and holds the axes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,11 +10,18 @@ namespace Rewired
         // The frame in which each held button went down.
         private readonly Dictionary<int, int> held = new Dictionary<int, int>();
         private readonly Dictionary<int, float> vibration = new Dictionary<int, float>();
+        private readonly Dictionary<int, float> axes = new Dictionary<int, float>();
 
         public bool GetButton(int actionId) => held.ContainsKey(actionId);
 
         /// <summary>True in the frame the button went down.</summary>
         public bool GetButtonDown(int actionId) => held.TryGetValue(actionId, out int frame) && frame == Time.frameCount;
+
+        /// <summary>The axis's value, -1 to 1.</summary>
+        public float GetAxis(int actionId) => axes.TryGetValue(actionId, out float value) ? value : 0f;
+
+        /// <summary>Holds the action's axis at the value. // host side</summary>
+        public void SetAxis(int actionId, float value) => axes[actionId] = value;
 
         public void SetVibration(int motorIndex, float motorLevel, float duration) => vibration[motorIndex] = motorLevel;
 

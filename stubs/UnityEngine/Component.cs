@@ -27,6 +27,8 @@ namespace UnityEngine
 
         public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
 
+        public T[] GetComponents<T>() => owner.GetComponents<T>();
+
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();

@@ -74,8 +74,10 @@ namespace UnityEngine
         /// <summary>Destroys every object (with OnDisable and OnDestroy) and resets the clock.</summary>
         public static void Reset()
         {
-            foreach (GameObject gameObject in liveObjects.Where(o => o.transform.parent == null).ToList())
-                DestroyNow(gameObject);
+            // Objects made by the OnDisable and OnDestroy of those destroyed go in the next pass.
+            for (int pass = 0; pass < 10 && liveObjects.Count > 0; pass++)
+                foreach (GameObject gameObject in liveObjects.Where(o => o.transform.parent == null).ToList())
+                    DestroyNow(gameObject);
             liveObjects.Clear();
             behaviours.Clear();
             coroutines.Clear();

@@ -92,6 +92,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();

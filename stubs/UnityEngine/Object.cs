@@ -34,9 +34,14 @@ namespace UnityEngine
 
         /// <summary>Copies the object and its whole hierarchy as Unity's serializer does; the copy is a
         /// root at the given position and rotation.</summary>
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            Instantiate(original, position, rotation, null);
+
+        /// <summary>The same, as a child of parent.</summary>
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             var copy = (T)Engine.Clone(original, out GameObject copyRoot);
+            copyRoot.transform.SetParent(parent, false);
             copyRoot.transform.SetPositionAndRotation(position, rotation);
             Engine.Activate(copyRoot);
             return copy;

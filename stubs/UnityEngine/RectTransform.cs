@@ -8,6 +8,13 @@ namespace UnityEngine
 
         [field: SerializeField] public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
+        /// <summary>The position relative to the anchors (taken as the parent's pivot).</summary>
+        public Vector2 anchoredPosition
+        {
+            get => localPosition;
+            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+        }
+
         /// <summary>The rectangle in local space.</summary>
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Transform: the position, rotation and scale of an object in its
 // hierarchy. Enumerating a transform gives its children.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -40,6 +41,14 @@ namespace UnityEngine
         public Transform root => m_Parent == null ? this : m_Parent.root;
 
         public int childCount => children.Count;
+
+        /// <summary>Moves the transform to that place among its parent's children.</summary>
+        public void SetSiblingIndex(int index)
+        {
+            if (m_Parent == null) return;
+            m_Parent.children.Remove(this);
+            m_Parent.children.Insert(Math.Min(index, m_Parent.children.Count), this);
+        }
 
         public Transform GetChild(int index) => children[index];
 

@@ -30,6 +30,38 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A step of at most maxDistanceDelta from current towards target.</summary>
+        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
+        {
+            Vector2 toTarget = target - current;
+            float distance = toTarget.magnitude;
+            return distance <= maxDistanceDelta || distance == 0f ? target : current + toTarget / distance * maxDistanceDelta;
+        }
+
+        /// <summary>Moves towards target as a critically damped spring that reaches it in about
+        /// smoothTime, at most maxSpeed fast, without overshooting.</summary>
+        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
+            smoothTime = Math.Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime;
+            float x = omega * deltaTime;
+            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            Vector2 change = current - target;
+            Vector2 originalTarget = target;
+            float maxChange = maxSpeed * smoothTime;
+            if (change.sqrMagnitude > maxChange * maxChange) change = change.normalized * maxChange;
+            target = current - change;
+            Vector2 temp = (currentVelocity + omega * change) * deltaTime;
+            currentVelocity = (currentVelocity - omega * temp) * exp;
+            Vector2 output = target + (change + temp) * exp;
+            if (Dot(originalTarget - current, output - originalTarget) > 0f)
+            {
+                output = originalTarget;
+                currentVelocity = (output - originalTarget) / deltaTime;
+            }
+            return output;
+        }
+
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
 
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;

@@ -1,3 +1,4 @@
+using System;
 using MoreMountains.Feedbacks;
 using UnityEngine;
 
@@ -5,7 +6,7 @@ namespace Scripts.Controller
 {
     /// <summary>
     /// The King's skills: the scythe and the basic attacks, whose animator bools the heal clears,
-    /// and the level-up feedback.
+    /// the dark shield, the potion loads and the level-up feedback.
     /// </summary>
     public class SkillController : MonoBehaviour
     {
@@ -13,6 +14,14 @@ namespace Scripts.Controller
         [SerializeField] private string[] basicAttackBools = new string[0];
         [SerializeField] private MMFeedbacks scytheFeedbacks;
         [SerializeField] private MMFeedbacks levelUpFeedbacks;
+
+        /// <summary>Raised when the dark shield is used, then when its cooldown starts (its length).</summary>
+        public event Action darkShieldUsed;
+        public event Action<float> darkShieldStartCooldown;
+
+        public bool darkShieldAllowed;
+        public int potionMaxLoads;
+        public int potionCurrentLoads;
 
         /// <summary>True while a skill is being performed.</summary>
         public bool SkillInProgress { get; private set; }

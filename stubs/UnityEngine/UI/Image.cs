@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.UI.Image, a plain holder of a sprite and a material; nothing is drawn.
+// Stand-in for UnityEngine.UI.Image, a plain holder of a sprite, a material, a colour and a fill;
+// nothing is drawn.
 namespace UnityEngine.UI
 {
     public class Image : MonoBehaviour
@@ -7,5 +8,10 @@ namespace UnityEngine.UI
 
         /// <summary>The material asset itself, shared with every image that uses it.</summary>
         [field: SerializeField] public Material material { get; set; }
+
+        [field: SerializeField] public Color color { get; set; } = new Color(1, 1, 1);
+
+        /// <summary>How much of a filled image shows, 0 to 1.</summary>
+        [field: SerializeField] public float fillAmount { get; set; } = 1f;
     }
 }
