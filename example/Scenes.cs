@@ -210,6 +210,11 @@ public static class Scenes
         king.AddComponent<CharacterSoul>();
         king.AddComponent<CharacterPause>();
         king.AddComponent<CharacterJump>();
+        king.AddComponent<CharacterGravity>();
+        king.AddComponent<CharacterWalljump>().AbilityPermitted = false;
+        king.AddComponent<CharacterWallClinging>().AbilityPermitted = false;
+        Child(king, "FBPowerUp").AddComponent<MoreMountains.Feedbacks.MMFeedbacks>();
+        Child(king, "Dark matter").AddComponent<DarkMatterController>().With("pebblePrefab", PebblePrefab());
         king.AddComponent<CharacterMagnetItems>().With("magnetCoins", true).With("magnetCoinsDelay", 0.5f);
 
         GameObject particles = Child(king, "Healing particles");

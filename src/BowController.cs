@@ -9,4 +9,7 @@ public class BowController : MonoBehaviour
     public bool crystalArrowPermitted;
 
     public bool IsAiming { get; private set; }
+
+    /// <summary>Arrows fired by one shot.</summary>
+    public int ShotAmount { get; set; } = 1;
 }

@@ -8,4 +8,7 @@ public class CharacterSoul : MonoBehaviour
     [SerializeField] private bool hasSoul = true;
 
     public bool HasSoul => hasSoul;
+
+    /// <summary>The King takes back the soul he lost.</summary>
+    public void RecoverSoul() => hasSoul = true;
 }

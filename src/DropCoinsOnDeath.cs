@@ -90,7 +90,7 @@ public class DropCoinsOnDeath : MonoBehaviour
     private void DropLevelAmount(){
         int _dropChance = 0;
 
-        int _mapLevel = PersistentSingleton<GameManager>.Instance.CurrentSceneConfig.zoneLevel;
+        int _mapLevel = (int)PersistentSingleton<GameManager>.Instance.CurrentSceneConfig.zoneLevel;
 
         if(isGold){
             _dropChance = 100;

@@ -23,5 +23,9 @@ public class KingControllUtils : MonoBehaviour
         KingVariables._characterMagnetItems = GetComponentInChildren<CharacterMagnetItems>();
         KingVariables._darkMatterSpawner = GetComponentInChildren<DarkMatterSpawner>();
         KingVariables._characterJump = GetComponentInChildren<CharacterJump>();
+        KingVariables._characterGravity = GetComponentInChildren<CharacterGravity>();
+        KingVariables._characterWalljump = GetComponentInChildren<CharacterWalljump>();
+        KingVariables._characterWallClinging = GetComponentInChildren<CharacterWallClinging>();
+        KingVariables._characterHealing = GetComponentInChildren<CharacterHealing>();
     }
 }

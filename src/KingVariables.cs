@@ -21,9 +21,16 @@ public static class KingVariables
     public static CharacterMagnetItems _characterMagnetItems;
     public static DarkMatterSpawner _darkMatterSpawner;
     public static CharacterJump _characterJump;
+    public static CharacterGravity _characterGravity;
+    public static CharacterWalljump _characterWalljump;
+    public static CharacterWallClinging _characterWallClinging;
+    public static CharacterHealing _characterHealing;
 
     /// <summary>Levels of the faster-healing perk, 0 to 2.</summary>
     public static int _healSpeedPerks;
+
+    /// <summary>Levels of the more-coins perk; each widens the coins that enemies drop.</summary>
+    public static int _moreCoinsPerks;
 
     /// <summary>Healing resource gained per second; 0 turns the gain off.</summary>
     public static float _totalBloodPerSecond;

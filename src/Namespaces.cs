@@ -4,3 +4,4 @@ namespace MoreMountains.Corgi { }
 namespace Scripts.Controller.LanguageControllers { }
 namespace _PELVOLIN.Scripts.Cosas_multijugador_Pelnorix.Misceláneo { }
 namespace Corgi.Story { }
+namespace UI { }

@@ -7,6 +7,7 @@ namespace MoreMountains.CorgiEngine
         public enum CharacterConditions
         {
             Normal,
+            ControlledMovement,
             Paused
         }
 

@@ -13,6 +13,11 @@ namespace MoreMountains.CorgiEngine
 
         public Vector2 Speed { get; protected set; }
 
+        /// <summary>Whether gravity pulls the character.</summary>
+        public bool GravityIsActive { get; private set; } = true;
+
+        public virtual void GravityActive(bool state) => GravityIsActive = state;
+
         protected virtual void FixedUpdate()
         {
             Bounds bounds = GetComponent<BoxCollider2D>().bounds;

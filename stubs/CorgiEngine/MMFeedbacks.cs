@@ -11,6 +11,9 @@ namespace MoreMountains.Feedbacks
         /// <summary>How many times it was played. // host side</summary>
         public int PlayCount { get; private set; }
 
+        /// <summary>Readies the feedbacks for play.</summary>
+        public virtual void Initialization() { }
+
         public virtual void PlayFeedbacks()
         {
             PlayCount++;

@@ -153,6 +153,8 @@ namespace UnityEngine
             }
         }
 
+        internal static void DestroyImmediate(Object target) => DestroyNow(target);
+
         private static void DestroyNow(Object target)
         {
             if (target == null) return;

@@ -34,6 +34,14 @@ namespace UnityEngine
 
         /// <summary>Copies the object and its whole hierarchy as Unity's serializer does; the copy is a
         /// root at the given position and rotation.</summary>
+        /// <summary>A copy where the original stands, as a root.</summary>
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            var copy = (T)Engine.Clone(original, out GameObject copyRoot);
+            Engine.Activate(copyRoot);
+            return copy;
+        }
+
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Instantiate(original, position, rotation, null);
 
@@ -56,6 +64,9 @@ namespace UnityEngine
             GameObject gameObject = target is Component component ? component.gameObject : target as GameObject;
             if (gameObject != null) gameObject.transform.root.gameObject.keepOnLoad = true;
         }
+
+        /// <summary>Destroys the object at once, not at the end of the frame.</summary>
+        public static void DestroyImmediate(Object obj) => Engine.DestroyImmediate(obj);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
 

@@ -9,6 +9,9 @@ namespace UnityEngine
         public static int Range(int minInclusive, int maxExclusive) =>
             maxExclusive > minInclusive ? Generator.Next(minInclusive, maxExclusive) : minInclusive;
 
+        /// <summary>0 to 1, both included.</summary>
+        public static float value => (float)Generator.NextDouble();
+
         /// <summary>Both ends included.</summary>
         public static float Range(float minInclusive, float maxInclusive) =>
             minInclusive + (float)Generator.NextDouble() * (maxInclusive - minInclusive);

@@ -5,6 +5,8 @@ namespace UnityEngine
     {
         [field: SerializeField] public Sprite sprite { get; set; }
 
+        [field: SerializeField] public Color color { get; set; } = new Color(1, 1, 1);
+
         /// <summary>The sprite's size in units, scaled, centred on the object.</summary>
         public override Bounds bounds
         {

@@ -14,6 +14,8 @@ public abstract class EngineTest
         string saves = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
         System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", saves);
         ESAsync.ResetInitialized();
+        // A new game acquires no perk.
+        foreach (KingPerks.Perk perk in KingPerks.Perks.Values) typeof(KingPerks.Perk).GetProperty("Acquired").SetValue(perk, false);
     }
 }
 

@@ -6,7 +6,7 @@ namespace Scripts.Controller
 {
     /// <summary>
     /// The King's skills: the scythe and the basic attacks, whose animator bools the heal clears,
-    /// the dark shield, the potion loads and the level-up feedback.
+    /// the dark shield, the dark portal and the potion loads, and the level-up feedback.
     /// </summary>
     public class SkillController : MonoBehaviour
     {
@@ -20,6 +20,9 @@ namespace Scripts.Controller
         public event Action<float> darkShieldStartCooldown;
 
         public bool darkShieldAllowed;
+        public bool darkPortalAllowed;
+        public int darkPortalCurrentLoads;
+        public int darkPortalMaxLoads;
         public int potionMaxLoads;
         public int potionCurrentLoads;
 

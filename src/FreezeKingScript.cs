@@ -1,0 +1,25 @@
+using MoreMountains.CorgiEngine;
+using UnityEngine;
+
+/// <summary>
+/// Freezes the King while a power-up or a cutscene plays: he takes no input and no damage, and his
+/// gravity can be switched off and on.
+/// </summary>
+public class FreezeKingScript : MonoBehaviour
+{
+    public void FreezeKing()
+    {
+        KingVariables._Character.ConditionState.ChangeState(CharacterStates.CharacterConditions.ControlledMovement);
+        KingVariables._health.Invulnerable = true;
+    }
+
+    public void UnFreezeKing()
+    {
+        KingVariables._Character.ConditionState.ChangeState(CharacterStates.CharacterConditions.Normal);
+        KingVariables._health.Invulnerable = false;
+    }
+
+    public void GravityOff() => KingVariables._corgiController.GravityActive(false);
+
+    public void GravityOn() => KingVariables._corgiController.GravityActive(true);
+}
