@@ -145,7 +145,8 @@ public static class Scenes
     }
 
     /// <summary>A level: the King on a platform, the level and GUI managers, a camera with its
-    /// shake, the inventory's input, the HUD, the in-game options menu (asleep until opened).</summary>
+    /// shake and its view (MainCameraUtilities), the inventory's input, the HUD, the in-game options
+    /// menu (asleep until opened).</summary>
     public static GameObject LevelScene()
     {
         var platform = new GameObject("Platform") { layer = LayerMask.NameToLayer("Platforms") };
@@ -166,6 +167,7 @@ public static class Scenes
         var camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.transform.position = new Vector3(0, 0, -10);
         camera.AddComponent<Camera>();
+        camera.AddComponent<MainCameraUtilities>();
         camera.AddComponent<Com.LuisPedroFonseca.ProCamera2D.ProCamera2DShake>();
         new GameObject("Inventory").AddComponent<InventoryInputManager>();
 
@@ -197,11 +199,12 @@ public static class Scenes
     {
         GameObject king = Asleep("The King", 0, 1);
         king.tag = "Player";
+        king.layer = LayerMask.NameToLayer("Player");
         king.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
         king.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         king.AddComponent<Animator>();
-        king.AddComponent<Character>();
-        king.AddComponent<Health>();
+        king.AddComponent<Character>().CharacterType = Character.CharacterTypes.Player;
+        king.AddComponent<Health>().DestroyOnDeath = false;
         king.AddComponent<CorgiController>();
         king.AddComponent<KingControllUtils>();
         king.AddComponent<SkillController>();

@@ -79,6 +79,8 @@ public class AcidSlimeController : MonoBehaviour
         // Stops a pending explosion or drop coroutine so a revived slime does not blow up from its
         // previous life.
         StopAllCoroutines();
+        exploding = false;
+        _canDrop = true;
         GetComponent<AIBrain>().BrainActive = true;
         _animator.enabled = true;
         _animator.SetBool(AnimatorExplosion, false);

@@ -12,4 +12,19 @@ public class BowController : MonoBehaviour
 
     /// <summary>Arrows fired by one shot.</summary>
     public int ShotAmount { get; set; } = 1;
+
+    /// <summary>The arrow chosen: 0 can turn dark, 1 can turn ghost.</summary>
+    public int SelectedArrowIndex;
+
+    /// <summary>Whether the next arrow is a blood arrow, and whether one is being taken.</summary>
+    public bool BloodArrow;
+    public bool _gettingBloodArrow;
+
+    public bool CanUseDarkArrow;
+
+    /// <summary>True while the King is in the dark, where no arrow shows.</summary>
+    public bool InsideDark;
+
+    /// <summary>The recharge of each arrow slot, 1 when recharged.</summary>
+    public float[] CoolDowns = new float[0];
 }

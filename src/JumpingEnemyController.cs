@@ -93,15 +93,14 @@ public class JumpingEnemyController : MonoBehaviour
     
     IEnumerator SearchAndJump()
     {
-        // Search turns false after the 0.2s wind-up and only comes back through SearchDelay on
-        // landing, so repeated calls jump at most once per landing.
+        // Search turns false at once and only comes back through SearchDelay on landing, so
+        // repeated calls jump at most once per landing.
         if(search == true)
         {
+            search = false;
             _animator.SetInteger("status", 1);
             yield return new WaitForSeconds(0.2f);
             
-            search = false;
-
             // When the x positions are equal, the facing stays as it was.
             if(this.transform.position.x < KingVariables._theKing.transform.position.x)
             {

@@ -15,7 +15,8 @@ public static class KingPerks
         AutoReloadWhenHeal,
         WarlockSoul,
         MegaMagnet,
-        ParryShield
+        ParryShield,
+        GhostArrow
     }
 
     public class Perk

@@ -91,6 +91,7 @@ public class SpiderEnemyController : MonoBehaviour {
         if (transform.position.x > KingVariables._theKing.transform.position.x) {
             StartCoroutine(changeToLeft());
         }
+        yield return new WaitForSeconds(0.05f);
         distanceToPlayer = Math.Abs(transform.position.x - KingVariables._theKing.transform.position.x);
         // Jump speed grows linearly with horizontal distance, then is capped. With
         // maxHorizontalForce 10, maxDistance 25, forcePowerUp 2 and a distance of 12.5, the force

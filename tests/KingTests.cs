@@ -179,4 +179,41 @@ public class KingTests : EngineTest
         Engine.Run(0.3f);
         Assert.False(hud.GetBool("LevelUp"));
     }
+
+    [Fact]
+    public void TheMinionShowsEachRechargedArrowSlotWithTheKindOfArrowSelected()
+    {
+        Level();
+        GameObject minion = Scenes.Asleep("Minion arrows");
+        var arrows = new Animator[3];
+        for (int i = 0; i < arrows.Length; i++)
+        {
+            var slot = new GameObject("Arrow " + i);
+            slot.transform.SetParent(minion.transform, false);
+            arrows[i] = slot.AddComponent<Animator>();
+        }
+        minion.AddComponent<KingMinionArrows>().With("arrowsAnimators", arrows);
+        BowController bow = KingVariables._bowController;
+        bow.CoolDowns = new[] { 1f, 0.4f };
+        minion.SetActive(true);
+
+        int Arrow()
+        {
+            Engine.Step();
+            return arrows[0].GetInteger("arrow");
+        }
+        Assert.Equal(0, Arrow());
+        Assert.Equal(new[] { true, false, false }, arrows.Select(a => a.GetBool("visible")));
+        bow.CanUseDarkArrow = true;
+        Assert.Equal(3, Arrow());
+        bow.SelectedArrowIndex = 1;
+        Assert.Equal(1, Arrow());
+        KingPerks.AcquirePerk(KingPerks.PerkId.GhostArrow);
+        Assert.Equal(4, Arrow());
+        bow._gettingBloodArrow = true;
+        Assert.Equal(2, Arrow());
+        bow.InsideDark = true;
+        Engine.Step();
+        Assert.False(arrows[0].GetBool("visible"));
+    }
 }

@@ -1,5 +1,7 @@
-// Stand-in for Corgi Engine's MoreMountains.CorgiEngine.Character: a character's movement and
-// condition states and its animator; each frame it runs its abilities (input, process, animator).
+// Stand-in for Corgi Engine's MoreMountains.CorgiEngine.Character: a character's type, facing,
+// movement and condition states and its animator; each frame it runs its abilities (input, process,
+// animator). It faces its initial direction, or its direction on spawn when one is set. TotalDie is
+// the game's own: the King's death is a full one.
 using MoreMountains.Tools;
 using UnityEngine;
 
@@ -13,15 +15,42 @@ namespace MoreMountains.CorgiEngine
             Right
         }
 
+        public enum SpawnFacingDirections
+        {
+            Default,
+            Left,
+            Right
+        }
+
+        public enum CharacterTypes
+        {
+            Player,
+            AI
+        }
+
+        public CharacterTypes CharacterType = CharacterTypes.AI;
+        public FacingDirections InitialFacingDirection = FacingDirections.Right;
+        public SpawnFacingDirections DirectionOnSpawn = SpawnFacingDirections.Default;
+
+        /// <summary>The object that holds the character's visuals.</summary>
+        public GameObject CharacterModel;
+
         public MMStateMachine<CharacterStates.MovementStates> MovementState = new MMStateMachine<CharacterStates.MovementStates>();
         public MMStateMachine<CharacterStates.CharacterConditions> ConditionState = new MMStateMachine<CharacterStates.CharacterConditions>();
 
         /// <summary>The character's animator (the game reads it from its abilities).</summary>
         public Animator _animator;
 
+        public bool IsFacingRight { get; protected set; }
+
+        public bool TotalDie { get; set; }
+
         protected virtual void Awake()
         {
             if (_animator == null) _animator = GetComponent<Animator>();
+            IsFacingRight = DirectionOnSpawn == SpawnFacingDirections.Default
+                ? InitialFacingDirection == FacingDirections.Right
+                : DirectionOnSpawn == SpawnFacingDirections.Right;
         }
 
         protected virtual void Update()
@@ -29,5 +58,7 @@ namespace MoreMountains.CorgiEngine
             foreach (CharacterAbility ability in GetComponentsInChildren<CharacterAbility>())
                 if (ability.enabled && ability.AbilityInitialized) ability.RunFrame();
         }
+
+        public virtual void Face(FacingDirections direction) => IsFacingRight = direction == FacingDirections.Right;
     }
 }

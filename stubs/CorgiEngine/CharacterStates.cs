@@ -8,7 +8,8 @@ namespace MoreMountains.CorgiEngine
         {
             Normal,
             ControlledMovement,
-            Paused
+            Paused,
+            Dead
         }
 
         public enum MovementStates

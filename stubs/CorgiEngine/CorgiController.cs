@@ -1,13 +1,22 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.CorgiController, plain: each fixed step it
-// finds whether a platform is right under its box collider. It doesn't move the character.
+// adds gravity to its speed (while gravity is active) and moves its object by that speed, stopped by
+// the platforms in the way (no slopes); then it notes the sides where a platform touches its box
+// collider, and whether it just landed. Its speed is set by the character's abilities.
 using UnityEngine;
 
 namespace MoreMountains.CorgiEngine
 {
     public class CorgiController : MonoBehaviour
     {
+        /// <summary>The gap kept between the box and a platform; contacts are found within it.</summary>
+        private const float Skin = 0.02f;
+
         /// <summary>The layers that the character stands on.</summary>
         public LayerMask PlatformMask = LayerMask.GetMask("Platforms");
+
+        public CorgiControllerParameters DefaultParameters = new CorgiControllerParameters();
+
+        public CorgiControllerParameters Parameters => DefaultParameters;
 
         public CorgiControllerState State { get; } = new CorgiControllerState();
 
@@ -16,13 +25,56 @@ namespace MoreMountains.CorgiEngine
         /// <summary>Whether gravity pulls the character.</summary>
         public bool GravityIsActive { get; private set; } = true;
 
+        public BoxCollider2D BoxCollider => GetComponent<BoxCollider2D>();
+
         public virtual void GravityActive(bool state) => GravityIsActive = state;
+
+        public virtual void SetHorizontalForce(float x) => Speed = new Vector2(x, Speed.y);
+
+        public virtual void SetVerticalForce(float y) => Speed = new Vector2(Speed.x, y);
+
+        public virtual float Width() => BoxCollider.size.x * Mathf.Abs(transform.localScale.x);
+
+        public virtual float Height() => BoxCollider.size.y * Mathf.Abs(transform.localScale.y);
 
         protected virtual void FixedUpdate()
         {
-            Bounds bounds = GetComponent<BoxCollider2D>().bounds;
-            var feet = new Vector2(bounds.center.x, bounds.min.y - 0.01f);
-            State.IsGrounded = Physics2D.Raycast(feet, Vector2.down, 0.05f, PlatformMask);
+            Vector2 speed = Speed;
+            if (GravityIsActive) speed.y += Parameters.Gravity * Time.deltaTime;
+            speed.x = Move(Vector2.right, speed.x);
+            speed.y = Move(Vector2.up, speed.y);
+            Speed = speed;
+
+            bool wasGrounded = State.IsGrounded;
+            State.IsCollidingLeft = Touches(Vector2.left);
+            State.IsCollidingRight = Touches(Vector2.right);
+            State.IsCollidingBelow = Touches(Vector2.down);
+            State.IsCollidingAbove = Touches(Vector2.up);
+            State.IsGrounded = State.IsCollidingBelow;
+            State.JustGotGrounded = State.IsGrounded && !wasGrounded;
+        }
+
+        /// <summary>Moves along the axis as far as the platforms allow; the speed left on it (0 when
+        /// stopped).</summary>
+        private float Move(Vector2 axis, float speed)
+        {
+            float distance = speed * Time.deltaTime;
+            if (distance == 0f) return speed;
+            Vector2 direction = axis * Mathf.Sign(distance);
+            RaycastHit2D hit = Cast(direction, Mathf.Abs(distance) + Skin);
+            if (hit) distance = Mathf.Sign(distance) * Mathf.Max(0f, hit.distance - Skin);
+            transform.position += (Vector3)(axis * distance);
+            return hit ? 0f : speed;
+        }
+
+        private bool Touches(Vector2 direction) => Cast(direction, Skin * 2f);
+
+        /// <summary>Sweeps the box, less the skin, from its centre.</summary>
+        private RaycastHit2D Cast(Vector2 direction, float distance)
+        {
+            Bounds bounds = BoxCollider.bounds;
+            Vector2 size = (Vector2)bounds.size - new Vector2(Skin * 2f, Skin * 2f);
+            return Physics2D.BoxCast(bounds.center, size, 0f, direction, distance, PlatformMask);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.GUIManager: the HUD's points and the pause
-// screen; the map screen is the game's own.
+// screen; the map screen and SaveMap are the game's own.
 using MoreMountains.Tools;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,5 +26,9 @@ namespace MoreMountains.CorgiEngine
         {
             if (MapScreen != null) MapScreen.SetActive(state);
         }
+
+        /// <summary>Keeps the map explored so far, before the King dies; no script of the build
+        /// reads a map, so there is nothing to keep here.</summary>
+        public virtual void SaveMap() { }
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.LevelManager: the level's players and
-// checkpoints; GotoLevel loads the scene, ToggleCharacterPause pauses or resumes the players.
+// checkpoints; GotoLevel loads the scene, ToggleCharacterPause pauses or resumes the players,
+// KillPlayer kills a player. The game's own: KillEnemy, BladeContact (set by the blades the King
+// touches) and PlayerTouchBlades (the blades hurt him by 30, the hazards' flat damage).
 using System.Collections.Generic;
 using System.Linq;
 using MoreMountains.Tools;
@@ -20,6 +22,9 @@ namespace MoreMountains.CorgiEngine
 
         public CheckPoint CurrentCheckPoint { get; set; }
 
+        /// <summary>Set when the King touches blades.</summary>
+        public bool BladeContact;
+
         protected override void Awake()
         {
             base.Awake();
@@ -33,6 +38,12 @@ namespace MoreMountains.CorgiEngine
         }
 
         public virtual void GotoLevel(string levelName) => SceneManager.LoadScene(levelName);
+
+        public virtual void KillPlayer(Character player) => player.GetComponent<Health>().Kill();
+
+        public virtual void KillEnemy(Character enemy) => enemy.GetComponent<Health>().Kill();
+
+        public virtual void PlayerTouchBlades(Character player) => player.GetComponent<Health>().Damage(30, gameObject, 2f, 2f);
 
         public virtual void ToggleCharacterPause()
         {

@@ -7,6 +7,14 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
 
+        /// <summary>What the animator does while unseen (kept; no clips run here).</summary>
+        [field: SerializeField] public AnimatorCullingMode cullingMode { get; set; }
+
+        /// <summary>Playback mode holds the state machine; with no clips running, nothing changes.</summary>
+        public void StartPlayback() { }
+
+        public void StopPlayback() { }
+
         /// <summary>A stable hash of the name (FNV-1a).</summary>
         public static int StringToHash(string name)
         {
@@ -22,7 +30,8 @@ namespace UnityEngine
         public void SetInteger(int id, int value) => parameters[id] = value;
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => Get<int>(id);
-        public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
+        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
+        public void SetFloat(int id, float value) => parameters[id] = value;
         public float GetFloat(string name) => Get<float>(StringToHash(name));
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => parameters[id] = value;
@@ -30,7 +39,8 @@ namespace UnityEngine
         public bool GetBool(int id) => Get<bool>(id);
 
         /// <summary>Sets the trigger; it stays set until a transition would consume it.</summary>
-        public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
+        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+        public void SetTrigger(int id) => parameters[id] = true;
 
         private T Get<T>(int id) => parameters.TryGetValue(id, out object value) && value is T typed ? typed : default;
     }

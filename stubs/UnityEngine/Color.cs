@@ -38,6 +38,15 @@ namespace UnityEngine
 
         public static Color black => new Color(0, 0, 0);
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
+        public static Color red => new Color(1, 0, 0);
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
+
+        public static bool operator ==(Color a, Color b) => a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a;
+        public static bool operator !=(Color a, Color b) => !(a == b);
+
+        public override bool Equals(object other) => other is Color color && this == color;
+
+        public override int GetHashCode() => (r, g, b, a).GetHashCode();
 
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }

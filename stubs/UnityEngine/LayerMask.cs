@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.LayerMask: a bit mask of the 32 layers. The layers are Unity's built-in
-// ones and, from 8, those that the scripts name.
+// ones and, from 8, those that the scripts and the scenes name.
 using System;
 
 namespace UnityEngine
@@ -10,7 +10,7 @@ namespace UnityEngine
         private static readonly string[] names =
         {
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
-            "Platforms", "FixedEnemies", "Light", "Dark", "Attack"
+            "Platforms", "FixedEnemies", "Light", "Dark", "Attack", "Player", "Enemies"
         };
 
         public int value;

@@ -28,6 +28,13 @@ namespace UnityEngine
 
         public static int Max(int a, int b) => a > b ? a : b;
 
+        public static float Abs(float f) => Math.Abs(f);
+
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+
+        /// <summary>1 for zero and above, -1 below.</summary>
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 
         /// <summary>From a to b by t, t clamped to 0..1.</summary>

@@ -2,7 +2,7 @@
 // overlapping colliders where one has a Rigidbody2D gets OnTriggerEnter2D/Stay2D/Exit2D (if either
 // is a trigger) or OnCollisionEnter2D/Stay2D/Exit2D. Casts test the bounds of the enabled colliders
 // of active objects on the layers asked, nearest hit first; a cast that starts inside a collider
-// hits it at distance 0.
+// hits it at distance 0. The colliders of a body that is not simulated take no part.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,7 +49,7 @@ namespace UnityEngine
         {
             Vector2 dir = direction.normalized;
             var hits = new List<RaycastHit2D>();
-            foreach (Collider2D collider in Engine.LiveComponents(false).OfType<Collider2D>())
+            foreach (Collider2D collider in Engine.LiveComponents(false).OfType<Collider2D>().Where(Simulated))
             {
                 if (!collider.enabled || (layerMask & (1 << collider.gameObject.layer)) == 0) continue;
                 Bounds b = collider.bounds;
@@ -76,7 +76,7 @@ namespace UnityEngine
             var components = Engine.LiveComponents(false).ToList();
             foreach (Rigidbody2D body in components.OfType<Rigidbody2D>()) body.Simulate(deltaTime);
 
-            var colliders = components.OfType<Collider2D>().Where(c => c.enabled).ToList();
+            var colliders = components.OfType<Collider2D>().Where(c => c.enabled && Simulated(c)).ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             for (int j = i + 1; j < colliders.Count; j++)
@@ -90,6 +90,12 @@ namespace UnityEngine
             foreach (var pair in contacts.Where(p => !touching.Contains(p)).ToList()) Report(pair, "Exit2D");
             contacts.Clear();
             contacts.UnionWith(touching);
+        }
+
+        private static bool Simulated(Collider2D collider)
+        {
+            Rigidbody2D body = collider.attachedRigidbody;
+            return body == null || body.simulated;
         }
 
         private static void Report((Collider2D a, Collider2D b) pair, string phase)

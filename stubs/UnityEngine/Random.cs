@@ -15,5 +15,9 @@ namespace UnityEngine
         /// <summary>Both ends included.</summary>
         public static float Range(float minInclusive, float maxInclusive) =>
             minInclusive + (float)Generator.NextDouble() * (maxInclusive - minInclusive);
+
+        /// <summary>A colour of a hue, saturation and value each picked within its range.</summary>
+        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax) =>
+            Color.HSVToRGB(Range(hueMin, hueMax), Range(saturationMin, saturationMax), Range(valueMin, valueMax));
     }
 }

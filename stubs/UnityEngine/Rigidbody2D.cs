@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody2D: a body that Physics2D moves each fixed step by its velocity,
 // after gravity and the forces added since the last step if it is dynamic (no bounce, no push-out).
+// A body that is not simulated doesn't move, and its colliders take no part in contacts or casts.
 namespace UnityEngine
 {
     public sealed class Rigidbody2D : Component
@@ -12,6 +13,8 @@ namespace UnityEngine
         [field: SerializeField] public float gravityScale { get; set; } = 1f;
 
         [field: SerializeField] public RigidbodyType2D bodyType { get; set; }
+
+        [field: SerializeField] public bool simulated { get; set; } = true;
 
         public Vector2 velocity { get; set; }
 
@@ -36,6 +39,7 @@ namespace UnityEngine
 
         internal void Simulate(float deltaTime)
         {
+            if (!simulated) return;
             if (bodyType == RigidbodyType2D.Dynamic)
                 velocity += (pendingForce * deltaTime + pendingImpulse) / mass + Physics2D.gravity * (gravityScale * deltaTime);
             pendingForce = pendingImpulse = Vector2.zero;

@@ -26,6 +26,9 @@ namespace Scripts.Controller
         public int potionMaxLoads;
         public int potionCurrentLoads;
 
+        /// <summary>True while the dark shield is up.</summary>
+        public bool DarkShieldActive { get; set; }
+
         /// <summary>True while a skill is being performed.</summary>
         public bool SkillInProgress { get; private set; }
 
