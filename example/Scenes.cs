@@ -5,7 +5,6 @@ using MoreMountains.CorgiEngine;
 using MoreMountains.InventoryEngine;
 using Scripts.Controller;
 using Scripts.Controller.AchievementControllers;
-using Scripts.Controller.ProgressControllers;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -212,6 +211,7 @@ public static class Scenes
         king.AddComponent<HealthController>();
         king.AddComponent<CharacterSoul>();
         king.AddComponent<CharacterPause>();
+        king.AddComponent<CharacterHorizontalMovement>();
         king.AddComponent<CharacterJump>();
         king.AddComponent<CharacterGravity>();
         king.AddComponent<CharacterWalljump>().AbilityPermitted = false;

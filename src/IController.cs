@@ -12,6 +12,9 @@ public abstract class IController : MonoBehaviour
     /// <summary>The object of the enemy's hurt box.</summary>
     [SerializeField] protected Transform codeTransform;
 
+    /// <summary>The object of the enemy's visuals, turned to face its way.</summary>
+    [SerializeField] protected GameObject enemyBody;
+
     protected Health health;
     protected Character character;
     protected Animator characterAnimator;

@@ -23,6 +23,7 @@ public class KingControllUtils : MonoBehaviour
         KingVariables._characterMagnetItems = GetComponentInChildren<CharacterMagnetItems>();
         KingVariables._darkMatterSpawner = GetComponentInChildren<DarkMatterSpawner>();
         KingVariables._characterJump = GetComponentInChildren<CharacterJump>();
+        KingVariables._characterHorizontalMovement = GetComponentInChildren<CharacterHorizontalMovement>();
         KingVariables._characterGravity = GetComponentInChildren<CharacterGravity>();
         KingVariables._characterWalljump = GetComponentInChildren<CharacterWalljump>();
         KingVariables._characterWallClinging = GetComponentInChildren<CharacterWallClinging>();

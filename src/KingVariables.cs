@@ -21,6 +21,7 @@ public static class KingVariables
     public static CharacterMagnetItems _characterMagnetItems;
     public static DarkMatterSpawner _darkMatterSpawner;
     public static CharacterJump _characterJump;
+    public static CharacterHorizontalMovement _characterHorizontalMovement;
     public static CharacterGravity _characterGravity;
     public static CharacterWalljump _characterWalljump;
     public static CharacterWallClinging _characterWallClinging;

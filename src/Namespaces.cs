@@ -5,3 +5,5 @@ namespace Scripts.Controller.LanguageControllers { }
 namespace _PELVOLIN.Scripts.Cosas_multijugador_Pelnorix.Misceláneo { }
 namespace Corgi.Story { }
 namespace UI { }
+namespace Scripts.Controller.ProgressControllers { }
+namespace CorgiAchievements { }

@@ -598,9 +598,9 @@ public class SlimeBossController : IController {
         // Forces are applied one frame after spawning, once the new controller has initialised.
         yield return null;
         controller.SetVerticalForce(hitConfig.spawnVerticalForce + randomForce);
-        // The same random bonus is added to both axes, so on a leftward throw it reduces the
-        // horizontal push; e.g. base 8 and bonus 3 gives -5.
-        controller.SetHorizontalForce(-hitConfig.spawnHorizontalForce + randomForce);
+        // The same random bonus is added to both axes, so a leftward throw is pushed further left;
+        // e.g. base 8 and bonus 3 gives -11.
+        controller.SetHorizontalForce(-(hitConfig.spawnHorizontalForce + randomForce));
     }
     
     private IEnumerator SetForceToSlimesRight(CorgiController controller, int randomForce) 
@@ -615,7 +615,7 @@ public class SlimeBossController : IController {
         var randomForce = Random.Range(0, 10) + 1;
         var left = Instantiate(deathStateConfig.slimeToLeft, transform.position, Quaternion.identity);
         left.AddVerticalForce(deathStateConfig.spawnVerticalForce + randomForce);
-        left.AddHorizontalForce(-deathStateConfig.spawnHorizontalForce + randomForce);
+        left.AddHorizontalForce(-(deathStateConfig.spawnHorizontalForce + randomForce));
 
         var right = Instantiate(deathStateConfig.slimeToRight, transform.position, Quaternion.identity);
         right.AddVerticalForce(deathStateConfig.spawnVerticalForce + randomForce);

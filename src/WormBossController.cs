@@ -311,8 +311,7 @@ public class WormBossController : MonoBehaviour
         
         Destroy(gameObject);
 
-        // Skips a frame after Destroy so the level flags are restored at the end of the frame.
-        yield return null;
+        // Destroy takes effect at the end of the frame, so the level flags are still restored.
         
         LevelManager.Instance.ReloadLevelOnPlayerDeath = false;
         LevelManager.Instance.DarkPortalAllowed = true;

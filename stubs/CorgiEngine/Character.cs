@@ -1,7 +1,8 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.Character: a character's type, facing,
 // movement and condition states and its animator; each frame it runs its abilities (input, process,
-// animator). It faces its initial direction, or its direction on spawn when one is set. TotalDie is
-// the game's own: the King's death is a full one.
+// animator). It faces its initial direction, or its direction on spawn when one is set. The game's
+// own: TotalDie (the King's death is a full one) and the wind blowing on the character, kept from
+// ApplyWind until StopWind.
 using MoreMountains.Tools;
 using UnityEngine;
 
@@ -45,6 +46,9 @@ namespace MoreMountains.CorgiEngine
 
         public bool TotalDie { get; set; }
 
+        /// <summary>The force of the wind blowing on the character; 0 when none.</summary>
+        public float WindForce { get; private set; }
+
         protected virtual void Awake()
         {
             if (_animator == null) _animator = GetComponent<Animator>();
@@ -60,5 +64,9 @@ namespace MoreMountains.CorgiEngine
         }
 
         public virtual void Face(FacingDirections direction) => IsFacingRight = direction == FacingDirections.Right;
+
+        public void ApplyWind(float force) => WindForce = force;
+
+        public void StopWind() => WindForce = 0f;
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.CharacterHorizontalMovement: each frame it
 // turns the character to face the way its horizontal move goes and sets the controller's horizontal
 // speed to that move times MovementSpeed times MovementSpeedMultiplier. An AI sets the move, which
-// stays until set again.
+// stays until set again; the game reads the move.
 namespace MoreMountains.CorgiEngine
 {
     public class CharacterHorizontalMovement : CharacterAbility
@@ -10,7 +10,7 @@ namespace MoreMountains.CorgiEngine
 
         public float MovementSpeedMultiplier { get; set; } = 1f;
 
-        protected float _horizontalMovement;
+        public float _horizontalMovement { get; protected set; }
 
         public virtual void SetHorizontalMove(float value) => _horizontalMovement = value;
 

@@ -16,7 +16,8 @@ namespace MoreMountains.CorgiEngine
         {
             Idle,
             Dangling,
-            InverseDangling
+            InverseDangling,
+            Dashing
         }
     }
 }

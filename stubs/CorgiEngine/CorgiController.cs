@@ -1,7 +1,8 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.CorgiController, plain: each fixed step it
 // adds gravity to its speed (while gravity is active) and moves its object by that speed, stopped by
 // the platforms in the way (no slopes); then it notes the sides where a platform touches its box
-// collider, and whether it just landed. Its speed is set by the character's abilities.
+// collider, and whether it just landed. Its speed is set by the character's abilities, and forces add
+// to it.
 using UnityEngine;
 
 namespace MoreMountains.CorgiEngine
@@ -22,6 +23,9 @@ namespace MoreMountains.CorgiEngine
 
         public Vector2 Speed { get; protected set; }
 
+        /// <summary>The speed that the forces on it give it.</summary>
+        public Vector2 ForcesApplied => Speed;
+
         /// <summary>Whether gravity pulls the character.</summary>
         public bool GravityIsActive { get; private set; } = true;
 
@@ -32,6 +36,10 @@ namespace MoreMountains.CorgiEngine
         public virtual void SetHorizontalForce(float x) => Speed = new Vector2(x, Speed.y);
 
         public virtual void SetVerticalForce(float y) => Speed = new Vector2(Speed.x, y);
+
+        public virtual void AddHorizontalForce(float x) => Speed += new Vector2(x, 0f);
+
+        public virtual void AddVerticalForce(float y) => Speed += new Vector2(0f, y);
 
         public virtual float Width() => BoxCollider.size.x * Mathf.Abs(transform.localScale.x);
 

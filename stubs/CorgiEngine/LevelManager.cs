@@ -1,7 +1,8 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.LevelManager: the level's players and
 // checkpoints; GotoLevel loads the scene, ToggleCharacterPause pauses or resumes the players,
 // KillPlayer kills a player. The game's own: KillEnemy, BladeContact (set by the blades the King
-// touches) and PlayerTouchBlades (the blades hurt him by 30, the hazards' flat damage).
+// touches), PlayerTouchBlades (the blades hurt him by 30, the hazards' flat damage), and the flags
+// that a boss fight sets: ReloadLevelOnPlayerDeath and DarkPortalAllowed.
 using System.Collections.Generic;
 using System.Linq;
 using MoreMountains.Tools;
@@ -24,6 +25,12 @@ namespace MoreMountains.CorgiEngine
 
         /// <summary>Set when the King touches blades.</summary>
         public bool BladeContact;
+
+        /// <summary>Whether the King's death reloads the level (set during boss fights).</summary>
+        public bool ReloadLevelOnPlayerDeath;
+
+        /// <summary>Whether the King may open a dark portal here.</summary>
+        public bool DarkPortalAllowed = true;
 
         protected override void Awake()
         {

@@ -1,4 +1,5 @@
-// Stand-in for DOTween's DG.Tweening.ShortcutExtensions: the shortcuts on Unity objects.
+// Stand-in for DOTween's DG.Tweening.ShortcutExtensions: the shortcuts on Unity objects. Each tween
+// reads the object's value as it starts.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -7,5 +8,44 @@ namespace DG.Tweening
     {
         /// <summary>Kills the tweens of this target.</summary>
         public static void DOKill(this Component target) => Tween.Kill(target);
+
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
+            new Tweener(duration, () =>
+            {
+                Vector3 start = target.position;
+                return (p => target.position = start + (endValue - start) * p, Vector3.Distance(start, endValue));
+            }, target);
+
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration) =>
+            new Tweener(duration, () =>
+            {
+                float start = target.position.y;
+                return (p =>
+                {
+                    Vector3 position = target.position;
+                    position.y = start + (endValue - start) * p;
+                    target.position = position;
+                }, System.Math.Abs(endValue - start));
+            }, target);
+
+        /// <summary>Moves to endValue in numJumps jumps, each rising jumpPower above the straight line.</summary>
+        public static Tweener DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration) =>
+            new Tweener(duration, () =>
+            {
+                Vector3 start = target.position;
+                return (p =>
+                {
+                    float jump = p * numJumps % 1f;
+                    target.position = start + (endValue - start) * p + Vector3.up * (jumpPower * 4f * jump * (1f - jump));
+                }, Vector3.Distance(start, endValue));
+            }, target);
+
+        /// <summary>Turns to the Euler angles endValue.</summary>
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration) =>
+            new Tweener(duration, () =>
+            {
+                Vector3 start = target.eulerAngles;
+                return (p => target.rotation = Quaternion.Euler(start + (endValue - start) * p), Vector3.Distance(start, endValue));
+            }, target);
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for DOTween's DG.Tweening.Tween: a value moving over time. Tweens are ticked each frame
 // by a hidden object's Update, with scaled time, as DOTween's own runner does in Unity; a tween
-// is killed when it completes.
+// reads its start value as it starts, calls back on each update and is killed when it completes.
+// A tween put in a sequence is played by the sequence.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,8 +17,13 @@ namespace DG.Tweening
         internal float elapsed;
         internal Ease ease = Ease.OutQuad;
         internal bool killed;
+        internal bool started;
+        internal bool speedBased;
         internal object target;
-        internal TweenCallback onComplete;
+        internal TweenCallback onUpdate;
+
+        /// <summary>Called when the tween completes (not when it is killed).</summary>
+        public TweenCallback onComplete;
 
         protected Tween(float duration, object target = null)
         {
@@ -37,18 +43,40 @@ namespace DG.Tweening
             }
         }
 
+        /// <summary>Reads the start value, as the tween starts.</summary>
+        protected virtual void Startup() { }
+
         protected abstract void Apply();
+
+        /// <summary>Takes the tween to that time of its own, starting it first if it has not started.</summary>
+        internal void Goto(float position)
+        {
+            if (!started)
+            {
+                started = true;
+                Startup();
+            }
+            elapsed = position;
+            Apply();
+            onUpdate?.Invoke();
+        }
+
+        internal void Complete()
+        {
+            killed = true;
+            onComplete?.Invoke();
+        }
+
+        /// <summary>Hands the tween to a sequence, which plays it from then on.</summary>
+        internal void Nest() => running.Remove(this);
 
         internal static void TickAll(float deltaTime)
         {
             foreach (Tween tween in running.ToArray())
             {
                 if (tween.killed) continue;
-                tween.elapsed += deltaTime;
-                tween.Apply();
-                if (tween.elapsed < tween.duration) continue;
-                tween.killed = true;
-                tween.onComplete?.Invoke();
+                tween.Goto(tween.elapsed + deltaTime);
+                if (tween.elapsed >= tween.duration) tween.Complete();
             }
             running.RemoveAll(t => t.killed);
         }

@@ -16,6 +16,21 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>Called on each update of the tween.</summary>
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onUpdate = action;
+            return t;
+        }
+
+        /// <summary>The duration given is a speed, in units a second, turned into a duration as the
+        /// tween starts.</summary>
+        public static T SetSpeedBased<T>(this T t) where T : Tween
+        {
+            t.speedBased = true;
+            return t;
+        }
+
         /// <summary>Tweens are killed when they complete, so this only confirms it.</summary>
         public static T SetAutoKill<T>(this T t) where T : Tween => t;
     }

@@ -7,6 +7,8 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method)]
     public sealed class HideIfAttribute : Attribute
     {
+        public HideIfAttribute(string condition) { }
+
         public HideIfAttribute(EConditionOperator conditionOperator, params string[] conditions) { }
     }
 }

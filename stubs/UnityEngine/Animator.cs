@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Animator, a plain holder: it keeps its parameters; no clips run.
+// Stand-in for UnityEngine.Animator, a plain holder: it keeps its parameters and its layers' weights;
+// no clips run, so a layer's current state has no clip and a length of 0.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,6 +7,7 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         private readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+        private readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
 
         /// <summary>What the animator does while unseen (kept; no clips run here).</summary>
         [field: SerializeField] public AnimatorCullingMode cullingMode { get; set; }
@@ -41,6 +43,11 @@ namespace UnityEngine
         /// <summary>Sets the trigger; it stays set until a transition would consume it.</summary>
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => parameters[id] = true;
+
+        public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
+
+        /// <summary>The layer's current state: no clip plays here, so its length is 0.</summary>
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
 
         private T Get<T>(int id) => parameters.TryGetValue(id, out object value) && value is T typed ? typed : default;
     }

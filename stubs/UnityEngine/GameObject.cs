@@ -120,6 +120,10 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) =>
             Engine.LiveComponents(false).OfType<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.CompareTag(tag));
 
+        /// <summary>The active objects with the tag.</summary>
+        public static GameObject[] FindGameObjectsWithTag(string tag) =>
+            Engine.LiveComponents(false).OfType<Transform>().Select(t => t.gameObject).Where(o => o.CompareTag(tag)).ToArray();
+
         /// <summary>The first active object of that name.</summary>
         public static GameObject Find(string name) =>
             Engine.LiveComponents(false).OfType<Transform>().Select(t => t.gameObject).FirstOrDefault(o => o.name == name);

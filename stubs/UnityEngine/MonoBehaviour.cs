@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.MonoBehaviour: a script. The engine finds its messages (Awake, Start,
 // Update, OnTriggerEnter2D, ...) by name, private ones too, and runs its coroutines and invokes.
 using System.Collections;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -12,6 +13,10 @@ namespace UnityEngine
 
         /// <summary>Runs the routine at once up to its first yield, then each frame as its yields say.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+
+        /// <summary>Starts the coroutine that the named method of this behaviour returns.</summary>
+        public Coroutine StartCoroutine(string methodName) =>
+            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null));
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 

@@ -1,0 +1,11 @@
+// Stand-in for DOTween's DG.Tweening.TweenExtensions: what can be done with a tween once made.
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public static class TweenExtensions
+    {
+        /// <summary>For a coroutine: waits until the tween completes or is killed.</summary>
+        public static CustomYieldInstruction WaitForCompletion(this Tween t) => new WaitWhile(() => !t.killed);
+    }
+}
