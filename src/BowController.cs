@@ -27,4 +27,10 @@ public class BowController : MonoBehaviour
 
     /// <summary>The recharge of each arrow slot, 1 when recharged.</summary>
     public float[] CoolDowns = new float[0];
+
+    /// <summary>What the King's minion follows.</summary>
+    public GameObject minionTarget { get; set; }
+
+    /// <summary>Switches between the normal arrow and the crystal one.</summary>
+    public void SwitchArrow() => crystalArrowPermitted = !crystalArrowPermitted;
 }

@@ -784,7 +784,7 @@ public class FenixController : IController
 
         // The rocks coroutine fills _rocks. The cleanup after the loop below depends on it having
         // started.
-        StartCoroutine(ThrowRocksCoroutine());
+        var rocksCoroutine = StartCoroutine(ThrowRocksCoroutine());
 
         yield return new WaitForSeconds(timeBetweenRocksStartAndFirstPhoenixAttack);
 
@@ -872,6 +872,7 @@ public class FenixController : IController
                 _animator.SetInteger(Status, 0);
             }
         }
+        StopCoroutine(rocksCoroutine);
         // Rocks that are left over are destroyed after a one-second delay. Entries that were never
         // filled stay null and are skipped.
         for (int i = 0; i < _rocks.Length; i++)

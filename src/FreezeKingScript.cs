@@ -19,6 +19,13 @@ public class FreezeKingScript : MonoBehaviour
         KingVariables._health.Invulnerable = false;
     }
 
+    /// <summary>UnFreezeKing, for callers without the script at hand.</summary>
+    public static void UnFreezeKingStatic()
+    {
+        KingVariables._Character.ConditionState.ChangeState(CharacterStates.CharacterConditions.Normal);
+        KingVariables._health.Invulnerable = false;
+    }
+
     public void GravityOff() => KingVariables._corgiController.GravityActive(false);
 
     public void GravityOn() => KingVariables._corgiController.GravityActive(true);

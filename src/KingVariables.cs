@@ -16,6 +16,7 @@ public static class KingVariables
     public static Rigidbody2D _rigidbody2D;
     public static SkillController _skillController;
     public static BowController _bowController;
+    public static KingMinion _minion;
     public static HealthController _healthController;
     public static CharacterSoul _characterSoul;
     public static CharacterMagnetItems _characterMagnetItems;

@@ -514,7 +514,8 @@ public class UnderseaBossController : MonoBehaviour
                     : Vector2.right;
             }
             else if (currentDirection.x > 0 &&
-                     minionsJoined.position.x < KingVariables._rigidbody2D.position.x)
+                     minionsJoined.position.x < KingVariables._rigidbody2D.position.x ||
+                     currentDirection.x < 0 && minionsJoined.position.x > KingVariables._rigidbody2D.position.x)
             {
                 currentDirection = minionsJoined.position.x < KingVariables._rigidbody2D.position.x
                     ? Vector2.left

@@ -12,14 +12,14 @@ using Object = UnityEngine.Object;
 
 public class BossTests : EngineTest
 {
-    private static Transform Point(float x, float y = 0.5f)
+    internal static Transform Point(float x, float y = 0.5f)
     {
         Transform point = new GameObject("Point").transform;
         point.position = new Vector3(x, y);
         return point;
     }
 
-    private static T Part<T>(GameObject parent, string name) where T : Component
+    internal static T Part<T>(GameObject parent, string name) where T : Component
     {
         var child = new GameObject(name);
         child.transform.SetParent(parent.transform, false);
@@ -37,15 +37,15 @@ public class BossTests : EngineTest
     }
 
     /// <summary>Steps until the condition holds, for at most that many seconds.</summary>
-    private static void RunUntil(Func<bool> condition, float seconds)
+    internal static void RunUntil(Func<bool> condition, float seconds)
     {
         for (int i = 0; i < seconds / 0.02f && !condition(); i++) Engine.Step();
         Assert.True(condition());
     }
 
-    private static int Status(Component component) => Status(component.gameObject);
+    internal static int Status(Component component) => Status(component.gameObject);
 
-    private static int Status(GameObject gameObject) => gameObject.GetComponent<Animator>().GetInteger("status");
+    internal static int Status(GameObject gameObject) => gameObject.GetComponent<Animator>().GetInteger("status");
 
     private static GameObject King => KingVariables._theKing;
 

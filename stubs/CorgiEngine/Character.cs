@@ -1,8 +1,9 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.Character: a character's type, facing,
 // movement and condition states and its animator; each frame it runs its abilities (input, process,
-// animator). It faces its initial direction, or its direction on spawn when one is set. The game's
-// own: TotalDie (the King's death is a full one) and the wind blowing on the character, kept from
-// ApplyWind until StopWind.
+// animator). It faces its initial direction, or its direction on spawn when one is set; the camera
+// follows its CameraTarget, a child made as it wakes when none is set. The game's own: TotalDie (the
+// King's death is a full one) and the wind blowing on the character, kept from ApplyWind until
+// StopWind.
 using MoreMountains.Tools;
 using UnityEngine;
 
@@ -39,6 +40,9 @@ namespace MoreMountains.CorgiEngine
         public MMStateMachine<CharacterStates.MovementStates> MovementState = new MMStateMachine<CharacterStates.MovementStates>();
         public MMStateMachine<CharacterStates.CharacterConditions> ConditionState = new MMStateMachine<CharacterStates.CharacterConditions>();
 
+        /// <summary>What the camera follows for this character.</summary>
+        public GameObject CameraTarget;
+
         /// <summary>The character's animator (the game reads it from its abilities).</summary>
         public Animator _animator;
 
@@ -52,6 +56,11 @@ namespace MoreMountains.CorgiEngine
         protected virtual void Awake()
         {
             if (_animator == null) _animator = GetComponent<Animator>();
+            if (CameraTarget == null)
+            {
+                CameraTarget = new GameObject("CameraTarget");
+                CameraTarget.transform.SetParent(transform, false);
+            }
             IsFacingRight = DirectionOnSpawn == SpawnFacingDirections.Default
                 ? InitialFacingDirection == FacingDirections.Right
                 : DirectionOnSpawn == SpawnFacingDirections.Right;

@@ -37,6 +37,8 @@ namespace MoreMountains.CorgiEngine
 
         public virtual void SetVerticalForce(float y) => Speed = new Vector2(Speed.x, y);
 
+        public virtual void AddForce(Vector2 force) => Speed += force;
+
         public virtual void AddHorizontalForce(float x) => Speed += new Vector2(x, 0f);
 
         public virtual void AddVerticalForce(float y) => Speed += new Vector2(0f, y);

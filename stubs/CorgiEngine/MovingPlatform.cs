@@ -1,7 +1,8 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.MovingPlatform: a platform with a path of
 // points (relative to where it starts) and CurrentSpeed, the speed it moves at, which its riders
-// take from it (no rider is carried here). The game's own: CurrentSpeed can be set from outside, and
-// GoToPathIndex sends the platform to a point of its path, where it stops.
+// take from it (no rider is carried here). The game's own: CurrentSpeed can be set from outside,
+// GoToPathIndex sends the platform to a point of its path, where it stops, and SetMovementSpeed sets
+// the speed it moves at.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,6 +21,8 @@ namespace MoreMountains.CorgiEngine
         protected virtual void Awake() => _origin = transform.position;
 
         public virtual void GoToPathIndex(int index) => _targetIndex = index;
+
+        public virtual void SetMovementSpeed(float speed) => MovementSpeed = speed;
 
         protected virtual void Update()
         {

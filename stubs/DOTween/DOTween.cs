@@ -1,4 +1,4 @@
-// Stand-in for DOTween's DG.Tweening.DOTween: tweens of plain values, and sequences.
+// Stand-in for DOTween's DG.Tweening.DOTween: tweens of plain values, sequences, and killing tweens.
 using DG.Tweening.Core;
 
 namespace DG.Tweening
@@ -10,5 +10,8 @@ namespace DG.Tweening
             new Tweener(startValue, endValue, duration, value => setter(value));
 
         public static Sequence Sequence() => new Sequence();
+
+        /// <summary>Kills the tweens of that target or id.</summary>
+        public static void Kill(object targetOrId) => Tween.Kill(targetOrId);
     }
 }

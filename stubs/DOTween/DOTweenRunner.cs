@@ -7,7 +7,9 @@ namespace DG.Tweening
     {
         private void Awake() => DontDestroyOnLoad(gameObject);
 
-        private void Update() => Tween.TickAll(Time.deltaTime);
+        private void FixedUpdate() => Tween.TickAll(Time.deltaTime, true);
+
+        private void Update() => Tween.TickAll(Time.deltaTime, false);
 
         private void OnDestroy() => Tween.KillAll();
     }

@@ -9,11 +9,36 @@ namespace DG.Tweening
         /// <summary>Kills the tweens of this target.</summary>
         public static void DOKill(this Component target) => Tween.Kill(target);
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
+        /// <summary>Moves to endValue (snapping, rounding to whole units, is not done here).</summary>
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
             new Tweener(duration, () =>
             {
                 Vector3 start = target.position;
                 return (p => target.position = start + (endValue - start) * p, Vector3.Distance(start, endValue));
+            }, target);
+
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration) =>
+            new Tweener(duration, () =>
+            {
+                float start = target.position.x;
+                return (p =>
+                {
+                    Vector3 position = target.position;
+                    position.x = start + (endValue - start) * p;
+                    target.position = position;
+                }, System.Math.Abs(endValue - start));
+            }, target);
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration) =>
+            new Tweener(duration, () =>
+            {
+                float start = target.localPosition.y;
+                return (p =>
+                {
+                    Vector3 position = target.localPosition;
+                    position.y = start + (endValue - start) * p;
+                    target.localPosition = position;
+                }, System.Math.Abs(endValue - start));
             }, target);
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration) =>
@@ -40,8 +65,8 @@ namespace DG.Tweening
                 }, Vector3.Distance(start, endValue));
             }, target);
 
-        /// <summary>Turns to the Euler angles endValue.</summary>
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration) =>
+        /// <summary>Turns to the Euler angles endValue (RotateMode.Fast, the only mode here).</summary>
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             new Tweener(duration, () =>
             {
                 Vector3 start = target.eulerAngles;

@@ -1,7 +1,8 @@
 // Stand-in for DOTween's DG.Tweening.Tween: a value moving over time. Tweens are ticked each frame
-// by a hidden object's Update, with scaled time, as DOTween's own runner does in Unity; a tween
-// reads its start value as it starts, calls back on each update and is killed when it completes.
-// A tween put in a sequence is played by the sequence.
+// by a hidden object's Update, with scaled time, as DOTween's own runner does in Unity (those set to
+// the fixed update, each fixed step); a tween waits out its delay, reads its start value as it
+// starts, calls back on each update and is killed when it completes. A tween put in a sequence is
+// played by the sequence. DOTween.Kill kills the tweens of a target or an id.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,6 +21,10 @@ namespace DG.Tweening
         internal bool started;
         internal bool speedBased;
         internal object target;
+        internal object id;
+        internal float delay;
+        internal UpdateType updateType;
+        internal bool completed;
         internal TweenCallback onUpdate;
 
         /// <summary>Called when the tween completes (not when it is killed).</summary>
@@ -32,6 +37,9 @@ namespace DG.Tweening
             running.Add(this);
             if (runner == null) runner = new GameObject("[DOTween]").AddComponent<DOTweenRunner>();
         }
+
+        /// <summary>False once the tween is killed or complete.</summary>
+        public bool active => !killed;
 
         /// <summary>The eased progress, 0 to 1.</summary>
         protected float Progress
@@ -63,19 +71,27 @@ namespace DG.Tweening
 
         internal void Complete()
         {
-            killed = true;
+            killed = completed = true;
             onComplete?.Invoke();
         }
 
         /// <summary>Hands the tween to a sequence, which plays it from then on.</summary>
         internal void Nest() => running.Remove(this);
 
-        internal static void TickAll(float deltaTime)
+        /// <summary>Ticks the tweens of that update (the fixed one, or the frame's).</summary>
+        internal static void TickAll(float deltaTime, bool fixedUpdate)
         {
             foreach (Tween tween in running.ToArray())
             {
-                if (tween.killed) continue;
-                tween.Goto(tween.elapsed + deltaTime);
+                if (tween.killed || (tween.updateType == UpdateType.Fixed) != fixedUpdate) continue;
+                float step = deltaTime;
+                if (tween.delay > 0f)
+                {
+                    tween.delay -= step;
+                    if (tween.delay > 0f) continue;
+                    step = -tween.delay;
+                }
+                tween.Goto(tween.elapsed + step);
                 if (tween.elapsed >= tween.duration) tween.Complete();
             }
             running.RemoveAll(t => t.killed);
@@ -83,11 +99,11 @@ namespace DG.Tweening
 
         internal static void KillAll() => running.Clear();
 
-        /// <summary>Kills the target's tweens without completing them.</summary>
-        internal static void Kill(object target)
+        /// <summary>Kills the tweens of the target, or of the id, without completing them.</summary>
+        internal static void Kill(object targetOrId)
         {
             foreach (Tween tween in running)
-                if (ReferenceEquals(tween.target, target)) tween.killed = true;
+                if (ReferenceEquals(tween.target, targetOrId) || Equals(tween.id, targetOrId)) tween.killed = true;
         }
     }
 }

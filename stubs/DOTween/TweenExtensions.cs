@@ -7,5 +7,10 @@ namespace DG.Tweening
     {
         /// <summary>For a coroutine: waits until the tween completes or is killed.</summary>
         public static CustomYieldInstruction WaitForCompletion(this Tween t) => new WaitWhile(() => !t.killed);
+
+        public static bool IsComplete(this Tween t) => t.completed;
+
+        /// <summary>True until the tween completes or is killed (its delay included).</summary>
+        public static bool IsPlaying(this Tween t) => !t.killed;
     }
 }

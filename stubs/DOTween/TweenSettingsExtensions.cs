@@ -25,9 +25,30 @@ namespace DG.Tweening
 
         /// <summary>The duration given is a speed, in units a second, turned into a duration as the
         /// tween starts.</summary>
-        public static T SetSpeedBased<T>(this T t) where T : Tween
+        public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween
         {
-            t.speedBased = true;
+            t.speedBased = isSpeedBased;
+            return t;
+        }
+
+        /// <summary>Waits that many seconds before it starts.</summary>
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            t.delay = delay;
+            return t;
+        }
+
+        /// <summary>An id that DOTween.Kill can name.</summary>
+        public static T SetId<T>(this T t, object id) where T : Tween
+        {
+            t.id = id;
+            return t;
+        }
+
+        /// <summary>Ticked each frame, or each fixed step (UpdateType.Fixed).</summary>
+        public static T SetUpdate<T>(this T t, UpdateType updateType) where T : Tween
+        {
+            t.updateType = updateType;
             return t;
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for ProCamera2D's Com.LuisPedroFonseca.ProCamera2D.ProCamera2DTriggerBoundaries, a plain
-// holder: the camera boundaries of a zone, and the camera's numeric boundaries that it sets. No
-// camera moves.
+// holder: the camera boundaries of a zone, and the camera's numeric boundaries that it sets;
+// SetBoundaries gives them the zone's top. No camera moves.
 using UnityEngine;
 
 namespace Com.LuisPedroFonseca.ProCamera2D
@@ -12,5 +12,11 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 
         /// <summary>The camera's boundaries that the zone sets.</summary>
         public ProCamera2DNumericBoundaries NumericBoundaries;
+
+        public void SetBoundaries()
+        {
+            NumericBoundaries.UseTopBoundary = UseTopBoundary;
+            NumericBoundaries.TopBoundary = TopBoundary;
+        }
     }
 }

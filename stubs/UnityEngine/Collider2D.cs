@@ -23,5 +23,9 @@ namespace UnityEngine
         }
 
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+
+        /// <summary>Sweeps this collider's shape along direction; the hits, nearest first, in results.</summary>
+        public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity) =>
+            Physics2D.Cast(this, direction, contactFilter, results, distance);
     }
 }

@@ -40,6 +40,15 @@ namespace UnityEngine
         /// <summary>From a to b by t, t clamped to 0..1.</summary>
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0f, 1f);
 
+        /// <summary>From the angle current toward target, the short way round, by at most maxDelta degrees.</summary>
+        public static float MoveTowardsAngle(float current, float target, float maxDelta)
+        {
+            float delta = (target - current) % 360f;
+            if (delta > 180f) delta -= 360f;
+            else if (delta < -180f) delta += 360f;
+            return Math.Abs(delta) <= maxDelta ? current + delta : current + Math.Sign(delta) * maxDelta;
+        }
+
         /// <summary>Equal within a small tolerance relative to their size.</summary>
         public static bool Approximately(float a, float b) =>
             Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);

@@ -55,6 +55,15 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>A copy as a child of parent, its local pose that of the original.</summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            var copy = (T)Engine.Clone(original, out GameObject copyRoot);
+            copyRoot.transform.SetParent(parent, false);
+            Engine.Activate(copyRoot);
+            return copy;
+        }
+
         /// <summary>Destroys the object at the end of the frame, or after t seconds.</summary>
         public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
 
@@ -75,7 +84,10 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) => Engine.LiveComponents(false).FirstOrDefault(type.IsInstanceOfType);
 
+        /// <summary>The live components of type T, or the live objects when T is GameObject.</summary>
         public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object =>
-            Engine.LiveComponents(includeInactive).OfType<T>().ToArray();
+            typeof(T) == typeof(GameObject)
+                ? Engine.LiveComponents(includeInactive).OfType<Transform>().Select(t => t.gameObject).OfType<T>().ToArray()
+                : Engine.LiveComponents(includeInactive).OfType<T>().ToArray();
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.ParticleSystem, a plain holder: its modules keep what the scripts set;
-// no particles are drawn.
+// Stand-in for UnityEngine.ParticleSystem, a plain holder: its modules keep what the scripts set and
+// it keeps whether it plays; no particles are drawn.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
@@ -7,7 +7,13 @@ namespace UnityEngine
         [SerializeField] private float simulationSpeed = 1f;
         [SerializeField] private MinMaxCurve trailLifetime = new MinMaxCurve(1f);
 
+        public bool isPlaying { get; private set; }
+
         public MainModule main => new MainModule(this);
+
+        public void Play() => isPlaying = true;
+
+        public void Stop() => isPlaying = false;
 
         public TrailModule trails => new TrailModule(this);
 

@@ -2,7 +2,8 @@
 // overlapping colliders where one has a Rigidbody2D gets OnTriggerEnter2D/Stay2D/Exit2D (if either
 // is a trigger) or OnCollisionEnter2D/Stay2D/Exit2D. Casts test the bounds of the enabled colliders
 // of active objects on the layers asked, nearest hit first; a cast that starts inside a collider
-// hits it at distance 0. The colliders of a body that is not simulated take no part.
+// hits it at distance 0. The colliders of a body that is not simulated take no part. A body's contacts
+// (Rigidbody2D.GetContacts) and a collider's sweep (Collider2D.Cast) are answered here too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,6 +70,38 @@ namespace UnityEngine
             enter = Math.Max(enter, Math.Min(t1, t2));
             exit = Math.Min(exit, Math.Max(t1, t2));
             return enter <= exit;
+        }
+
+        internal static int Contacts(Rigidbody2D body, ContactFilter2D filter, ContactPoint2D[] results)
+        {
+            int mask = filter.useLayerMask ? filter.layerMask.value : -1, count = 0;
+            var colliders = Engine.LiveComponents(false).OfType<Collider2D>().Where(c => c.enabled && Simulated(c)).ToList();
+            foreach (Collider2D own in colliders.Where(c => c.attachedRigidbody == body))
+            foreach (Collider2D other in colliders.Where(c => c.attachedRigidbody != body && (mask & (1 << c.gameObject.layer)) != 0))
+            {
+                Bounds a = own.bounds, b = other.bounds;
+                if (count == results.Length || !a.Intersects(b)) continue;
+                // The normal points from the other collider out along the axis of least overlap.
+                float overlapX = Math.Min(a.max.x, b.max.x) - Math.Max(a.min.x, b.min.x);
+                float overlapY = Math.Min(a.max.y, b.max.y) - Math.Max(a.min.y, b.min.y);
+                Vector2 normal = overlapX < overlapY
+                    ? new Vector2(Math.Sign(a.center.x - b.center.x), 0)
+                    : new Vector2(0, Math.Sign(a.center.y - b.center.y));
+                results[count++] = new ContactPoint2D { normal = normal };
+            }
+            return count;
+        }
+
+        /// <summary>Sweeps the collider's bounds; the colliders of its own body are left out.</summary>
+        internal static int Cast(Collider2D self, Vector2 direction, ContactFilter2D filter, RaycastHit2D[] results, float distance)
+        {
+            Bounds bounds = self.bounds;
+            Rigidbody2D body = self.attachedRigidbody;
+            int count = 0;
+            foreach (RaycastHit2D hit in Cast(bounds.center, bounds.size, direction, distance, filter.useLayerMask ? filter.layerMask.value : -1)
+                         .Where(h => h.collider != self && (body == null || h.collider.attachedRigidbody != body)).Take(results.Length))
+                results[count++] = hit;
+            return count;
         }
 
         internal static void Simulate(float deltaTime)

@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Rigidbody2D: a body that Physics2D moves each fixed step by its velocity,
 // after gravity and the forces added since the last step if it is dynamic (no bounce, no push-out).
 // A body that is not simulated doesn't move, and its colliders take no part in contacts or casts.
+// GetContacts gives the colliders that its own overlap or touch, each with the normal of the side
+// where it meets them.
 namespace UnityEngine
 {
     public sealed class Rigidbody2D : Component
@@ -24,6 +26,16 @@ namespace UnityEngine
             set => transform.position = new Vector3(value.x, value.y, transform.position.z);
         }
 
+        /// <summary>The angle about z, in degrees.</summary>
+        public float rotation
+        {
+            get => transform.eulerAngles.z;
+            set => transform.rotation = Quaternion.Euler(0, 0, value);
+        }
+
+        /// <summary>Kept; contacts don't turn a body here.</summary>
+        [field: SerializeField] public bool freezeRotation { get; set; }
+
         /// <summary>Degrees per second about z.</summary>
         public float angularVelocity { get; set; }
 
@@ -36,6 +48,11 @@ namespace UnityEngine
         /// <summary>A force given in the body's own axes.</summary>
         public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) =>
             AddForce(transform.rotation * relativeForce, mode);
+
+        /// <summary>Fills contacts with the enabled colliders, on the filter's layers, that the body's
+        /// own enabled colliders overlap or touch; the count.</summary>
+        public int GetContacts(ContactFilter2D contactFilter, ContactPoint2D[] contacts) =>
+            Physics2D.Contacts(this, contactFilter, contacts);
 
         internal void Simulate(float deltaTime)
         {

@@ -7,6 +7,9 @@ namespace UnityEngine
 
         [field: SerializeField] public Color color { get; set; } = new Color(1, 1, 1);
 
+        /// <summary>The size that a tiled or sliced sprite is drawn at.</summary>
+        [field: SerializeField] public Vector2 size { get; set; }
+
         /// <summary>The sprite's size in units, scaled, centred on the object.</summary>
         public override Bounds bounds
         {

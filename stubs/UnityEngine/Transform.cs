@@ -84,6 +84,9 @@ namespace UnityEngine
         /// <summary>The object's x axis in the world.</summary>
         public Vector3 right => rotation * Vector3.right;
 
+        /// <summary>The object's y axis in the world.</summary>
+        public Vector3 up => rotation * Vector3.up;
+
         /// <summary>The scale in the world, parents' scales multiplied in (rotation ignored).</summary>
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 

@@ -1,0 +1,20 @@
+// Stand-in for ProCamera2D's Com.LuisPedroFonseca.ProCamera2D.ProCamera2D, a plain holder: the
+// camera's targets, the transforms it follows. No camera moves.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Com.LuisPedroFonseca.ProCamera2D
+{
+    public class ProCamera2D : MonoBehaviour
+    {
+        public static ProCamera2D Instance => FindObjectOfType<ProCamera2D>();
+
+        /// <summary>The transforms the camera follows. // host side</summary>
+        public List<Transform> Targets { get; } = new List<Transform>();
+
+        public void AddCameraTarget(Transform targetTransform, float targetInfluenceH = 1f, float targetInfluenceV = 1f) =>
+            Targets.Add(targetTransform);
+
+        public void RemoveAllCameraTargets() => Targets.Clear();
+    }
+}
