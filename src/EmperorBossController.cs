@@ -960,7 +960,7 @@ public class EmperorBossController : IController {
         if (leftSide)
         {
             position = KingVariables._theKing.transform.position - new Vector3(distanceFromKing, 0);
-            if (position.x < maxPosition.x)
+            if (position.x < minPosition.x)
             {
                 position = KingVariables._theKing.transform.position + new Vector3(distanceFromKing, 0);
             }
@@ -968,7 +968,7 @@ public class EmperorBossController : IController {
         else
         {
             position = KingVariables._theKing.transform.position + new Vector3(distanceFromKing, 0);
-            if (position.x > minPosition.x)
+            if (position.x > maxPosition.x)
             {
                 position = KingVariables._theKing.transform.position - new Vector3(distanceFromKing, 0);
             }

@@ -19,6 +19,13 @@ public class FreezeKingScript : MonoBehaviour
         KingVariables._health.Invulnerable = false;
     }
 
+    /// <summary>FreezeKing, for callers without the script at hand.</summary>
+    public static void FreezeKingStatic()
+    {
+        KingVariables._Character.ConditionState.ChangeState(CharacterStates.CharacterConditions.ControlledMovement);
+        KingVariables._health.Invulnerable = true;
+    }
+
     /// <summary>UnFreezeKing, for callers without the script at hand.</summary>
     public static void UnFreezeKingStatic()
     {
@@ -29,4 +36,8 @@ public class FreezeKingScript : MonoBehaviour
     public void GravityOff() => KingVariables._corgiController.GravityActive(false);
 
     public void GravityOn() => KingVariables._corgiController.GravityActive(true);
+
+    public static void GravityOffStatic() => KingVariables._corgiController.GravityActive(false);
+
+    public static void GravityOnStatic() => KingVariables._corgiController.GravityActive(true);
 }

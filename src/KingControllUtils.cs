@@ -16,6 +16,7 @@ public class KingControllUtils : MonoBehaviour
         KingVariables._kingAnimator = GetComponent<Animator>();
         KingVariables._corgiController = GetComponent<CorgiController>();
         KingVariables._rigidbody2D = GetComponent<Rigidbody2D>();
+        KingVariables._boxCollider2D = GetComponent<BoxCollider2D>();
         KingVariables._skillController = GetComponentInChildren<SkillController>();
         KingVariables._bowController = GetComponentInChildren<BowController>();
         KingVariables._healthController = GetComponentInChildren<HealthController>();

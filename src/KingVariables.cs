@@ -14,6 +14,7 @@ public static class KingVariables
     public static Animator _kingAnimator;
     public static CorgiController _corgiController;
     public static Rigidbody2D _rigidbody2D;
+    public static BoxCollider2D _boxCollider2D;
     public static SkillController _skillController;
     public static BowController _bowController;
     public static KingMinion _minion;

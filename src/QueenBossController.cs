@@ -968,12 +968,12 @@ public class QueenBossController : IController
 
             // The highlight runs around the ring for about four laps, lighting each portal for a
             // frame followed by 0.1 s. The last portal reached stays selected.
-            for (int j = firstPickedPortal; j < portals.Count * 4 + randomPortal; j++)
+            for (int j = firstPickedPortal; j <= portals.Count * 4 + randomPortal; j++)
             {
                 _currentPhase.swordPortals.portalsHighLightFeedbacks?.PlayFeedbacks();
                 portals[j % portals.Count].Animator.SetBool(AnimatorSelected, true);
 
-                if (j < portals.Count * 4 + randomPortal - 1)
+                if (j < portals.Count * 4 + randomPortal)
                 {
                     yield return null;
                     portals[j % portals.Count].Animator.SetBool(AnimatorSelected, false);
@@ -1405,7 +1405,7 @@ public class QueenBossController : IController
 
         foreach (HealingShardItem healingShard in FindObjectsOfType<HealingShardItem>(true))
         {
-            Destroy(healingShard);
+            Destroy(healingShard.gameObject);
         }
 
         enemyBody.SetActive(false);
@@ -1673,8 +1673,9 @@ public class QueenBossController : IController
 
         if (_currentPhaseIndex < phases.Length - 1)
         {
-            // Health is refilled using _currentPhase, which has not been advanced yet. NextState
-            // advances it afterwards.
+            // Health is refilled for the phase that comes next; NextState advances _currentPhase to
+            // it afterwards.
+            QueenBossConfig _currentPhase = phases[_currentPhaseIndex + 1];
             switch (GameManager.Instance._difficulty)
             {
                 case Difficulty.Easy:

@@ -691,10 +691,10 @@ public class QueenGeneralBossController : IController
 
         private IEnumerator SealProjectile()
         {
-            // The spot is chosen from all positions, busy or not, so two seals can share one spot.
-            // Marking it free again below can free a spot another projectile is still using. With
-            // no positions set, this ends at once without firing.
+            // The spot is chosen from the free positions. With no free position, this ends at once
+            // without firing.
             Transform pos = _sealsPositions
+                .Where(p => p.Value)
                 .OrderBy(p => Random.value)
                 .Select(p => p.Key)
                 .FirstOrDefault();

@@ -44,14 +44,12 @@ public class QueenSoulPortalScript : MonoBehaviour
     
     private IEnumerator OpenPortalCoroutine()
     {
-        // A non-oracle portal checks Cinematic2, while the oracle portal only checks Cinematic4. A
-        // non-oracle portal with Cinematic2 done still plays the Cinematic4 feedbacks if
-        // Cinematic4 is not done.
+        // A non-oracle portal checks Cinematic2, while the oracle portal only checks Cinematic4.
         if (!oraclePortal && !ESAsync.KeyExists("Cinematic2Done"))
         {
             goToCinematic2Feedbacks?.PlayFeedbacks();
         }
-        else if(!ESAsync.KeyExists("Cinematic4Done"))
+        else if(oraclePortal && !ESAsync.KeyExists("Cinematic4Done"))
         {
             goToCinematic4Feedbacks?.PlayFeedbacks();
         }

@@ -33,6 +33,8 @@ namespace MoreMountains.CorgiEngine
 
         public virtual void GravityActive(bool state) => GravityIsActive = state;
 
+        public virtual void SetForce(Vector2 force) => Speed = force;
+
         public virtual void SetHorizontalForce(float x) => Speed = new Vector2(x, Speed.y);
 
         public virtual void SetVerticalForce(float y) => Speed = new Vector2(Speed.x, y);

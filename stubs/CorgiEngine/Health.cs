@@ -6,7 +6,8 @@
 // InitialHealth and raises OnRevive.
 // The game's own: CantHealFlick (the feedback shown when a heal is refused), IsAlive, the Damage
 // overload that the King's dark shield stops, the bow's invulnerability, the immunities to hazards
-// (read by the hazards), TotalInvulnerable and the first-death flag.
+// (read by the hazards), TotalInvulnerable (which stops every hit as Invulnerable does), BaseHealth
+// (kept with the others by the bosses) and the first-death flag.
 using System.Collections;
 using MoreMountains.Feedbacks;
 using UnityEngine;
@@ -27,6 +28,7 @@ namespace MoreMountains.CorgiEngine
         public bool ImmuneToLight;
         public bool ImmuneToDark;
         public bool TotalInvulnerable;
+        public int BaseHealth;
         /// <summary>Set on the King's first death, before the soul tutorial.</summary>
         public bool _firsTimeDie;
 
@@ -58,7 +60,7 @@ namespace MoreMountains.CorgiEngine
 
         public virtual void Damage(int damage, GameObject instigator, float flickerDuration, float invincibilityDuration)
         {
-            if (Invulnerable || TemporaryInvulnerable)
+            if (Invulnerable || TemporaryInvulnerable || TotalInvulnerable)
             {
                 OnHitZeroDamage?.Invoke(this, instigator, damage, flickerDuration, invincibilityDuration);
                 return;

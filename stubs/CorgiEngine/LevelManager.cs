@@ -1,8 +1,10 @@
-// Stand-in for Corgi Engine's MoreMountains.CorgiEngine.LevelManager: the level's players and
-// checkpoints; GotoLevel loads the scene, ToggleCharacterPause pauses or resumes the players,
-// KillPlayer kills a player. The game's own: KillEnemy, BladeContact (set by the blades the King
-// touches), PlayerTouchBlades (the blades hurt him by 30, the hazards' flat damage), and the flags
-// that a boss fight sets: ReloadLevelOnPlayerDeath and DarkPortalAllowed.
+// Stand-in for Corgi Engine's MoreMountains.CorgiEngine.LevelManager: the level's players,
+// checkpoints and points of entry (as the level starts, the players are put at the one that
+// GameManager stored for this level, facing its way); GotoLevel loads the scene,
+// ToggleCharacterPause pauses or resumes the players, KillPlayer kills a player. The game's own:
+// KillEnemy, BladeContact (set by the blades the King touches), PlayerTouchBlades (the blades hurt
+// him by 30, the hazards' flat damage), and the flags that a boss fight sets:
+// ReloadLevelOnPlayerDeath and DarkPortalAllowed.
 using System.Collections.Generic;
 using System.Linq;
 using MoreMountains.Tools;
@@ -23,6 +25,9 @@ namespace MoreMountains.CorgiEngine
 
         public CheckPoint CurrentCheckPoint { get; set; }
 
+        /// <summary>Where the players enter the level, by index.</summary>
+        public List<Transform> PointsOfEntry = new List<Transform>();
+
         /// <summary>Set when the King touches blades.</summary>
         public bool BladeContact;
 
@@ -42,6 +47,14 @@ namespace MoreMountains.CorgiEngine
         {
             Checkpoints = FindObjectsOfType<CheckPoint>().ToList();
             if (CurrentCheckPoint == null) CurrentCheckPoint = Checkpoints.FirstOrDefault();
+            if (PointsOfEntry.Count == 0) return;
+            PointsOfEntryStorage entry = GameManager.Instance.GetPointsOfEntry(SceneManager.GetActiveScene().name);
+            if (entry == null || entry.PointOfEntryIndex >= PointsOfEntry.Count) return;
+            foreach (Character player in Players)
+            {
+                player.transform.position = PointsOfEntry[entry.PointOfEntryIndex].position;
+                player.Face(entry.FacingDirection);
+            }
         }
 
         public virtual void GotoLevel(string levelName) => SceneManager.LoadScene(levelName);

@@ -20,6 +20,9 @@ namespace MoreMountains.Feedbacks
             IsPlaying = true;
         }
 
+        /// <summary>Plays the feedbacks at a position.</summary>
+        public virtual void PlayFeedbacks(Vector3 position) => PlayFeedbacks();
+
         public virtual void StopFeedbacks() => IsPlaying = false;
     }
 }

@@ -4,6 +4,7 @@ namespace DG.Tweening
     public enum Ease
     {
         Linear,
-        OutQuad
+        OutQuad,
+        OutSine
     }
 }

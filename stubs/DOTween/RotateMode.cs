@@ -3,6 +3,8 @@ namespace DG.Tweening
 {
     public enum RotateMode
     {
-        Fast
+        Fast,
+        /// <summary>Turns by the whole difference of the angles, beyond 360 degrees if asked.</summary>
+        FastBeyond360
     }
 }

@@ -29,6 +29,19 @@ namespace DG.Tweening
                 }, System.Math.Abs(endValue - start));
             }, target);
 
+        /// <summary>Moves along the local x to endValue (snapping is not done here).</summary>
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
+            new Tweener(duration, () =>
+            {
+                float start = target.localPosition.x;
+                return (p =>
+                {
+                    Vector3 position = target.localPosition;
+                    position.x = start + (endValue - start) * p;
+                    target.localPosition = position;
+                }, System.Math.Abs(endValue - start));
+            }, target);
+
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration) =>
             new Tweener(duration, () =>
             {
@@ -65,12 +78,28 @@ namespace DG.Tweening
                 }, Vector3.Distance(start, endValue));
             }, target);
 
-        /// <summary>Turns to the Euler angles endValue (RotateMode.Fast, the only mode here).</summary>
+        /// <summary>Turns to the Euler angles endValue, by the difference of the angles (both modes alike).</summary>
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             new Tweener(duration, () =>
             {
                 Vector3 start = target.eulerAngles;
                 return (p => target.rotation = Quaternion.Euler(start + (endValue - start) * p), Vector3.Distance(start, endValue));
+            }, target);
+
+        /// <summary>DORotate, in the parent's space.</summary>
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
+            new Tweener(duration, () =>
+            {
+                Vector3 start = target.localRotation.eulerAngles;
+                return (p => target.localRotation = Quaternion.Euler(start + (endValue - start) * p), Vector3.Distance(start, endValue));
+            }, target);
+
+        /// <summary>Scales (the local scale) to endValue.</summary>
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
+            new Tweener(duration, () =>
+            {
+                Vector3 start = target.localScale;
+                return (p => target.localScale = start + (endValue - start) * p, Vector3.Distance(start, endValue));
             }, target);
     }
 }

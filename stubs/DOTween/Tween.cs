@@ -1,8 +1,9 @@
 // Stand-in for DOTween's DG.Tweening.Tween: a value moving over time. Tweens are ticked each frame
 // by a hidden object's Update, with scaled time, as DOTween's own runner does in Unity (those set to
 // the fixed update, each fixed step); a tween waits out its delay, reads its start value as it
-// starts, calls back on each update and is killed when it completes. A tween put in a sequence is
-// played by the sequence. DOTween.Kill kills the tweens of a target or an id.
+// starts, calls back on each update and is killed when it completes (a looped one starts over until
+// its loops are done). A tween put in a sequence is played by the sequence. DOTween.Kill kills the
+// tweens of a target or an id.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,6 +26,8 @@ namespace DG.Tweening
         internal float delay;
         internal UpdateType updateType;
         internal bool completed;
+        /// <summary>How many times it plays, from its start each time; -1 for ever.</summary>
+        internal int loops = 1;
         internal TweenCallback onUpdate;
 
         /// <summary>Called when the tween completes (not when it is killed).</summary>
@@ -47,7 +50,7 @@ namespace DG.Tweening
             get
             {
                 float t = duration <= 0 ? 1f : Math.Min(elapsed / duration, 1f);
-                return ease == Ease.Linear ? t : t * (2f - t);
+                return ease == Ease.Linear ? t : ease == Ease.OutSine ? (float)Math.Sin(t * Math.PI / 2) : t * (2f - t);
             }
         }
 
@@ -92,7 +95,13 @@ namespace DG.Tweening
                     step = -tween.delay;
                 }
                 tween.Goto(tween.elapsed + step);
-                if (tween.elapsed >= tween.duration) tween.Complete();
+                if (tween.elapsed < tween.duration) continue;
+                if (tween.loops == 1 || tween.duration <= 0f) tween.Complete();
+                else
+                {
+                    if (tween.loops > 1) tween.loops--;
+                    tween.elapsed -= tween.duration;
+                }
             }
             running.RemoveAll(t => t.killed);
         }

@@ -31,6 +31,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>Plays that many times, each from the start (-1: for ever, until killed).</summary>
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
+        {
+            t.loops = loops;
+            return t;
+        }
+
         /// <summary>Waits that many seconds before it starts.</summary>
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {

@@ -7,7 +7,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 {
     public class ProCamera2D : MonoBehaviour
     {
-        public static ProCamera2D Instance => FindObjectOfType<ProCamera2D>();
+        /// <summary>The camera's one instance, also while its camera is switched off.</summary>
+        public static ProCamera2D Instance => FindObjectOfType<ProCamera2D>(true);
 
         /// <summary>The transforms the camera follows. // host side</summary>
         public List<Transform> Targets { get; } = new List<Transform>();

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Animator, a plain holder: it keeps its parameters and its layers' weights;
-// no clips run, so a layer's current state has no clip and a length of 0.
+// Stand-in for UnityEngine.Animator, a plain holder: it keeps its parameters, its layers' weights and
+// its speed; no clips run, so a layer's current state has no clip and a length of 0.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,6 +11,9 @@ namespace UnityEngine
 
         /// <summary>What the animator does while unseen (kept; no clips run here).</summary>
         [field: SerializeField] public AnimatorCullingMode cullingMode { get; set; }
+
+        /// <summary>How fast its clips play (kept; no clips run here).</summary>
+        public float speed { get; set; } = 1f;
 
         /// <summary>Playback mode holds the state machine; with no clips running, nothing changes.</summary>
         public void StartPlayback() { }
@@ -45,6 +48,10 @@ namespace UnityEngine
         public void SetTrigger(int id) => parameters[id] = true;
 
         public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
+
+        /// <summary>The layer's weight: the base layer's is 1, the others' 0 until set.</summary>
+        public float GetLayerWeight(int layerIndex) =>
+            layerWeights.TryGetValue(layerIndex, out float weight) ? weight : layerIndex == 0 ? 1f : 0f;
 
         /// <summary>The layer's current state: no clip plays here, so its length is 0.</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();

@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Camera: an orthographic camera looking down +z; its view is a rectangle
 // orthographicSize high on each side of its position, and aspect times as wide.
+using System.Linq;
+
 namespace UnityEngine
 {
     public sealed class Camera : Behaviour
@@ -10,6 +12,9 @@ namespace UnityEngine
             Right,
             Mono
         }
+
+        /// <summary>The first enabled camera of an active object tagged "MainCamera"; null if none.</summary>
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         [field: SerializeField] public float orthographicSize { get; set; } = 5f;
 

@@ -40,6 +40,9 @@ namespace UnityEngine
         /// <summary>From a to b by t, t clamped to 0..1.</summary>
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0f, 1f);
 
+        /// <summary>Where value lies from a to b, 0 to 1 (clamped); 0 when a equals b.</summary>
+        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp((value - a) / (b - a), 0f, 1f) : 0f;
+
         /// <summary>From the angle current toward target, the short way round, by at most maxDelta degrees.</summary>
         public static float MoveTowardsAngle(float current, float target, float maxDelta)
         {

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody2D: a body that Physics2D moves each fixed step by its velocity,
-// after gravity and the forces added since the last step if it is dynamic (no bounce, no push-out).
+// after gravity and the forces added since the last step if it is dynamic (no bounce, no push-out),
+// and turns by its angular velocity, which the torques added change.
 // A body that is not simulated doesn't move, and its colliders take no part in contacts or casts.
 // GetContacts gives the colliders that its own overlap or touch, each with the normal of the side
 // where it meets them.
@@ -9,6 +10,7 @@ namespace UnityEngine
     {
         private Vector2 pendingForce;
         private Vector2 pendingImpulse;
+        private float pendingTorque;
 
         [field: SerializeField] public float mass { get; set; } = 1f;
 
@@ -45,6 +47,10 @@ namespace UnityEngine
             else pendingForce += force;
         }
 
+        /// <summary>Turns the body about z; its inertia is taken as its mass.</summary>
+        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) =>
+            pendingTorque += mode == ForceMode2D.Impulse ? torque : torque * Time.fixedDeltaTime;
+
         /// <summary>A force given in the body's own axes.</summary>
         public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) =>
             AddForce(transform.rotation * relativeForce, mode);
@@ -58,8 +64,12 @@ namespace UnityEngine
         {
             if (!simulated) return;
             if (bodyType == RigidbodyType2D.Dynamic)
+            {
                 velocity += (pendingForce * deltaTime + pendingImpulse) / mass + Physics2D.gravity * (gravityScale * deltaTime);
+                angularVelocity += pendingTorque / mass * Mathf.Rad2Deg;
+            }
             pendingForce = pendingImpulse = Vector2.zero;
+            pendingTorque = 0f;
             transform.position += (Vector3)(velocity * deltaTime);
             if (angularVelocity != 0f)
                 transform.rotation = Quaternion.AngleAxis(angularVelocity * deltaTime, Vector3.forward) * transform.rotation;

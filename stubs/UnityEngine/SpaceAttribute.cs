@@ -6,6 +6,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SpaceAttribute : Attribute
     {
+        public SpaceAttribute() { }
+
         public SpaceAttribute(float height) { }
     }
 }

@@ -112,6 +112,18 @@ namespace UnityEngine
             Engine.SyncHierarchy(gameObject);
         }
 
+        /// <summary>The child of that name, or along that path of names ("a/b"); null if none.</summary>
+        public Transform Find(string n)
+        {
+            Transform found = this;
+            foreach (string childName in n.Split('/'))
+            {
+                found = found.children.Find(c => c.name == childName);
+                if (found == null) return null;
+            }
+            return found;
+        }
+
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 
         internal void CopyPose(Transform other)

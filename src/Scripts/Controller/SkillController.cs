@@ -6,7 +6,8 @@ namespace Scripts.Controller
 {
     /// <summary>
     /// The King's skills: the scythe and the basic attacks, whose animator bools the heal clears,
-    /// the dark shield, the dark portal and the potion loads, and the level-up feedback.
+    /// the dark shield, the dark portal and the potion loads (refilled at a save point), the idle
+    /// stances allowed, and the level-up feedback.
     /// </summary>
     public class SkillController : MonoBehaviour
     {
@@ -25,6 +26,10 @@ namespace Scripts.Controller
         public int darkPortalMaxLoads;
         public int potionMaxLoads;
         public int potionCurrentLoads;
+
+        /// <summary>Whether the King may go to his no-combat stance, and fall asleep, when idle.</summary>
+        public bool canToNoCombatStance = true;
+        public bool canSleep = true;
 
         /// <summary>True while the dark shield is up.</summary>
         public bool DarkShieldActive { get; set; }
@@ -46,6 +51,13 @@ namespace Scripts.Controller
         public void StopBasicAttackBools()
         {
             foreach (string parameter in basicAttackBools) KingVariables._kingAnimator.SetBool(parameter, false);
+        }
+
+        /// <summary>At a save point, the potions and the dark portal's loads are refilled.</summary>
+        public void SavePoint()
+        {
+            potionCurrentLoads = potionMaxLoads;
+            darkPortalCurrentLoads = darkPortalMaxLoads;
         }
 
         public void PlayLevelUpFeedback() => levelUpFeedbacks?.PlayFeedbacks();
