@@ -1,13 +1,23 @@
+using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
 /// The game's sound: here, the scene's ambient track, which PlayAmbient plays again, its volume rising
-/// over the fade given (a negative fade: the default one).
+/// over the fade given (a negative fade: the default one); and the clips played on their own sources,
+/// known by the id PlayClip gives (0: none), until StopClipAndDestroy fades one out and removes it.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
+    public enum AudioType
+    {
+        Sfx
+    }
+
     public static AudioManager Instance { get; private set; }
+
+    private readonly Dictionary<int, AudioSource> _clips = new Dictionary<int, AudioSource>();
+    private int _lastClipId;
 
     [SerializeField] private AudioSource ambientSource;
     [SerializeField] private float ambientVolume = 1f;
@@ -20,5 +30,29 @@ public class AudioManager : MonoBehaviour
         ambientSource.volume = 0f;
         ambientSource.Play();
         DOVirtual.Float(0f, ambientVolume, fadeDuration < 0f ? defaultFadeDuration : fadeDuration, v => ambientSource.volume = v);
+    }
+
+    /// <summary>Plays the clip on a source of its own, its volume rising over the fade in; the
+    /// flags and the times after it are the entry's settings (not heard here).</summary>
+    public int PlayClip(AudioType type, AudioClip clip, bool loop, bool stoppable, bool pausable, bool mutable, bool scalable,
+        float volume, float pitch, float fadeIn, float startTime, float duration, bool destroyOnEnd)
+    {
+        var clipObject = new GameObject(type + " " + (_lastClipId + 1));
+        clipObject.transform.SetParent(transform, false);
+        AudioSource source = clipObject.AddComponent<AudioSource>();
+        source.loop = loop;
+        source.Play();
+        DOVirtual.Float(0f, volume, fadeIn, v => source.volume = v);
+        _clips[++_lastClipId] = source;
+        return _lastClipId;
+    }
+
+    /// <summary>The source the clip plays on; null for an unknown id.</summary>
+    public AudioSource GetClip(int id) => _clips.TryGetValue(id, out AudioSource source) ? source : null;
+
+    public void StopClipAndDestroy(AudioType type, int id, float fadeOut)
+    {
+        if (!_clips.Remove(id, out AudioSource source)) return;
+        DOVirtual.Float(source.volume, 0f, fadeOut, v => source.volume = v).OnComplete(() => Destroy(source.gameObject));
     }
 }

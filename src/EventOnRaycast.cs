@@ -52,9 +52,6 @@ public class EventOnRaycast : MonoBehaviour, Respawnable, MMEventListener<CorgiE
         // Without disableOnEvent the ray keeps firing on every physics step while it hits.
         if (!disableOnEvent) return;
         _fired = true;
-        // Disabling also runs OnDisable, which stops the respawn listener, so only OnPlayerRespawn
-        // can rearm the flag.
-        enabled = false;
     }
     
     public void OnMMEvent(CorgiEngineEvent eventType)

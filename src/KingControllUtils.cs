@@ -25,6 +25,7 @@ public class KingControllUtils : MonoBehaviour
         KingVariables._darkMatterSpawner = GetComponentInChildren<DarkMatterSpawner>();
         KingVariables._characterJump = GetComponentInChildren<CharacterJump>();
         KingVariables._characterHorizontalMovement = GetComponentInChildren<CharacterHorizontalMovement>();
+        KingVariables._characterDash = GetComponentInChildren<CharacterDash>();
         KingVariables._characterGravity = GetComponentInChildren<CharacterGravity>();
         KingVariables._characterWalljump = GetComponentInChildren<CharacterWalljump>();
         KingVariables._characterWallClinging = GetComponentInChildren<CharacterWallClinging>();

@@ -24,6 +24,7 @@ public static class KingVariables
     public static DarkMatterSpawner _darkMatterSpawner;
     public static CharacterJump _characterJump;
     public static CharacterHorizontalMovement _characterHorizontalMovement;
+    public static CharacterDash _characterDash;
     public static CharacterGravity _characterGravity;
     public static CharacterWalljump _characterWalljump;
     public static CharacterWallClinging _characterWallClinging;

@@ -5,6 +5,11 @@ using System.Collections;
 #pragma warning disable 0618
 public class TempleOutsideController : MonoBehaviour
 {
+    private void Start()
+    {
+        StartCoroutine(StartMusic());
+    }
+
     /// <summary>
     /// The 0.01 s wait defers the call past the current frame, so it runs after other scene objects
     /// have started.

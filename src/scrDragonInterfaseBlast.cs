@@ -34,7 +34,7 @@ public class ScrDragonInterfaseBlast : MonoBehaviour
 
         animator = GetComponent<Animator>();
 	
-	    filter = new ContactFilter2D { layerMask = LayerMask.GetMask("Platforms") };
+	    filter = new ContactFilter2D { layerMask = LayerMask.GetMask("Platforms"), useLayerMask = true };
 	
         _hits = new List<RaycastHit2D>();
         StartCoroutine(RayTracking());

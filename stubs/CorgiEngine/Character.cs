@@ -46,6 +46,9 @@ namespace MoreMountains.CorgiEngine
         /// <summary>The character's animator (the game reads it from its abilities).</summary>
         public Animator _animator;
 
+        /// <summary>The character's controller (the game reads it too).</summary>
+        public CorgiController _controller;
+
         public bool IsFacingRight { get; protected set; }
 
         public bool TotalDie { get; set; }
@@ -56,6 +59,7 @@ namespace MoreMountains.CorgiEngine
         protected virtual void Awake()
         {
             if (_animator == null) _animator = GetComponent<Animator>();
+            _controller = GetComponent<CorgiController>();
             if (CameraTarget == null)
             {
                 CameraTarget = new GameObject("CameraTarget");

@@ -1,8 +1,8 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.CorgiController, plain: each fixed step it
 // adds gravity to its speed (while gravity is active) and moves its object by that speed, stopped by
 // the platforms in the way (no slopes); then it notes the sides where a platform touches its box
-// collider, and whether it just landed. Its speed is set by the character's abilities, and forces add
-// to it.
+// collider, the platform it stands on, and whether it just landed. Its speed is set by the
+// character's abilities, and forces add to it.
 using UnityEngine;
 
 namespace MoreMountains.CorgiEngine
@@ -22,6 +22,9 @@ namespace MoreMountains.CorgiEngine
         public CorgiControllerState State { get; } = new CorgiControllerState();
 
         public Vector2 Speed { get; protected set; }
+
+        /// <summary>The platform under its feet; null while airborne.</summary>
+        public GameObject StandingOn { get; protected set; }
 
         /// <summary>The speed that the forces on it give it.</summary>
         public Vector2 ForcesApplied => Speed;
@@ -60,7 +63,9 @@ namespace MoreMountains.CorgiEngine
             bool wasGrounded = State.IsGrounded;
             State.IsCollidingLeft = Touches(Vector2.left);
             State.IsCollidingRight = Touches(Vector2.right);
-            State.IsCollidingBelow = Touches(Vector2.down);
+            RaycastHit2D below = Cast(Vector2.down, Skin * 2f);
+            State.IsCollidingBelow = below;
+            StandingOn = below ? below.collider.gameObject : null;
             State.IsCollidingAbove = Touches(Vector2.up);
             State.IsGrounded = State.IsCollidingBelow;
             State.JustGotGrounded = State.IsGrounded && !wasGrounded;

@@ -52,7 +52,7 @@ namespace MoreMountains.CorgiEngine
         public OnReviveDelegate OnRevive;
 
         /// <summary>True during the invincibility that follows a hit.</summary>
-        public bool TemporaryInvulnerable { get; protected set; }
+        public bool TemporaryInvulnerable { get; set; }
 
         public bool IsAlive => CurrentHealth > 0;
 

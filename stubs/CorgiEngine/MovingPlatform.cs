@@ -2,7 +2,8 @@
 // points (relative to where it starts) and CurrentSpeed, the speed it moves at, which its riders
 // take from it (no rider is carried here). The game's own: CurrentSpeed can be set from outside,
 // GoToPathIndex sends the platform to a point of its path, where it stops, and SetMovementSpeed sets
-// the speed it moves at.
+// the speed it moves at. It starts halted at the first end of its path (a closed door, an armed
+// trap); ResetEndReached sends it on to the other end, where it halts again.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,12 +18,19 @@ namespace MoreMountains.CorgiEngine
 
         private Vector3 _origin;
         private int _targetIndex = -1;
+        private int _endReached;
 
         protected virtual void Awake() => _origin = transform.position;
 
         public virtual void GoToPathIndex(int index) => _targetIndex = index;
 
         public virtual void SetMovementSpeed(float speed) => MovementSpeed = speed;
+
+        public virtual void ResetEndReached()
+        {
+            _endReached = _endReached == 0 ? PathElements.Count - 1 : 0;
+            GoToPathIndex(_endReached);
+        }
 
         protected virtual void Update()
         {

@@ -1,5 +1,6 @@
 // Stand-in for ProCamera2D's Com.LuisPedroFonseca.ProCamera2D.ProCamera2D, a plain holder: the
-// camera's targets, the transforms it follows. No camera moves.
+// camera's targets, the transforms it follows, and its zoom: Zoom changes the size of its camera by
+// the amount over the duration. No camera moves.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,5 +18,12 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             Targets.Add(targetTransform);
 
         public void RemoveAllCameraTargets() => Targets.Clear();
+
+        public void Zoom(float zoomAmount, float duration, EaseType easeType)
+        {
+            Camera view = GetComponent<Camera>();
+            float start = view.orthographicSize;
+            DG.Tweening.DOVirtual.Float(start, start + zoomAmount, duration, size => view.orthographicSize = size);
+        }
     }
 }

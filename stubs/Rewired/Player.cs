@@ -7,8 +7,9 @@ namespace Rewired
 {
     public sealed class Player
     {
-        // The frame in which each held button went down.
+        // The frame in which each held button went down, and the time it was pressed.
         private readonly Dictionary<int, int> held = new Dictionary<int, int>();
+        private readonly Dictionary<int, float> pressedAt = new Dictionary<int, float>();
         private readonly Dictionary<int, float> vibration = new Dictionary<int, float>();
         private readonly Dictionary<int, float> axes = new Dictionary<int, float>();
 
@@ -16,6 +17,9 @@ namespace Rewired
 
         /// <summary>True in the frame the button went down.</summary>
         public bool GetButtonDown(int actionId) => held.TryGetValue(actionId, out int frame) && frame == Time.frameCount;
+
+        /// <summary>How long the button has been held, in seconds; 0 while it is up.</summary>
+        public double GetButtonTimePressed(int actionId) => held.ContainsKey(actionId) ? Time.unscaledTime - pressedAt[actionId] : 0d;
 
         /// <summary>The axis's value, -1 to 1.</summary>
         public float GetAxis(int actionId) => axes.TryGetValue(actionId, out float value) ? value : 0f;
@@ -29,7 +33,11 @@ namespace Rewired
         public void SetButton(int actionId, bool pressed)
         {
             if (!pressed) held.Remove(actionId);
-            else if (!held.ContainsKey(actionId)) held[actionId] = Time.frameCount + 1;
+            else if (!held.ContainsKey(actionId))
+            {
+                held[actionId] = Time.frameCount + 1;
+                pressedAt[actionId] = Time.unscaledTime;
+            }
         }
     }
 }

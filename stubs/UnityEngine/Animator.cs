@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Animator, a plain holder: it keeps its parameters, its layers' weights and
-// its speed; no clips run, so a layer's current state has no clip and a length of 0.
+// its speed; no clips run, so a layer's current state has no clip and a length of 0, and stays where
+// Play put it (the host plays a state at the point its clip would have reached).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +9,7 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         private readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+        private readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 
         /// <summary>What the animator does while unseen (kept; no clips run here).</summary>
         [field: SerializeField] public AnimatorCullingMode cullingMode { get; set; }
@@ -53,8 +55,14 @@ namespace UnityEngine
         public float GetLayerWeight(int layerIndex) =>
             layerWeights.TryGetValue(layerIndex, out float weight) ? weight : layerIndex == 0 ? 1f : 0f;
 
+        /// <summary>Makes the state the layer's current one (layer -1: the base layer), at that point
+        /// of its clip.</summary>
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) =>
+            states[System.Math.Max(layer, 0)] = new AnimatorStateInfo(StringToHash(stateName), normalizedTime);
+
         /// <summary>The layer's current state: no clip plays here, so its length is 0.</summary>
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            states.TryGetValue(layerIndex, out AnimatorStateInfo state) ? state : new AnimatorStateInfo();
 
         private T Get<T>(int id) => parameters.TryGetValue(id, out object value) && value is T typed ? typed : default;
     }

@@ -24,6 +24,10 @@ namespace UnityEngine
         /// <summary>Raised when the system runs low on memory; the host never does here.</summary>
         public static event LowMemoryCallback lowMemory;
 
+        /// <summary>The frame rate asked for (-1: the platform's default); the host's steps don't
+        /// follow it.</summary>
+        public static int targetFrameRate { get; set; } = -1;
+
         /// <summary>Always in play mode: there is no editor here.</summary>
         public static bool isPlaying => true;
 

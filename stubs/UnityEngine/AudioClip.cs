@@ -3,5 +3,7 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
+        /// <summary>The clip's length in seconds (the asset's).</summary>
+        public float length { get; set; }
     }
 }

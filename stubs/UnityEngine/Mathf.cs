@@ -8,6 +8,7 @@ namespace UnityEngine
     {
         public const float Deg2Rad = (float)(Math.PI / 180.0);
         public const float Rad2Deg = (float)(180.0 / Math.PI);
+        public const float Infinity = float.PositiveInfinity;
 
         public static float Sin(float f) => (float)Math.Sin(f);
 
@@ -50,6 +51,23 @@ namespace UnityEngine
             if (delta > 180f) delta -= 360f;
             else if (delta < -180f) delta += 360f;
             return Math.Abs(delta) <= maxDelta ? current + delta : current + Math.Sign(delta) * maxDelta;
+        }
+
+        /// <summary>From the angle current toward target, the short way round, as a critically damped
+        /// spring that gets there in about smoothTime seconds; currentVelocity is carried between
+        /// frames.</summary>
+        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
+        {
+            float delta = (target - current) % 360f;
+            target = current + (delta > 180f ? delta - 360f : delta < -180f ? delta + 360f : delta);
+            float omega = 2f / Math.Max(0.0001f, smoothTime), x = omega * Time.deltaTime;
+            float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            float change = current - target, step = (currentVelocity + omega * change) * Time.deltaTime;
+            currentVelocity = (currentVelocity - omega * step) * decay;
+            float output = target + (change + step) * decay;
+            if (target - current > 0f != output > target) return output;
+            currentVelocity = 0f;
+            return target;
         }
 
         /// <summary>Equal within a small tolerance relative to their size.</summary>

@@ -7,6 +7,8 @@ namespace UnityEngine
 
         [field: SerializeField] public Color color { get; set; } = new Color(1, 1, 1);
 
+        [field: SerializeField] public bool flipY { get; set; }
+
         /// <summary>The size that a tiled or sliced sprite is drawn at.</summary>
         [field: SerializeField] public Vector2 size { get; set; }
 

@@ -62,6 +62,9 @@ namespace UnityEngine
             return output;
         }
 
+        /// <summary>From a to b by t, t clamped to 0..1.</summary>
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp(t, 0f, 1f);
+
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
 
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;

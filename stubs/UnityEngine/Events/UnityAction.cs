@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Events.UnityAction: the delegates of Unity's events.
 namespace UnityEngine.Events
 {
+    public delegate void UnityAction();
+
     public delegate void UnityAction<T0>(T0 arg0);
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);

@@ -1,9 +1,22 @@
-// Stand-in for UnityEngine.Events.UnityEvent<T0>: an event with one argument, calling its listeners
-// in the order they were added.
+// Stand-in for UnityEngine.Events.UnityEvent and UnityEvent<T0>: an event without or with one
+// argument, calling its listeners in the order they were added (the scene's wiring adds them).
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
+    [System.Serializable]
+    public class UnityEvent
+    {
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => listeners.Add(call);
+
+        public void Invoke()
+        {
+            foreach (UnityAction listener in listeners.ToArray()) listener();
+        }
+    }
+
     [System.Serializable]
     public class UnityEvent<T0>
     {
