@@ -117,16 +117,16 @@ public class ScrLightAura2D : MonoBehaviour
 
         _mesh.vertices = vertices;
 
-        // Each loop pass writes one fan triangle: the centre, vertex j and vertex j + 1.
-        int[] triangles = new int[(vertices.Length + 1) * 3];
+        // Each loop pass writes one fan triangle: the centre, vertex j and the next rim vertex.
+        int[] triangles = new int[segments * 3];
         int y2 = 0;
 
-        for(int j = 0; j < vertices.Length + 1; j++)
+        for(int j = 0; j < segments; j++)
         {
 
             print(triangles[y2] = vertices.Length - 1);
             print(triangles[y2 + 1] = j);
-            print(triangles[y2 + 2] = j + 1);
+            print(triangles[y2 + 2] = (j + 1) % segments);
 
             y2 += 3;
         }

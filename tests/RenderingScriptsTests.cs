@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Rendering;
+using UnityEngine.U2D;
 using UnityEngine.UI;
 using Xunit;
 
@@ -232,6 +233,114 @@ public class RenderingScriptsTests : EngineTest
             Assert.Equal(1f, block.GetFloat("_MinZ"));
             Assert.Equal(4f, block.GetFloat("_MaxZ"));
         }
+    }
+
+    [Fact]
+    public void ArrowMaskUpdaterPublishesItsSlotUntilTheMaskFadesOut()
+    {
+        var arrow = new GameObject("Arrow") { transform = { position = new Vector3(3, 4) } };
+        var updater = arrow.AddComponent<scrMaterialArrowMaskUpdater>();
+
+        Engine.Step();
+        Engine.Step();
+        Assert.Equal(new Vector3(3, 4), scrMaterialArrowMask.arrowPos1);
+
+        updater.StartMaskLerp(1f, 0.5f);
+        Engine.Run(0.2f);
+        Assert.InRange(scrMaterialArrowMask.maskState1, 0.1f, 0.9f);
+        Engine.Run(0.4f);
+        Assert.True(float.IsNegativeInfinity(scrMaterialArrowMask.arrowPos1.x));
+        Assert.True(arrow == null);
+    }
+
+    [Fact]
+    public void TrueVisionWritesTheMasksIntoEachMaterialOfASpriteShape()
+    {
+        new GameObject("Camera") { transform = { position = new Vector3(0, 0, -10) } }.AddComponent<Camera>();
+        GameObject ground = Scenes.Asleep("Ground");
+        var shape = ground.AddComponent<SpriteShapeRenderer>();
+        shape.sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
+        ground.AddComponent<scrMaterialArrowTrueVision>().With("overrideArrow2", true).With("maskPosition2Override", new Vector3(1, 1));
+        ground.SetActive(true);
+        scrMaterialArrowTrueVision.maskPosition1 = new Vector3(5, 3);
+
+        Engine.Step();
+        Engine.Step();
+
+        for (int i = 0; i < 2; i++)
+        {
+            var block = new MaterialPropertyBlock();
+            shape.GetPropertyBlock(block, i);
+            Assert.Equal(new Vector4(5, 3, 0, 0), block.GetVector("_maskPos"));
+            Assert.Equal(new Vector4(1, 1, 0, 0), block.GetVector("_maskPos2"));
+            Assert.Equal(0.02f, block.GetFloat("_TrueVisionMaskSize"));
+        }
+    }
+
+    [Fact]
+    public void MaskFollowWritesTheKingsPosition()
+    {
+        World.InLevel();
+        GameObject fog = Scenes.Asleep("Fog", 2, 1);
+        var renderer = fog.AddComponent<SpriteRenderer>();
+        fog.AddComponent<scrMaterialMaskFollow>().With("paramName", "_KingPos");
+        fog.SetActive(true);
+
+        Engine.Step();
+
+        var block = new MaterialPropertyBlock();
+        renderer.GetPropertyBlock(block);
+        Assert.Equal((Vector4)KingVariables._theKing.transform.position, block.GetVector("_KingPos"));
+    }
+
+    [Fact]
+    public void DarkMaskFollowsTheKingOnlyWhileHeIsImmuneToDark()
+    {
+        World.InLevel();
+        GameObject dark = Scenes.Asleep("Darkness", 2, 1);
+        var renderer = dark.AddComponent<SpriteRenderer>();
+        dark.AddComponent<scrMaterialDarkMaskFollow>().With("paramName", "_KingPos");
+        dark.SetActive(true);
+        var block = new MaterialPropertyBlock();
+
+        Engine.Step();
+        renderer.GetPropertyBlock(block);
+        Assert.Equal(default(Vector4), block.GetVector("_KingPos"));
+
+        KingVariables._health.ImmuneToDark = true;
+        Engine.Step();
+        renderer.GetPropertyBlock(block);
+        Assert.Equal((Vector4)KingVariables._theKing.transform.position, block.GetVector("_KingPos"));
+    }
+
+    [Fact]
+    public void ParameterArrayFeedsItsRendererAndTheUiMask()
+    {
+        World.InLevel();
+        GameObject lamp = Scenes.Asleep("Lamp");
+        var renderer = lamp.AddComponent<SpriteRenderer>();
+        var script = lamp.AddComponent<scrMaterialSetParameterArray>();
+        Type type = script.GetType();
+        script.With("startparameters", Parameters(type, "StartParameter",
+            Parameter(type, "StartParameter", ("type", Kind(type, "Float")), ("paramName", "_Seed"), ("randomSeed", new Vector2(5, 5)))));
+        script.With("updateparameters", Parameters(type, "UpdateParameter",
+            Parameter(type, "UpdateParameter", ("floatParamName", ""), ("positionParamName", "_Target"), ("rotationParamName", ""),
+                ("scaleParamName", ""), ("lossyScaleParamName", ""), ("transform", KingVariables._theKing.transform))));
+        lamp.SetActive(true);
+        GameObject overlay = Scenes.Asleep("Overlay");
+        var image = overlay.AddComponent<Image>();
+        image.material = new Material(new Shader("UI/Mask"));
+        overlay.AddComponent<scrMaterialSetParameterArray>().With("uiMask", true);
+        overlay.SetActive(true);
+
+        Engine.Step();
+
+        var block = new MaterialPropertyBlock();
+        renderer.GetPropertyBlock(block);
+        Vector3 king = KingVariables._theKing.transform.position;
+        Assert.Equal(5f, block.GetFloat("_Seed"));
+        Assert.Equal((Vector4)king, block.GetVector("_Target"));
+        Assert.Equal(new Vector4(king.x, king.y, 0, 0), image.material.GetVector("_MaskPos"));
     }
 
     private static object Kind(Type owner, string name) =>

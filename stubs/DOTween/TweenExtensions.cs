@@ -10,6 +10,9 @@ namespace DG.Tweening
 
         public static bool IsComplete(this Tween t) => t.completed;
 
+        /// <summary>Stops the tween without completing it: onComplete is not called.</summary>
+        public static void Kill(this Tween t) => t.killed = true;
+
         /// <summary>True until the tween completes or is killed (its delay included).</summary>
         public static bool IsPlaying(this Tween t) => !t.killed;
     }

@@ -8,5 +8,7 @@ namespace NaughtyAttributes
     public sealed class ButtonAttribute : Attribute
     {
         public ButtonAttribute(string text = null) { }
+
+        public ButtonAttribute(string text, EButtonEnableMode enabledMode) { }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Debug: the console log, written to standard output and error.
+// Stand-in for UnityEngine.Debug: the console log, written to standard output and error; its
+// debug lines draw nothing.
 using System;
 
 namespace UnityEngine
@@ -10,5 +11,8 @@ namespace UnityEngine
         public static void LogError(object message) => Console.Error.WriteLine(message);
 
         public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
+
+        /// <summary>A line in the scene view; nothing is drawn.</summary>
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default) { }
     }
 }

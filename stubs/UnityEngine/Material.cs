@@ -26,6 +26,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => values[Shader.PropertyToID(name)] = value;
         public void SetInt(string name, int value) => SetFloat(name, value);
         public void SetColor(string name, Color value) => values[Shader.PropertyToID(name)] = value;
+        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
         public void SetVector(int nameID, Vector4 value) => values[nameID] = value;
         public void SetTexture(string name, Texture value) => values[Shader.PropertyToID(name)] = value;
 

@@ -12,7 +12,8 @@ namespace UnityEngine
         public void SetInt(string name, int value) => SetFloat(name, value);
         public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
         public void SetVector(int nameID, Vector4 value) => values[nameID] = value;
-        public void SetColor(string name, Color value) => values[Shader.PropertyToID(name)] = value;
+        public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
+        public void SetColor(int nameID, Color value) => values[nameID] = value;
         public void SetTexture(string name, Texture value) => values[Shader.PropertyToID(name)] = value;
 
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));

@@ -11,6 +11,7 @@ namespace UnityEngine
         public const float Infinity = float.PositiveInfinity;
 
         public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
 
         /// <summary>Rounds half to even, as Unity does.</summary>
         public static int RoundToInt(float f) => (int)Math.Round(f);

@@ -1,8 +1,7 @@
 // Stand-in for the namespaces of Unity's modules and packages that the scripts' usings name and
-// that hold nothing the scripts use: assertions, playables, the universal render pipeline's (with
-// its older experimental 2D one) and post-processing's.
+// that hold nothing the scripts use: assertions, playables, the universal render pipeline's and
+// post-processing's.
 namespace UnityEngine.Assertions { }
 namespace UnityEngine.Playables { }
 namespace UnityEngine.Rendering.Universal { }
-namespace UnityEngine.Experimental.Rendering.Universal { }
 namespace UnityEngine.Rendering.PostProcessing { }

@@ -6,6 +6,9 @@ namespace UnityEngine
     {
         [SerializeField] private float simulationSpeed = 1f;
         [SerializeField] private MinMaxCurve trailLifetime = new MinMaxCurve(1f);
+        [SerializeField] private MinMaxCurve rateOverTime = new MinMaxCurve(10f);
+        [SerializeField] private MinMaxCurve rateOverDistance = new MinMaxCurve(0f);
+        [SerializeField] private Burst[] bursts = new Burst[0];
 
         public bool isPlaying { get; private set; }
 
@@ -16,6 +19,8 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
 
         public TrailModule trails => new TrailModule(this);
+
+        public EmissionModule emission => new EmissionModule(this);
 
         /// <summary>The main settings; a view onto its particle system, as in Unity.</summary>
         public struct MainModule
@@ -45,11 +50,53 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A value given as a constant (the curve modes are not kept).</summary>
+        /// <summary>The emission settings (rates and bursts); a view onto its particle system, as in
+        /// Unity.</summary>
+        public struct EmissionModule
+        {
+            private readonly ParticleSystem system;
+
+            internal EmissionModule(ParticleSystem system) { this.system = system; }
+
+            public MinMaxCurve rateOverTime
+            {
+                get => system.rateOverTime;
+                set => system.rateOverTime = value;
+            }
+
+            public MinMaxCurve rateOverDistance
+            {
+                get => system.rateOverDistance;
+                set => system.rateOverDistance = value;
+            }
+
+            public int burstCount => system.bursts.Length;
+
+            public Burst GetBurst(int index) => system.bursts[index];
+
+            public void SetBurst(int index, Burst burst) => system.bursts[index] = burst;
+        }
+
+        /// <summary>A burst of particles: how many.</summary>
+        [System.Serializable]
+        public struct Burst
+        {
+            public MinMaxCurve count;
+        }
+
+        /// <summary>A value given as a constant, with the multiplier of its curve (the curve modes are
+        /// not kept).</summary>
         [System.Serializable]
         public struct MinMaxCurve
         {
             public float constantMax;
+            public float curveMultiplier;
+
+            public float constant
+            {
+                get => constantMax;
+                set => constantMax = value;
+            }
 
             public MinMaxCurve(float constant) { constantMax = constant; }
         }

@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine.Renderer, a plain holder: its materials and property block keep what the
-// scripts set; nothing is drawn. It is visible while its bounds overlap an enabled camera's view,
-// and gets OnBecameVisible and OnBecameInvisible when that changes.
+// Stand-in for UnityEngine.Renderer, a plain holder: its materials and property blocks (the whole
+// renderer's and each material's) keep what the scripts set; nothing is drawn. It is visible while
+// its bounds overlap an enabled camera's view, and gets OnBecameVisible and OnBecameInvisible when
+// that changes.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -8,11 +10,30 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private readonly MaterialPropertyBlock block = new MaterialPropertyBlock();
+        private readonly Dictionary<int, MaterialPropertyBlock> materialBlocks = new Dictionary<int, MaterialPropertyBlock>();
         private Material instance;
 
         [field: SerializeField] public bool enabled { get; set; } = true;
 
-        [field: SerializeField] public Material sharedMaterial { get; set; }
+        /// <summary>One material slot, as a new renderer has.</summary>
+        [SerializeField] private Material[] m_Materials = new Material[1];
+
+        public Material sharedMaterial
+        {
+            get => m_Materials.Length == 0 ? null : m_Materials[0];
+            set
+            {
+                if (m_Materials.Length == 0) m_Materials = new Material[1];
+                m_Materials[0] = value;
+            }
+        }
+
+        /// <summary>A copy of the material slots.</summary>
+        public Material[] sharedMaterials
+        {
+            get => (Material[])m_Materials.Clone();
+            set => m_Materials = (Material[])value.Clone();
+        }
 
         /// <summary>This renderer's own copy of its material, made on first use.</summary>
         public Material material
@@ -37,6 +58,17 @@ namespace UnityEngine
         public void GetPropertyBlock(MaterialPropertyBlock properties) => properties.CopyFrom(block);
 
         public void SetPropertyBlock(MaterialPropertyBlock properties) => block.CopyFrom(properties);
+
+        /// <summary>The block of the material at that index (empty until one is set).</summary>
+        public void GetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) =>
+            properties.CopyFrom(materialBlocks.TryGetValue(materialIndex, out MaterialPropertyBlock kept) ? kept : new MaterialPropertyBlock());
+
+        public void SetPropertyBlock(MaterialPropertyBlock properties, int materialIndex)
+        {
+            var kept = new MaterialPropertyBlock();
+            kept.CopyFrom(properties);
+            materialBlocks[materialIndex] = kept;
+        }
 
         internal static void UpdateVisibility()
         {

@@ -11,6 +11,16 @@ namespace UnityEngine
 
         public float pixelsPerUnit { get; private set; }
 
+        /// <summary>Its mesh's vertices in units, around its centre: the rectangle's four corners.</summary>
+        public Vector2[] vertices
+        {
+            get
+            {
+                Vector2 half = rect.size / pixelsPerUnit / 2f;
+                return new[] { -half, new Vector2(-half.x, half.y), half, new Vector2(half.x, -half.y) };
+            }
+        }
+
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
             new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
     }

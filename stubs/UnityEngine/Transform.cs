@@ -90,6 +90,9 @@ namespace UnityEngine
         /// <summary>The scale in the world, parents' scales multiplied in (rotation ignored).</summary>
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
+        /// <summary>A point of this object's space in world space.</summary>
+        public Vector3 TransformPoint(Vector3 position) => localToWorldMatrix.MultiplyPoint3x4(position);
+
         /// <summary>Turns the transform about the axis (in its own space) by that many degrees.</summary>
         public void Rotate(Vector3 axis, float angle) => m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
 

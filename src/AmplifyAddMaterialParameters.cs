@@ -1,0 +1,7 @@
+/// <summary>
+/// The parameters of the additive Amplify-shader material: the same values as the opaque one,
+/// which MaterialManager gives by their own overload.
+/// </summary>
+public class AmplifyAddMaterialParameters : AmplifyMaterialParameters
+{
+}
