@@ -6,6 +6,8 @@ using UnityEngine;
 /// The game's sound: here, the scene's ambient track, which PlayAmbient plays again, its volume rising
 /// over the fade given (a negative fade: the default one); and the clips played on their own sources,
 /// known by the id PlayClip gives (0: none), until StopClipAndDestroy fades one out and removes it.
+/// ScaleAmbient and ScaleSfx bring the ambient track and the scalable clips to their volume times a
+/// scale over a fade (a negative fade: the default one), as the bow's aim ducks them.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
@@ -17,7 +19,10 @@ public class AudioManager : MonoBehaviour
     public static AudioManager Instance { get; private set; }
 
     private readonly Dictionary<int, AudioSource> _clips = new Dictionary<int, AudioSource>();
+    private readonly Dictionary<int, float> _scalableVolumes = new Dictionary<int, float>();
     private int _lastClipId;
+    private float _ambientScale = 1f, _sfxScale = 1f;
+    private Tween _ambientScaling, _sfxScaling;
 
     [SerializeField] private AudioSource ambientSource;
     [SerializeField] private float ambientVolume = 1f;
@@ -42,8 +47,9 @@ public class AudioManager : MonoBehaviour
         AudioSource source = clipObject.AddComponent<AudioSource>();
         source.loop = loop;
         source.Play();
-        DOVirtual.Float(0f, volume, fadeIn, v => source.volume = v);
+        DOVirtual.Float(0f, scalable ? volume * _sfxScale : volume, fadeIn, v => source.volume = v);
         _clips[++_lastClipId] = source;
+        if (scalable) _scalableVolumes[_lastClipId] = volume;
         return _lastClipId;
     }
 
@@ -53,6 +59,27 @@ public class AudioManager : MonoBehaviour
     public void StopClipAndDestroy(AudioType type, int id, float fadeOut)
     {
         if (!_clips.Remove(id, out AudioSource source)) return;
+        _scalableVolumes.Remove(id);
         DOVirtual.Float(source.volume, 0f, fadeOut, v => source.volume = v).OnComplete(() => Destroy(source.gameObject));
+    }
+
+    public void ScaleAmbient(float scale, float duration)
+    {
+        _ambientScaling?.Kill();
+        _ambientScaling = DOVirtual.Float(_ambientScale, scale, duration < 0f ? defaultFadeDuration : duration, v =>
+        {
+            _ambientScale = v;
+            ambientSource.volume = ambientVolume * v;
+        });
+    }
+
+    public void ScaleSfx(float scale, float duration)
+    {
+        _sfxScaling?.Kill();
+        _sfxScaling = DOVirtual.Float(_sfxScale, scale, duration < 0f ? defaultFadeDuration : duration, v =>
+        {
+            _sfxScale = v;
+            foreach (KeyValuePair<int, float> clip in _scalableVolumes) _clips[clip.Key].volume = clip.Value * v;
+        });
     }
 }

@@ -38,4 +38,10 @@ public static class KingVariables
 
     /// <summary>Healing resource gained per second; 0 turns the gain off.</summary>
     public static float _totalBloodPerSecond;
+
+    /// <summary>True while the mouse aims the bow (MouseAimingHUD is on).</summary>
+    public static bool mouseAiming;
+
+    /// <summary>True while the mouse moves the camera; ending the aim then leaves the cursor as it is.</summary>
+    public static bool mouseCameraMoving;
 }

@@ -8,3 +8,4 @@ namespace Corgi.Story { }
 namespace UI { }
 namespace Scripts.Controller.ProgressControllers { }
 namespace CorgiAchievements { }
+namespace Script.Alpha { }

@@ -17,6 +17,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         public void AddCameraTarget(Transform targetTransform, float targetInfluenceH = 1f, float targetInfluenceV = 1f) =>
             Targets.Add(targetTransform);
 
+        public void RemoveCameraTarget(Transform targetTransform) => Targets.Remove(targetTransform);
+
         public void RemoveAllCameraTargets() => Targets.Clear();
 
         public void Zoom(float zoomAmount, float duration, EaseType easeType)

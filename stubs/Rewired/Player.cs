@@ -1,5 +1,6 @@
-// Stand-in for Rewired's Rewired.Player: a player's buttons and axes by action id and its
-// controller's vibration (kept, nothing shakes). The host presses the buttons and holds the axes.
+// Stand-in for Rewired's Rewired.Player: a player's buttons and axes by action id, its controller's
+// vibration (kept, nothing shakes) and its mouse. The host presses the buttons, holds the axes and
+// moves the mouse.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,6 +13,8 @@ namespace Rewired
         private readonly Dictionary<int, float> pressedAt = new Dictionary<int, float>();
         private readonly Dictionary<int, float> vibration = new Dictionary<int, float>();
         private readonly Dictionary<int, float> axes = new Dictionary<int, float>();
+
+        public ControllerHelper controllers { get; } = new ControllerHelper();
 
         public bool GetButton(int actionId) => held.ContainsKey(actionId);
 
@@ -38,6 +41,14 @@ namespace Rewired
                 held[actionId] = Time.frameCount + 1;
                 pressedAt[actionId] = Time.unscaledTime;
             }
+        }
+
+        /// <summary>The player's controllers: the computer's mouse.</summary>
+        public sealed class ControllerHelper
+        {
+            public bool hasMouse => true;
+
+            public Mouse Mouse { get; } = new Mouse();
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for TextMeshPro's TMPro.TMP_Text, a plain holder of a text and its style; nothing is
-// drawn.
+// Stand-in for TextMeshPro's TMPro.TMP_Text, a plain holder of a text, its style and the sprite sheet
+// of its inline sprites; nothing is drawn.
 using UnityEngine;
 
 namespace TMPro
@@ -9,5 +9,7 @@ namespace TMPro
         [field: SerializeField] public string text { get; set; } = "";
 
         [field: SerializeField] public FontStyles fontStyle { get; set; }
+
+        [field: SerializeField] public TMP_SpriteAsset spriteAsset { get; set; }
     }
 }

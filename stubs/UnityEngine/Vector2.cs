@@ -69,6 +69,10 @@ namespace UnityEngine
 
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 
+        /// <summary>The vector, shortened to maxLength if it is longer.</summary>
+        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength) =>
+            vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
+
         /// <summary>Unsigned angle in degrees, 0 to 180.</summary>
         public static float Angle(Vector2 from, Vector2 to)
         {
