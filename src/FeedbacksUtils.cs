@@ -1,4 +1,3 @@
-using MoreMountains.CorgiEngine;
 using UnityEngine;
 
 /// <summary>
@@ -7,9 +6,5 @@ using UnityEngine;
 /// </summary>
 public class FeedbacksUtils : MonoBehaviour
 {
-    public void FreezeKing()
-    {
-        KingVariables._Character.ConditionState.ChangeState(CharacterStates.CharacterConditions.ControlledMovement);
-        KingVariables._health.Invulnerable = true;
-    }
+    public void FreezeKing() => FreezeKingScript.FreezeKingStatic();
 }

@@ -7,17 +7,9 @@ using UnityEngine;
 /// </summary>
 public class FreezeKingScript : MonoBehaviour
 {
-    public void FreezeKing()
-    {
-        KingVariables._Character.ConditionState.ChangeState(CharacterStates.CharacterConditions.ControlledMovement);
-        KingVariables._health.Invulnerable = true;
-    }
+    public void FreezeKing() => FreezeKingStatic();
 
-    public void UnFreezeKing()
-    {
-        KingVariables._Character.ConditionState.ChangeState(CharacterStates.CharacterConditions.Normal);
-        KingVariables._health.Invulnerable = false;
-    }
+    public void UnFreezeKing() => UnFreezeKingStatic();
 
     /// <summary>FreezeKing, for callers without the script at hand.</summary>
     public static void FreezeKingStatic()
@@ -33,9 +25,9 @@ public class FreezeKingScript : MonoBehaviour
         KingVariables._health.Invulnerable = false;
     }
 
-    public void GravityOff() => KingVariables._corgiController.GravityActive(false);
+    public void GravityOff() => GravityOffStatic();
 
-    public void GravityOn() => KingVariables._corgiController.GravityActive(true);
+    public void GravityOn() => GravityOnStatic();
 
     public static void GravityOffStatic() => KingVariables._corgiController.GravityActive(false);
 
