@@ -149,6 +149,25 @@ public class BossTests : EngineTest
     }
 
     [Fact]
+    public void TheKingsDeathInTheSlimeQueensFightReloadsTheLevel()
+    {
+        World.InLevel();
+        Transform[] room = { Point(-8), Point(-6), Point(6), Point(8) };
+        SlimeBossController queen = SlimeBoss("Slime queen", true, room, Thrown("Left slime"), Thrown("Right slime"));
+        queen.gameObject.SetActive(true);
+        Engine.Step();
+        queen.StartBoss();
+        Engine.Run(1f);
+
+        LevelManager.Instance.KillPlayer(KingVariables._Character);
+        Engine.Run(2.5f);
+
+        Assert.True(queen == null);
+        Assert.Equal(Scenes.Level, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(KingVariables._health.IsAlive);
+    }
+
+    [Fact]
     public void TheSwordBossAttacksInRoundsBetweenGemPuzzlesDiesWithItsLastGemAndItsTrapsStrikeTheFleeingKing()
     {
         World.InLevel();

@@ -708,7 +708,7 @@ public class LevelMechanicsTests : EngineTest
     }
 
     [Fact]
-    public void ATrapRayFiresOnceWhenTheKingCrossesItAndAgainAfterHeRespawns()
+    public void ATrapRayFiresOnceWhenTheKingCrossesItAndAgainAfterAHazardKillsHimAndHeRespawnsAtTheCheckpoint()
     {
         World.InLevel();
         MMFeedbacks trap = Feedbacks("Trap");
@@ -722,8 +722,19 @@ public class LevelMechanicsTests : EngineTest
         MoveKing(3);
         Engine.Run(0.2f);
         Assert.Equal(1, trap.PlayCount);
-        CorgiEngineEvent.Trigger(CorgiEngineEventTypes.Respawn);
-        Engine.Run(0.1f);
+
+        GameObject spikes = Scenes.Asleep("Spikes", 8, 1);
+        spikes.AddComponent<BoxCollider2D>().isTrigger = true;
+        spikes.AddComponent<KillPlayerOnTouch>();
+        spikes.SetActive(true);
+        MoveKing(8);
+        Engine.Run(1f);
+        Assert.Equal(Conditions.Dead, KingCondition);
+        Engine.Run(1.5f);
+        Health health = KingVariables._health;
+        Assert.Equal((Conditions.Normal, Vector3.zero, health.InitialHealth), (KingCondition, KingVariables._theKing.transform.position, health.CurrentHealth));
+        MoveKing(3);
+        Engine.Run(0.2f);
         Assert.Equal(2, trap.PlayCount);
     }
 

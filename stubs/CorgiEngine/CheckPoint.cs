@@ -10,12 +10,12 @@ namespace MoreMountains.CorgiEngine
         public string throneName;
         public bool miniThrone;
 
-        /// <summary>Puts the character here, back at its initial health.</summary>
+        /// <summary>Puts the character here, revived at its initial health.</summary>
         public virtual void SpawnPlayer(Character player)
         {
             player.transform.position = transform.position;
             Health health = player.GetComponent<Health>();
-            if (health != null) health.CurrentHealth = health.InitialHealth;
+            if (health != null) health.Revive();
         }
     }
 }

@@ -1,10 +1,13 @@
 // Stand-in for Corgi Engine's MoreMountains.CorgiEngine.LevelManager: the level's players,
 // checkpoints and points of entry (as the level starts, the players are put at the one that
 // GameManager stored for this level, facing its way); GotoLevel loads the scene,
-// ToggleCharacterPause pauses or resumes the players, KillPlayer kills a player. The game's own:
+// ToggleCharacterPause pauses or resumes the players, KillPlayer kills a player. When a player dies,
+// after RespawnDelay the level reloads if ReloadLevelOnPlayerDeath is set; otherwise
+// GameManager.RespawninThrone brings him back and the Respawn event is raised. The game's own:
 // KillEnemy, BladeContact (set by the blades the King touches), PlayerTouchBlades (the blades hurt
 // him by 30, the hazards' flat damage), and the flags that a boss fight sets:
 // ReloadLevelOnPlayerDeath and DarkPortalAllowed.
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using MoreMountains.Tools;
@@ -37,6 +40,11 @@ namespace MoreMountains.CorgiEngine
         /// <summary>Whether the King may open a dark portal here.</summary>
         public bool DarkPortalAllowed = true;
 
+        /// <summary>Seconds between a player's death and the respawn or the reload.</summary>
+        public float RespawnDelay = 2f;
+
+        protected Coroutine _restart;
+
         protected override void Awake()
         {
             base.Awake();
@@ -47,6 +55,8 @@ namespace MoreMountains.CorgiEngine
         {
             Checkpoints = FindObjectsOfType<CheckPoint>().ToList();
             if (CurrentCheckPoint == null) CurrentCheckPoint = Checkpoints.FirstOrDefault();
+            foreach (Character player in Players)
+                player.GetComponent<Health>().OnDeath += PlayerDead;
             if (PointsOfEntry.Count == 0) return;
             PointsOfEntryStorage entry = GameManager.Instance.GetPointsOfEntry(SceneManager.GetActiveScene().name);
             if (entry == null || entry.PointOfEntryIndex >= PointsOfEntry.Count) return;
@@ -55,6 +65,25 @@ namespace MoreMountains.CorgiEngine
                 player.transform.position = PointsOfEntry[entry.PointOfEntryIndex].position;
                 player.Face(entry.FacingDirection);
             }
+        }
+
+        protected virtual void PlayerDead()
+        {
+            if (_restart == null) _restart = StartCoroutine(Restart());
+        }
+
+        protected virtual IEnumerator Restart()
+        {
+            yield return new WaitForSeconds(RespawnDelay);
+            _restart = null;
+            if (ReloadLevelOnPlayerDeath)
+            {
+                GotoLevel(SceneManager.GetActiveScene().name);
+                yield break;
+            }
+            GameManager.Instance.MustRespawninTrhone = true;
+            GameManager.Instance.RespawninThrone();
+            CorgiEngineEvent.Trigger(CorgiEngineEventTypes.Respawn);
         }
 
         public virtual void GotoLevel(string levelName) => SceneManager.LoadScene(levelName);

@@ -259,6 +259,14 @@ namespace UnityEngine
                     if (IsSerialized(field)) field.SetValue(copy, CopyValue(field.GetValue(source), map));
         }
 
+        /// <summary>Unity's serializer gives a script's serialized string fields "" where they hold null.</summary>
+        internal static void EmptyStrings(MonoBehaviour behaviour)
+        {
+            for (Type type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (field.FieldType == typeof(string) && IsSerialized(field) && field.GetValue(behaviour) == null) field.SetValue(behaviour, "");
+        }
+
         private static bool IsSerialized(FieldInfo field) =>
             !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute)) && (field.IsPublic || field.IsDefined(typeof(SerializeField))) &&
             IsSerializable(field.FieldType);

@@ -69,6 +69,7 @@ namespace UnityEngine
         {
             var component = (Component)Activator.CreateInstance(type, true);
             component.owner = this;
+            if (component is MonoBehaviour behaviour) Engine.EmptyStrings(behaviour);
             if (component is Transform newTransform)
             {
                 Transform old = transform;
