@@ -10,4 +10,8 @@ public class DarkPortalItem : PickableItem {
 		// maximum.
 		return KingVariables._skillController.darkPortalCurrentLoads < KingVariables._skillController.darkPortalMaxLoads;
 	}
+
+	protected override void Pick() {
+		KingVariables._skillController.darkPortalCurrentLoads++;
+	}
 }

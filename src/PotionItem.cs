@@ -11,6 +11,11 @@ public class PotionItem : MoreMountains.CorgiEngine.PickableItem
         return KingVariables._skillController.potionCurrentLoads < KingVariables._skillController.potionMaxLoads;
     }
 
+    protected override void Pick()
+    {
+        KingVariables._skillController.potionCurrentLoads++;
+    }
+
     /// <summary>
     /// Collision contact also triggers the pickup, so a solid potion is picked as well as a trigger
     /// one.

@@ -88,27 +88,29 @@ public class PickupTests : EngineTest
     }
 
     [Fact]
-    public void LoadsArePickedOnlyBelowTheirMaximum()
+    public void APickAddsOneLoadOnlyBelowTheMaximumAndTheHudLightsTheNewPotion()
     {
         World.InLevel();
         Scripts.Controller.SkillController skills = KingVariables._skillController;
-        skills.darkPortalMaxLoads = 3;
-        skills.darkPortalCurrentLoads = 3;
-        skills.potionMaxLoads = 2;
-        skills.potionCurrentLoads = 2;
-        var fullPortal = Pickup<DarkPortalItem>(0);
-        var fullPotion = Pickup<PotionItem>(0);
-        Wake(fullPortal);
-        Wake(fullPotion);
-        Assert.False(Picked(fullPortal) || Picked(fullPotion));
-
-        skills.darkPortalCurrentLoads = 1;
-        skills.potionCurrentLoads = 0;
-        var portal = Pickup<DarkPortalItem>(0);
+        Assert.Equal((1, 0), (skills.potionMaxLoads, skills.potionCurrentLoads));
         var potion = Pickup<PotionItem>(0);
-        Wake(portal);
         Wake(potion);
-        Assert.True(Picked(portal) && Picked(potion));
+        Animator firstPotion = Object.FindObjectsOfType<Animator>(true).First(a => a.name == "Potion 0");
+        Assert.True(Picked(potion) && firstPotion.GetBool("On"));
+        Assert.Equal(1, skills.potionCurrentLoads);
+        var second = Pickup<PotionItem>(0);
+        Wake(second);
+        Assert.False(Picked(second));
+        Assert.Equal(1, skills.potionCurrentLoads);
+
+        skills.darkPortalMaxLoads = 2;
+        skills.darkPortalCurrentLoads = 1;
+        var portal = Pickup<DarkPortalItem>(0);
+        Wake(portal);
+        Assert.Equal(2, skills.darkPortalCurrentLoads);
+        var fullPortal = Pickup<DarkPortalItem>(0);
+        Wake(fullPortal);
+        Assert.False(Picked(fullPortal));
     }
 
     [Fact]

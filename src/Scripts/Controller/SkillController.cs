@@ -24,8 +24,14 @@ namespace Scripts.Controller
         public bool darkPortalAllowed;
         public int darkPortalCurrentLoads;
         public int darkPortalMaxLoads;
-        public int potionMaxLoads;
         public int potionCurrentLoads;
+
+        /// <summary>The potion slots, saved as "PotionMaxLoads" (the HUD shows that many).</summary>
+        public int potionMaxLoads
+        {
+            get { return ESAsync.Load("PotionMaxLoads", 0); }
+            set { ESAsync.Save("PotionMaxLoads", value); }
+        }
 
         /// <summary>Whether the King may go to his no-combat stance, and fall asleep, when idle.</summary>
         public bool canToNoCombatStance = true;
