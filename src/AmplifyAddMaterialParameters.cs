@@ -4,4 +4,10 @@
 /// </summary>
 public class AmplifyAddMaterialParameters : AmplifyMaterialParameters
 {
+    protected override void Start()
+    {
+        if (MaterialManager.Instance != null)
+            MaterialManager.Instance.ApplySettings(this);
+        ApplyProperties();
+    }
 }

@@ -57,6 +57,15 @@ public class AmplifyMaterialParameters : MonoBehaviour
     public float WindMaxDeformation { get => windMaxDeformation; set => windMaxDeformation = value; }
     public float WindScale { get => windScale; set => windScale = value; }
 
+    protected virtual void Start()
+    {
+        // As UltimateUniversalMaterialParameters: the scene's MaterialManager gives the depth colour
+        // and wind, then the values are written.
+        if (MaterialManager.Instance != null)
+            MaterialManager.Instance.ApplySettings(this);
+        ApplyProperties();
+    }
+
     public void ApplyProperties()
     {
         Renderer rend = GetComponent<Renderer>();

@@ -49,6 +49,16 @@ public class MaterialTests : EngineTest
         SpriteRenderer tree = Parameters("Tree", Uump.Mat.Opaque,
             new WindParameters { wind = Uump.WindDirection.Vertical, objectSize = MaterialManager.ObjectSize.Big, windSpeedY = 7f }, true);
         SpriteRenderer glow = Parameters("Glow", Uump.Mat.Additive, new WindParameters { objectSize = MaterialManager.ObjectSize.Big });
+        SpriteRenderer Amplify<T>(string name, MaterialManager.ObjectSize size) where T : AmplifyMaterialParameters
+        {
+            GameObject sprite = Scenes.Asleep(name);
+            var renderer = sprite.AddComponent<SpriteRenderer>();
+            sprite.AddComponent<T>().With("objectSize", size);
+            sprite.SetActive(true);
+            return renderer;
+        }
+        SpriteRenderer bush = Amplify<AmplifyMaterialParameters>("Bush", MaterialManager.ObjectSize.Small);
+        SpriteRenderer flare = Amplify<AmplifyAddMaterialParameters>("Flare", MaterialManager.ObjectSize.Big);
 
         Engine.Step();
 
@@ -61,6 +71,9 @@ public class MaterialTests : EngineTest
         Assert.Equal((7f, -10f), (Block(tree).GetFloat("_WindSpeedY"), Block(tree).GetFloat("_CamZ")));
         Assert.Same(additive, glow.sharedMaterial);
         Assert.Equal((4f, 0f), (Block(glow).GetFloat("_WindSpeedY"), Block(glow).GetFloat("_CamZ")));
+        // The Amplify kinds, opaque and additive, take the depth colour and the wind of their size.
+        Assert.Equal((-10f, 1f, 2f), (Block(bush).GetFloat("_CamZ"), Block(bush).GetFloat("_Wind"), Block(bush).GetFloat("_WindSpeedX")));
+        Assert.Equal((-10f, 2f, 4f), (Block(flare).GetFloat("_CamZ"), Block(flare).GetFloat("_Wind"), Block(flare).GetFloat("_WindSpeedY")));
     }
 
     [Fact]
