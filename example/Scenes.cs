@@ -55,7 +55,7 @@ public static class Scenes
 
     /// <summary>The persistent managers: GameManager with ResetKingSkills, PipelinesManager,
     /// SoundManager, AchievementController, MobsCollectionController and ProgressController on its
-    /// object, QuestManager and Rewired's input manager.</summary>
+    /// object, QuestManager, Rewired's input manager and the SteamManager.</summary>
     public static GameManager Managers()
     {
         GameObject managers = Asleep("GameManager");
@@ -77,6 +77,7 @@ public static class Scenes
         managers.SetActive(true);
         new GameObject("QuestManager").AddComponent<QuestManager>();
         new GameObject("Rewired Input Manager").AddComponent<Rewired.InputManager>();
+        new GameObject("SteamManager").AddComponent<SteamManager>();
         return gameManager;
     }
 

@@ -37,20 +37,25 @@ public class AudioManager : MonoBehaviour
         DOVirtual.Float(0f, ambientVolume, fadeDuration < 0f ? defaultFadeDuration : fadeDuration, v => ambientSource.volume = v);
     }
 
-    /// <summary>Plays the clip on a source of its own, its volume rising over the fade in; the
-    /// flags and the times after it are the entry's settings (not heard here).</summary>
+    /// <summary>Plays the clip at its pitch on a source of its own, its volume rising over the fade
+    /// in, and with destroyOnEnd removes it when the clip ends; the other flags and the times are
+    /// the entry's settings (not heard here).</summary>
     public int PlayClip(AudioType type, AudioClip clip, bool loop, bool stoppable, bool pausable, bool mutable, bool scalable,
         float volume, float pitch, float fadeIn, float startTime, float duration, bool destroyOnEnd)
     {
         var clipObject = new GameObject(type + " " + (_lastClipId + 1));
         clipObject.transform.SetParent(transform, false);
         AudioSource source = clipObject.AddComponent<AudioSource>();
+        source.clip = clip;
+        source.pitch = pitch;
         source.loop = loop;
         source.Play();
         DOVirtual.Float(0f, scalable ? volume * _sfxScale : volume, fadeIn, v => source.volume = v);
-        _clips[++_lastClipId] = source;
-        if (scalable) _scalableVolumes[_lastClipId] = volume;
-        return _lastClipId;
+        int id = ++_lastClipId;
+        _clips[id] = source;
+        if (scalable) _scalableVolumes[id] = volume;
+        if (destroyOnEnd && !loop) DOVirtual.DelayedCall(clip.length / pitch, () => StopClipAndDestroy(type, id, 0f));
+        return id;
     }
 
     /// <summary>The source the clip plays on; null for an unknown id.</summary>

@@ -8,7 +8,7 @@ public class BowController : MonoBehaviour
     /// <summary>Whether the crystal (teleport) arrow may be shot.</summary>
     public bool crystalArrowPermitted;
 
-    public bool IsAiming { get; private set; }
+    public bool IsAiming { get; set; }
 
     /// <summary>Arrows fired by one shot.</summary>
     public int ShotAmount { get; set; } = 1;

@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Sizes a trigger to the sprite, then ramps the material's TimeA up by 1 and back when the player
-/// enters it.
+/// Sizes a trigger to the sprite, then ramps the material's TimeA up by windTimeModAddition and back
+/// when the player enters it.
 /// </summary>
 public class WindOnCollision : MonoBehaviour
 {
@@ -53,7 +53,7 @@ public class WindOnCollision : MonoBehaviour
             _initTimeMod= _materialParameters.TimeA;
         }
 
-        float finalTimeMod = _initTimeMod + 1f;
+        float finalTimeMod = _initTimeMod + windTimeModAddition;
 
         // Each ramp lasts about 0.5 seconds. For example, at 60 fps i grows by 0.033 a frame, so
         // it takes around 30 frames.

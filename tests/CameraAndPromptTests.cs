@@ -183,7 +183,11 @@ public class CameraAndPromptTests : EngineTest
         AudioSource ambient = audio.AddComponent<AudioSource>();
         AudioManager sound = audio.AddComponent<AudioManager>().With("ambientSource", ambient);
         audio.SetActive(true);
-        int chime = sound.PlayClip(AudioManager.AudioType.Sfx, null, true, true, true, true, true, 0.5f, 1f, 0f, -1f, -1f, false);
+        var chimeClip = new AudioClip { length = 0.2f };
+        int chime = sound.PlayClip(AudioManager.AudioType.Sfx, chimeClip, true, true, true, true, true, 0.5f, 1f, 0f, -1f, -1f, false);
+        // A clip played once at pitch 2 ends, and is removed, after half its length.
+        int blip = sound.PlayClip(AudioManager.AudioType.Sfx, new AudioClip { length = 0.3f }, false, true, true, true, false, 1f, 2f, 0f, -1f, -1f, true);
+        Assert.Equal((chimeClip, 2f), (sound.GetClip(chime).clip, sound.GetClip(blip).pitch));
         GameObject bowObject = Scenes.Asleep("Bow");
         bowObject.transform.SetParent(KingVariables._theKing.transform, false);
         var aimFeedback = bowObject.AddComponent<MMFeedbacks>();
@@ -195,6 +199,7 @@ public class CameraAndPromptTests : EngineTest
         bow.StartAim(false);
         Engine.Run(0.2f);
         Assert.Equal(1, aimFeedback.PlayCount);
+        Assert.Null(sound.GetClip(blip));
         Assert.Equal(0.2f, ambient.volume, 3);
         Assert.Equal(0.1f, sound.GetClip(chime).volume, 3);
 

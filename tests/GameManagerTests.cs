@@ -165,6 +165,13 @@ public class GameManagerTests : EngineTest
         Assert.Equal(Scenes.Level, SceneManager.GetActiveScene().name);
         Assert.Equal(new Vector3(-6, 1), KingVariables._theKing.transform.position);
         Assert.Equal(1f, Time.timeScale);
+
+        // From the throne's own scene, the King of the reloaded scene is put on the throne.
+        GameObject king = KingVariables._theKing;
+        manager.ReloadDifficultyMode();
+        Engine.Run(0.1f);
+        Assert.True(king == null);
+        Assert.Equal(new Vector3(-6, 1), KingVariables._theKing.transform.position);
     }
 
     [Fact]

@@ -61,6 +61,15 @@ public class KingTests : EngineTest
             Engine.Run(0.6f);
             Assert.Equal(4, KingVariables._health.CurrentHealth);
 
+            // Not while he aims his bow.
+            HoldHeal(false);
+            KingVariables._bowController.IsAiming = true;
+            Engine.Run(1.1f);
+            HoldHeal(true);
+            Engine.Run(0.7f);
+            Assert.Equal(4, KingVariables._health.CurrentHealth);
+            KingVariables._bowController.IsAiming = false;
+
             HoldHeal(false);
             Object.Destroy(GameObject.Find("Platform"));
             Engine.Run(1.1f);

@@ -155,7 +155,7 @@ public class LevelMechanicsTests : EngineTest
         Zone(eye, 4, 4);
         MMFeedbacks impact = Feedbacks("Impact");
         var mechanic = eye.AddComponent<EyeMechanicScript>().With("animator", animator).With("pupil", At("Pupil", 10, 1, eye).transform)
-            .With("growClip", new AudioClip()).With("downClip", new AudioClip()).With("audioDeathImpact", impact);
+            .With("growClip", new AudioClip { length = 2f }).With("downClip", new AudioClip { length = 2f }).With("audioDeathImpact", impact);
         eye.SetActive(true);
 
         mechanic.StartEyeMechanic();
@@ -268,12 +268,12 @@ public class LevelMechanicsTests : EngineTest
         plant.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(64, 32), new Rect(0, 0, 64, 32), new Vector2(0.5f, 0.5f), 32);
         Zone(plant);
         plant.AddComponent<AmplifyMaterialParameters>();
-        plant.AddComponent<WindOnCollision>();
+        plant.AddComponent<WindOnCollision>().With("windTimeModAddition", 2.5f);
         plant.SetActive(true);
 
         Engine.Run(0.55f);
         Assert.Equal(new Vector2(2, 1), plant.GetComponent<BoxCollider2D>().size);
-        Assert.True(ShaderFloat(plant, "_TimeA") > 0.9f);
+        Assert.True(ShaderFloat(plant, "_TimeA") > 2.4f);
         Engine.Run(1f);
         Assert.Equal(0f, ShaderFloat(plant, "_TimeA"));
     }

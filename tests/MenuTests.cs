@@ -128,7 +128,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void ContinuingASlotLoadsItsSceneItsProgressAndItsFog()
     {
-        SavedSlot(2, "Crypt");
+        SavedSlot(2, "WOTFTown");
         WritePng(Saved("Save2Fog.png"), new Color(1, 0, 0));
         WritePng(Saved("Save2Fog-bck.png"), new Color(0, 0, 1), 32);
         MainMenuController menu = FileMenuOnSlot2();
@@ -141,9 +141,10 @@ public class MenuTests : EngineTest
         Press(Submit);
         Engine.Run(4.2f);
 
-        Assert.Equal("Crypt", SceneManager.GetActiveScene().name);
+        Assert.Equal("WOTFTown", SceneManager.GetActiveScene().name);
         Assert.Equal(120, GameManager.Instance.currentCoins);
-        Assert.Equal(2, GameManager.Instance.GetPointsOfEntry("Crypt").PointOfEntryIndex);
+        Assert.Equal("Town", GameManager.Instance.CurrentSceneConfig.worldMapZoneName);
+        Assert.Equal(2, GameManager.Instance.GetPointsOfEntry("WOTFTown").PointOfEntryIndex);
         Assert.True(ESAsync.Load("StartGameFalling", false));
         Assert.Equal(1, ESAsync.Load("Quest.Quest13", 0));
         Texture2D fog = menu.Read<Texture2D[]>("save2FogTextures")[0];

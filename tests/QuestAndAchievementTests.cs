@@ -95,8 +95,7 @@ public class QuestAndAchievementTests : EngineTest
     [Fact]
     public void AchievingUnlocksSavesAndReachesSteamExceptOnEasy()
     {
-        World.Start(1);
-        new GameObject("Steam").AddComponent<SteamManager>();
+        World.InLevel();
         AchievementController achievements = AchievementController.Achievements;
         string id = AchievementConstants.Game.Get75Chests;
 

@@ -1,5 +1,6 @@
-// Stand-in for Steamworks.NET's SteamManager sample: while one is in the scene, Steam counts as
-// initialized. No Steam client is reached.
+// Stand-in for Steamworks.NET's SteamManager sample: while one is alive, Steam counts as
+// initialized. The first one keeps itself across scenes and later copies are discarded. No Steam
+// client is reached.
 using UnityEngine;
 
 public class SteamManager : MonoBehaviour
@@ -8,5 +9,14 @@ public class SteamManager : MonoBehaviour
 
     public static bool Initialized => instance != null;
 
-    private void Awake() => instance = this;
+    private void Awake()
+    {
+        if (instance != null)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
 }

@@ -1,10 +1,14 @@
-// Stand-in for UnityEngine.AudioSource, a plain holder: it keeps its volume, loop, playback position
-// and whether it plays; no sound is heard.
+// Stand-in for UnityEngine.AudioSource, a plain holder: it keeps its clip, volume, pitch, loop,
+// playback position and whether it plays; no sound is heard.
 namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
     {
+        [field: SerializeField] public AudioClip clip { get; set; }
+
         [field: SerializeField] public float volume { get; set; } = 1f;
+
+        [field: SerializeField] public float pitch { get; set; } = 1f;
 
         [field: SerializeField] public bool loop { get; set; }
 

@@ -439,9 +439,11 @@ namespace MoreMountains.CorgiEngine
 
 		IEnumerator waitForDifficulSceneLoad()
 		{
+			// Waits for the level left behind to go, as the throne's own scene has its name too.
+			LevelManager levelLeft = LevelManager.Instance;
 			do {
 				yield return null;
-			} while(SceneManager.GetActiveScene().name != LastThroneScene || SceneManager.sceneCount > 1);
+			} while(levelLeft != null || SceneManager.GetActiveScene().name != LastThroneScene || SceneManager.sceneCount > 1);
 
 			Scene CurrentThroneScene = SceneManager.GetActiveScene();
 

@@ -41,7 +41,7 @@ namespace Scripts.Controller
         public bool DarkShieldActive { get; set; }
 
         /// <summary>True while a skill is being performed.</summary>
-        public bool SkillInProgress { get; private set; }
+        public bool SkillInProgress { get; set; }
 
         public void StopScythe()
         {
