@@ -28,5 +28,8 @@ public class AimShootController : MonoBehaviour
         Instantiate(projectilePrefab, transform.position, transform.rotation);
     }
 
-    public void DestroyObject() => Destroy(gameObject);
+    public void DestroyObject()
+    {
+        Destroy(gameObject);
+    }
 }

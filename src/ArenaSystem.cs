@@ -45,21 +45,30 @@ public class ArenaSystem : MonoBehaviour
     public void PauseArena()
     {
         _paused = true;
-        foreach (Health enemy in _alive) SetBrain(enemy, false);
+        foreach (Health enemy in _alive)
+        {
+            SetBrain(enemy, false);
+        }
     }
 
     /// <summary>Kills the enemies left, without ending the arena.</summary>
     public void KillEnemies()
     {
         _running = false;
-        foreach (Health enemy in _alive.ToList()) enemy.Kill();
+        foreach (Health enemy in _alive.ToList())
+        {
+            enemy.Kill();
+        }
     }
 
     /// <summary>Clears what is left of a run, ready to start from the first wave.</summary>
     public void RestoreArena()
     {
         _running = _paused = Ended = false;
-        foreach (Health enemy in _alive) Destroy(enemy.gameObject);
+        foreach (Health enemy in _alive)
+        {
+            Destroy(enemy.gameObject);
+        }
         _alive.Clear();
         _waveIndex = _killed = 0;
     }
@@ -104,6 +113,9 @@ public class ArenaSystem : MonoBehaviour
     private static void SetBrain(Health enemy, bool active)
     {
         AIBrain brain = enemy.GetComponent<AIBrain>();
-        if (brain != null) brain.BrainActive = active;
+        if (brain != null)
+        {
+            brain.BrainActive = active;
+        }
     }
 }

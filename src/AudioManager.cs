@@ -28,7 +28,10 @@ public class AudioManager : MonoBehaviour
     [SerializeField] private float ambientVolume = 1f;
     [SerializeField] private float defaultFadeDuration = 1f;
 
-    private void Awake() => Instance = this;
+    private void Awake()
+    {
+        Instance = this;
+    }
 
     public void PlayAmbient(float fadeDuration)
     {
@@ -53,13 +56,22 @@ public class AudioManager : MonoBehaviour
         DOVirtual.Float(0f, scalable ? volume * _sfxScale : volume, fadeIn, v => source.volume = v);
         int id = ++_lastClipId;
         _clips[id] = source;
-        if (scalable) _scalableVolumes[id] = volume;
-        if (destroyOnEnd && !loop) DOVirtual.DelayedCall(clip.length / pitch, () => StopClipAndDestroy(type, id, 0f));
+        if (scalable)
+        {
+            _scalableVolumes[id] = volume;
+        }
+        if (destroyOnEnd && !loop)
+        {
+            DOVirtual.DelayedCall(clip.length / pitch, () => StopClipAndDestroy(type, id, 0f));
+        }
         return id;
     }
 
     /// <summary>The source the clip plays on; null for an unknown id.</summary>
-    public AudioSource GetClip(int id) => _clips.TryGetValue(id, out AudioSource source) ? source : null;
+    public AudioSource GetClip(int id)
+    {
+        return _clips.TryGetValue(id, out AudioSource source) ? source : null;
+    }
 
     public void StopClipAndDestroy(AudioType type, int id, float fadeOut)
     {
@@ -84,7 +96,10 @@ public class AudioManager : MonoBehaviour
         _sfxScaling = DOVirtual.Float(_sfxScale, scale, duration < 0f ? defaultFadeDuration : duration, v =>
         {
             _sfxScale = v;
-            foreach (KeyValuePair<int, float> clip in _scalableVolumes) _clips[clip.Key].volume = clip.Value * v;
+            foreach (KeyValuePair<int, float> clip in _scalableVolumes)
+            {
+                _clips[clip.Key].volume = clip.Value * v;
+            }
         });
     }
 }

@@ -32,11 +32,17 @@ public class BouncingMissileController : MonoBehaviour
         set => _direction = ((Vector2)value).normalized;
     }
 
-    private void Awake() => _direction = transform.right;
+    private void Awake()
+    {
+        _direction = transform.right;
+    }
 
     private void Start()
     {
-        if (lifeTime > 0) Invoke(nameof(DestroyObject), lifeTime);
+        if (lifeTime > 0)
+        {
+            Invoke(nameof(DestroyObject), lifeTime);
+        }
     }
 
     private void Update()
@@ -57,8 +63,14 @@ public class BouncingMissileController : MonoBehaviour
             DestroyObject();
             return;
         }
-        if (wall) _direction.x *= -1;
-        if (floor) _direction.y *= -1;
+        if (wall)
+        {
+            _direction.x *= -1;
+        }
+        if (floor)
+        {
+            _direction.y *= -1;
+        }
         transform.position += (Vector3)(_direction * step);
     }
 
@@ -69,5 +81,8 @@ public class BouncingMissileController : MonoBehaviour
         DestroyObject();
     }
 
-    public void DestroyObject() => Destroy(gameObject);
+    public void DestroyObject()
+    {
+        Destroy(gameObject);
+    }
 }

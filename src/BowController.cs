@@ -32,5 +32,8 @@ public class BowController : MonoBehaviour
     public GameObject minionTarget { get; set; }
 
     /// <summary>Switches between the normal arrow and the crystal one.</summary>
-    public void SwitchArrow() => crystalArrowPermitted = !crystalArrowPermitted;
+    public void SwitchArrow()
+    {
+        crystalArrowPermitted = !crystalArrowPermitted;
+    }
 }

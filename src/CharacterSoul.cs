@@ -10,5 +10,8 @@ public class CharacterSoul : MonoBehaviour
     public bool HasSoul => hasSoul;
 
     /// <summary>The King takes back the soul he lost.</summary>
-    public void RecoverSoul() => hasSoul = true;
+    public void RecoverSoul()
+    {
+        hasSoul = true;
+    }
 }

@@ -12,7 +12,10 @@ public class CradleBossBouncingLaserController : MonoBehaviour
 
     private Vector2 _direction;
 
-    private void Start() => _direction = transform.right;
+    private void Start()
+    {
+        _direction = transform.right;
+    }
 
     private void Update()
     {

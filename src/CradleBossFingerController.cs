@@ -19,6 +19,9 @@ public class CradleBossFingerController : MonoBehaviour
 
     private void Update()
     {
-        if (_shot) transform.position += transform.right * (speed * Time.deltaTime);
+        if (_shot)
+        {
+            transform.position += transform.right * (speed * Time.deltaTime);
+        }
     }
 }

@@ -17,7 +17,10 @@ public class CustomFallingPlatform : MonoBehaviour
     {
         Destroying = true;
         Show(false);
-        if (Reappear) Invoke(nameof(ReappearPlatform), reappearTime);
+        if (Reappear)
+        {
+            Invoke(nameof(ReappearPlatform), reappearTime);
+        }
     }
 
     public void ReappearPlatform()
@@ -29,6 +32,9 @@ public class CustomFallingPlatform : MonoBehaviour
     private void Show(bool shown)
     {
         GetComponent<Collider2D>().enabled = shown;
-        if (TryGetComponent(out SpriteRenderer sprite)) sprite.enabled = shown;
+        if (TryGetComponent(out SpriteRenderer sprite))
+        {
+            sprite.enabled = shown;
+        }
     }
 }

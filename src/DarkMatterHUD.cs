@@ -11,10 +11,16 @@ public class DarkMatterHUD : MonoBehaviour
 
     [SerializeField] private Animator animator;
 
-    public void LevelUp(float seconds) => StartCoroutine(SetFor(LevelUpParameter, seconds));
+    public void LevelUp(float seconds)
+    {
+        StartCoroutine(SetFor(LevelUpParameter, seconds));
+    }
 
     /// <summary>Shows the bar for a while.</summary>
-    public void ShowHud(float seconds) => StartCoroutine(SetFor(ShowParameter, seconds));
+    public void ShowHud(float seconds)
+    {
+        StartCoroutine(SetFor(ShowParameter, seconds));
+    }
 
     private IEnumerator SetFor(int parameter, float seconds)
     {

@@ -27,7 +27,10 @@ public static class ESAsync
     /// are synchronous, so every SaveGame already is.</summary>
     public static bool ForceSaving { get; set; }
 
-    private static string SlotFile(int slot) => $"Save{slot}/SaveFile.es3";
+    private static string SlotFile(int slot)
+    {
+        return $"Save{slot}/SaveFile.es3";
+    }
 
     public static void Initialize()
     {
@@ -52,19 +55,28 @@ public static class ESAsync
         ES3.CacheFile(SlotFile(slot));
     }
 
-    public static bool SlotExists(int slot) => ES3.FileExists(SlotFile(slot));
+    public static bool SlotExists(int slot)
+    {
+        return ES3.FileExists(SlotFile(slot));
+    }
 
     /// <summary>Deletes the slot's file; the menu waits on it with yield return.</summary>
     public static IEnumerator DeleteSlot(int slot)
     {
         ES3.DeleteFile(SlotFile(slot));
-        if (slot == CurrentSlot) ES3.CacheFile(SlotFile(slot));
+        if (slot == CurrentSlot)
+        {
+            ES3.CacheFile(SlotFile(slot));
+        }
         yield break;
     }
 
     /// <summary>The value saved under the key in the current slot, or the default when it has none
     /// or no slot is chosen.</summary>
-    public static T Load<T>(string key, T defaultValue) => _slot == null ? defaultValue : ES3.Load(key, defaultValue, _slot);
+    public static T Load<T>(string key, T defaultValue)
+    {
+        return _slot == null ? defaultValue : ES3.Load(key, defaultValue, _slot);
+    }
 
     public static void Save<T>(string key, T value)
     {
@@ -73,7 +85,10 @@ public static class ESAsync
         WriteLater(SlotFile(CurrentSlot));
     }
 
-    public static bool KeyExists(string key) => _slot != null && ES3.KeyExists(key, _slot);
+    public static bool KeyExists(string key)
+    {
+        return _slot != null && ES3.KeyExists(key, _slot);
+    }
 
     public static void DeleteKey(string key)
     {
@@ -82,7 +97,10 @@ public static class ESAsync
         WriteLater(SlotFile(CurrentSlot));
     }
 
-    public static T LoadGlobal<T>(string key, T defaultValue) => ES3.Load(key, defaultValue, Global);
+    public static T LoadGlobal<T>(string key, T defaultValue)
+    {
+        return ES3.Load(key, defaultValue, Global);
+    }
 
     public static void SaveGlobal<T>(string key, T value)
     {
@@ -90,14 +108,20 @@ public static class ESAsync
         WriteLater(GlobalFile);
     }
 
-    public static bool KeyExistsGlobal(string key) => ES3.KeyExists(key, Global);
+    public static bool KeyExistsGlobal(string key)
+    {
+        return ES3.KeyExists(key, Global);
+    }
 
     /// <summary>Writes the global file and, unless only the global options changed, the current
     /// slot's file.</summary>
     public static void SaveGame(bool onlyGlobal)
     {
         Write(GlobalFile);
-        if (!onlyGlobal && _slot != null) Write(SlotFile(CurrentSlot));
+        if (!onlyGlobal && _slot != null)
+        {
+            Write(SlotFile(CurrentSlot));
+        }
         ForceSaving = false;
     }
 
@@ -121,7 +145,10 @@ public static class ESAsync
     {
         private void LateUpdate()
         {
-            foreach (string file in new List<string>(_unwritten)) Write(file);
+            foreach (string file in new List<string>(_unwritten))
+            {
+                Write(file);
+            }
         }
     }
 }

@@ -9,5 +9,8 @@ public class EventOnKingDie : MonoBehaviour
 {
     [SerializeField] private MMFeedbacks feedbacks;
 
-    public void PlayFeedback() => feedbacks?.PlayFeedbacks();
+    public void PlayFeedback()
+    {
+        feedbacks?.PlayFeedbacks();
+    }
 }

@@ -6,5 +6,8 @@ using UnityEngine;
 /// </summary>
 public class FeedbacksUtils : MonoBehaviour
 {
-    public void FreezeKing() => FreezeKingScript.FreezeKingStatic();
+    public void FreezeKing()
+    {
+        FreezeKingScript.FreezeKingStatic();
+    }
 }

@@ -7,9 +7,15 @@ using UnityEngine;
 /// </summary>
 public class FreezeKingScript : MonoBehaviour
 {
-    public void FreezeKing() => FreezeKingStatic();
+    public void FreezeKing()
+    {
+        FreezeKingStatic();
+    }
 
-    public void UnFreezeKing() => UnFreezeKingStatic();
+    public void UnFreezeKing()
+    {
+        UnFreezeKingStatic();
+    }
 
     /// <summary>FreezeKing, for callers without the script at hand.</summary>
     public static void FreezeKingStatic()
@@ -25,11 +31,23 @@ public class FreezeKingScript : MonoBehaviour
         KingVariables._health.Invulnerable = false;
     }
 
-    public void GravityOff() => GravityOffStatic();
+    public void GravityOff()
+    {
+        GravityOffStatic();
+    }
 
-    public void GravityOn() => GravityOnStatic();
+    public void GravityOn()
+    {
+        GravityOnStatic();
+    }
 
-    public static void GravityOffStatic() => KingVariables._corgiController.GravityActive(false);
+    public static void GravityOffStatic()
+    {
+        KingVariables._corgiController.GravityActive(false);
+    }
 
-    public static void GravityOnStatic() => KingVariables._corgiController.GravityActive(true);
+    public static void GravityOnStatic()
+    {
+        KingVariables._corgiController.GravityActive(true);
+    }
 }

@@ -7,5 +7,8 @@ public class HealingAbilityHUD : MonoBehaviour
 {
     [SerializeField] private Animator animator;
 
-    public void FallBlood() => animator.SetTrigger("FallBlood");
+    public void FallBlood()
+    {
+        animator.SetTrigger("FallBlood");
+    }
 }

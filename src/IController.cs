@@ -54,9 +54,15 @@ public abstract class IController : MonoBehaviour
     /// <summary>Called by the detector on each frame it doesn't.</summary>
     public virtual void NoAction() { }
 
-    public virtual void OnControllerEnter() => PlayerInRange = true;
+    public virtual void OnControllerEnter()
+    {
+        PlayerInRange = true;
+    }
 
-    public virtual void OnControllerExit() => PlayerInRange = false;
+    public virtual void OnControllerExit()
+    {
+        PlayerInRange = false;
+    }
 
     public virtual void LookAtPlayer() { }
 

@@ -14,7 +14,10 @@ public class KingMinion : MonoBehaviour
 
     public bool cancelOffset { get; set; }
 
-    private void Awake() => KingVariables._minion = this;
+    private void Awake()
+    {
+        KingVariables._minion = this;
+    }
 
     public IEnumerator SetFollowTarget()
     {

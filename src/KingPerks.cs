@@ -27,5 +27,8 @@ public static class KingPerks
     public static readonly IReadOnlyDictionary<PerkId, Perk> Perks =
         Enum.GetValues(typeof(PerkId)).Cast<PerkId>().ToDictionary(id => id, id => new Perk());
 
-    public static void AcquirePerk(PerkId perkId) => Perks[perkId].Acquired = true;
+    public static void AcquirePerk(PerkId perkId)
+    {
+        Perks[perkId].Acquired = true;
+    }
 }

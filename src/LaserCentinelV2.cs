@@ -7,5 +7,8 @@ using UnityEngine;
 /// </summary>
 public class LaserCentinelV2 : MonoBehaviour
 {
-    public void DestroyObject() => Destroy(gameObject);
+    public void DestroyObject()
+    {
+        Destroy(gameObject);
+    }
 }

@@ -10,7 +10,13 @@ public class LightSwitch : MonoBehaviour
     public event Action OnEnabled;
     public event Action OnDisabled;
 
-    public void Enable() => OnEnabled?.Invoke();
+    public void Enable()
+    {
+        OnEnabled?.Invoke();
+    }
 
-    public void Disable() => OnDisabled?.Invoke();
+    public void Disable()
+    {
+        OnDisabled?.Invoke();
+    }
 }

@@ -9,7 +9,10 @@ public class MainMenuFileController : MonoBehaviour
     [SerializeField] private GameObject savedGameInfo;
     [SerializeField] private GameObject emptySlotInfo;
 
-    private void Start() => InitParameters();
+    private void Start()
+    {
+        InitParameters();
+    }
 
     /// <summary>Shows whether the slot holds a saved game.</summary>
     public void InitParameters()

@@ -13,12 +13,18 @@ public class MissileController : MonoBehaviour
 
     protected virtual void Start()
     {
-        if (lifeTime > 0) Invoke(nameof(Explode), lifeTime);
+        if (lifeTime > 0)
+        {
+            Invoke(nameof(Explode), lifeTime);
+        }
     }
 
     protected virtual void Update()
     {
-        if (!_exploded) transform.position += transform.right * (speed * Time.deltaTime);
+        if (!_exploded)
+        {
+            transform.position += transform.right * (speed * Time.deltaTime);
+        }
     }
 
     public virtual void Explode()

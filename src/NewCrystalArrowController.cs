@@ -11,7 +11,13 @@ public class NewCrystalArrowController : MonoBehaviour
 
     public static IEnumerable<NewCrystalArrowController> CrystalArrows => crystalArrows;
 
-    private void OnEnable() => crystalArrows.Add(this);
+    private void OnEnable()
+    {
+        crystalArrows.Add(this);
+    }
 
-    private void OnDisable() => crystalArrows.Remove(this);
+    private void OnDisable()
+    {
+        crystalArrows.Remove(this);
+    }
 }

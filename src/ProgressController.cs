@@ -8,11 +8,20 @@ public class ProgressController : MonoBehaviour
 {
     public static ProgressController Progress;
 
-    private void OnEnable() => Progress = this;
+    private void OnEnable()
+    {
+        Progress = this;
+    }
 
     /// <summary>Counts one more heal.</summary>
-    public void AddHealCounter() => ESAsync.Save("Progress.healCounter", ESAsync.Load("Progress.healCounter", 0) + 1);
+    public void AddHealCounter()
+    {
+        ESAsync.Save("Progress.healCounter", ESAsync.Load("Progress.healCounter", 0) + 1);
+    }
 
     /// <summary>Records that the boss of that number was defeated.</summary>
-    public void saveBossDefeated(int bossId) => ESAsync.Save("Progress.bossDefeated" + bossId, true);
+    public void saveBossDefeated(int bossId)
+    {
+        ESAsync.Save("Progress.bossDefeated" + bossId, true);
+    }
 }

@@ -25,13 +25,22 @@ public class QuestInfoText : MonoBehaviour
         _notices.Enqueue($"{Localized("Quest." + newUpdatedDone)}: {quest?.Title ?? questId}");
     }
 
-    public void UpdatedQuestText(string questId) => QuestText(questId, QuestManager.QuestNewUpdatedDone.Updated.ToString());
+    public void UpdatedQuestText(string questId)
+    {
+        QuestText(questId, QuestManager.QuestNewUpdatedDone.Updated.ToString());
+    }
 
-    public void NotifyMobVisible(string enemyId, Mob mob) => _notices.Enqueue($"{Localized("Mob.Visible")}: {Localized(enemyId)}");
+    public void NotifyMobVisible(string enemyId, Mob mob)
+    {
+        _notices.Enqueue($"{Localized("Mob.Visible")}: {Localized(enemyId)}");
+    }
 
     private void Update()
     {
-        if (!_showing && _notices.Count > 0) StartCoroutine(Show(_notices.Dequeue()));
+        if (!_showing && _notices.Count > 0)
+        {
+            StartCoroutine(Show(_notices.Dequeue()));
+        }
     }
 
     private IEnumerator Show(string notice)
@@ -43,5 +52,8 @@ public class QuestInfoText : MonoBehaviour
         _showing = false;
     }
 
-    private static string Localized(string key) => Localization.GetLocalizedString(key) ?? key;
+    private static string Localized(string key)
+    {
+        return Localization.GetLocalizedString(key) ?? key;
+    }
 }

@@ -8,6 +8,8 @@ public class UnderLaserController : MonoBehaviour
 {
     [SerializeField] private float rotationSpeed;
 
-    private void Update() =>
+    private void Update()
+    {
         transform.rotation = Quaternion.AngleAxis(rotationSpeed * Time.deltaTime, Vector3.forward) * transform.rotation;
+    }
 }

@@ -12,9 +12,18 @@ public class UnderseaBossBatteryController : MonoBehaviour
 
     [SerializeField] private Animator animator;
 
-    public void Enable() => animator.SetInteger(AnimatorStatus, 1);
+    public void Enable()
+    {
+        animator.SetInteger(AnimatorStatus, 1);
+    }
 
-    public void Damage() => animator.SetTrigger(AnimatorHit);
+    public void Damage()
+    {
+        animator.SetTrigger(AnimatorHit);
+    }
 
-    public void Destroy() => animator.SetInteger(AnimatorStatus, 2);
+    public void Destroy()
+    {
+        animator.SetInteger(AnimatorStatus, 2);
+    }
 }

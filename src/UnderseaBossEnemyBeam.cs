@@ -20,5 +20,8 @@ public class UnderseaBossEnemyBeam : MonoBehaviour
         beamSprite.size = size;
     }
 
-    public void DestroyObject() => Destroy(gameObject);
+    public void DestroyObject()
+    {
+        Destroy(gameObject);
+    }
 }

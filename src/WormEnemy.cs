@@ -18,6 +18,9 @@ public class WormEnemy : MonoBehaviour
         Vector3 position = transform.position;
         var target = new Vector3(_toRight ? RightPathPoint.x : LeftPathPoint.x, position.y, position.z);
         transform.position = Vector3.MoveTowards(position, target, speed * Time.deltaTime);
-        if (transform.position == target) _toRight = !_toRight;
+        if (transform.position == target)
+        {
+            _toRight = !_toRight;
+        }
     }
 }

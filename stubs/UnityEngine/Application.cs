@@ -37,10 +37,8 @@ namespace UnityEngine
         /// <summary>The system's language, from its culture; the host may set another.</summary>
         public static SystemLanguage systemLanguage { get; set; } = FromCulture(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
 
-        /// <summary>True once the game asked to quit. // host side</summary>
-        public static bool QuitRequested { get; private set; }
-
-        public static void Quit() => QuitRequested = true;
+        /// <summary>Nothing quits here: the host ends the run.</summary>
+        public static void Quit() { }
 
         private static SystemLanguage FromCulture(string code) => code switch
         {

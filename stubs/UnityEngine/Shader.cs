@@ -23,12 +23,8 @@ namespace UnityEngine
             return id;
         }
 
-        private static readonly Dictionary<int, float> globalFloats = new Dictionary<int, float>();
-
-        public static void SetGlobalFloat(int nameID, float value) => globalFloats[nameID] = value;
-
-        /// <summary>The value set for every shader. // host side</summary>
-        public static float GetGlobalFloat(int nameID) => globalFloats.TryGetValue(nameID, out float value) ? value : 0f;
+        /// <summary>A value for every shader; no shader reads it here.</summary>
+        public static void SetGlobalFloat(int nameID, float value) { }
 
         public int GetPropertyCount() => properties.Count;
         public string GetPropertyName(int propertyIndex) => properties[propertyIndex].name;

@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public Transform root => m_Parent == null ? this : m_Parent.root;
 
-        public int childCount => children.Count;
-
         /// <summary>Moves the transform to that place among its parent's children.</summary>
         public void SetSiblingIndex(int index)
         {

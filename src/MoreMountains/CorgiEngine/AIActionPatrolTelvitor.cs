@@ -12,7 +12,7 @@ namespace MoreMountains.CorgiEngine
 	public class AIActionPatrolTelvitor : AIAction
 	{
 		[SerializeField] private Vector3 holeDetectionOffset = new Vector3(1, 0, 0);
-		public float HoleDetectionRaycastLength = 1f;
+		[SerializeField] private float holeDetectionRaycastLength = 1f;
 
 		public event Action OnWallDetected;
 		public event Action OnHoleDetected;
@@ -43,22 +43,34 @@ namespace MoreMountains.CorgiEngine
 				Obstacle(OnHoleDetected);
 		}
 
-		public void GoLeft() => _direction = Vector2.left;
+		public void GoLeft()
+		{
+			_direction = Vector2.left;
+		}
 
-		public void GoRight() => _direction = Vector2.right;
+		public void GoRight()
+		{
+			_direction = Vector2.right;
+		}
 
 		private bool HoleAhead()
 		{
 			bool ceiling = _controller.Parameters.Gravity > 0;
 			if (!(ceiling ? _controller.State.IsCollidingAbove : _controller.State.IsCollidingBelow)) return false;
 			Vector2 origin = transform.position + new Vector3(holeDetectionOffset.x * _direction.x, holeDetectionOffset.y);
-			return !Physics2D.Raycast(origin, ceiling ? Vector2.up : Vector2.down, HoleDetectionRaycastLength, _controller.PlatformMask);
+			return !Physics2D.Raycast(origin, ceiling ? Vector2.up : Vector2.down, holeDetectionRaycastLength, _controller.PlatformMask);
 		}
 
 		private void Obstacle(Action listeners)
 		{
-			if (listeners != null) listeners();
-			else _direction = -_direction;
+			if (listeners != null)
+			{
+				listeners();
+			}
+			else
+			{
+				_direction = -_direction;
+			}
 		}
 	}
 }

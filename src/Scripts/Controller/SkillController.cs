@@ -51,12 +51,18 @@ namespace Scripts.Controller
 
         public void StopScytheBools()
         {
-            foreach (string parameter in scytheBools) KingVariables._kingAnimator.SetBool(parameter, false);
+            foreach (string parameter in scytheBools)
+            {
+                KingVariables._kingAnimator.SetBool(parameter, false);
+            }
         }
 
         public void StopBasicAttackBools()
         {
-            foreach (string parameter in basicAttackBools) KingVariables._kingAnimator.SetBool(parameter, false);
+            foreach (string parameter in basicAttackBools)
+            {
+                KingVariables._kingAnimator.SetBool(parameter, false);
+            }
         }
 
         /// <summary>At a save point, the potions and the dark portal's loads are refilled.</summary>
@@ -66,6 +72,9 @@ namespace Scripts.Controller
             darkPortalCurrentLoads = darkPortalMaxLoads;
         }
 
-        public void PlayLevelUpFeedback() => levelUpFeedbacks?.PlayFeedbacks();
+        public void PlayLevelUpFeedback()
+        {
+            levelUpFeedbacks?.PlayFeedbacks();
+        }
     }
 }
