@@ -358,11 +358,11 @@ public class CharacterHealing : CharacterAbility
         
         else
         {
-            // TheDoctor spends up to two charges at once, limited by the missing health. Example:
-            // 30 missing and 20 per heal gives 1.
+            // TheDoctor spends up to two charges at once, limited by the missing health but at least
+            // one. Example: 30 missing and 20 per heal gives 1, and so does 10 missing.
             var totalPossibleLoads = 2;
             var allLoads = _currentHealingLoads + (_currentHealingResource >= maxHealingResource ? 1 : 0);
-            var maxLoadsInPlayer = Mathf.Min(totalPossibleLoads, allLoads, (_health.MaximumHealth - _health.CurrentHealth) / healingAmount);
+            var maxLoadsInPlayer = Mathf.Min(totalPossibleLoads, allLoads, Mathf.Max(1, (_health.MaximumHealth - _health.CurrentHealth) / healingAmount));
             
             _health.CurrentHealth = Mathf.Min(_health.CurrentHealth + healingAmount * maxLoadsInPlayer, _health.MaximumHealth);
 

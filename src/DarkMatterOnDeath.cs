@@ -20,9 +20,9 @@ public class DarkMatterOnDeath : MonoBehaviour
     {
         var darkMatterAbsorbFx = Instantiate(darkMatterAbsorb);
         darkMatterAbsorbFx.transform.position = transform.position;
-        // System.Random.Next excludes its upper bound. With a range of 2–5 it returns 2, 3 or 4,
-        // and equal bounds always return that value.
-        var result = new System.Random().Next(lowestPebblesToAdd, highestPebblesToAdd);
+        // System.Random.Next excludes its upper bound, so one is added: a range of 2–5 returns 2,
+        // 3, 4 or 5, and equal bounds always return that value.
+        var result = new System.Random().Next(lowestPebblesToAdd, highestPebblesToAdd + 1);
         _darkMatterController.AddDarkMatter((darkMatterToAdd));
         _darkMatterController.AddDarkMatterPebble((result));
     }

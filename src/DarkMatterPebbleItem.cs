@@ -118,9 +118,8 @@ public class DarkMatterPebbleItem : PickableItem {
 		pick = true;
 		GameManager.Instance.currentDarkMatter += value;
 
-		// The check is strictly greater than, so matter exactly equal to the requirement does not
-		// level up yet.
-		if (GameManager.Instance.currentDarkMatter > GameManager.Instance.requiredDarkMatter) {
+		// Matter that reaches the requirement levels up.
+		if (GameManager.Instance.currentDarkMatter >= GameManager.Instance.requiredDarkMatter) {
 			GameManager.Instance.currentDarkMatter -= GameManager.Instance.requiredDarkMatter;
 
 			// The level is capped at 20, yet ability points are still granted on every overflow.

@@ -30,8 +30,8 @@ public class DropCoinsMethod : MonoBehaviour
 
             if (instantiate.TryGetComponent(out Rigidbody2D rigidbody2D)) {
 
-                // A parent transform is needed even when isChest is false.
-                var rot = transform.parent.transform.eulerAngles;
+                // Only a chest needs a parent transform.
+                var rot = isChest ? transform.parent.transform.eulerAngles : Vector3.zero;
 
                 // Even coins fly 0 to 60 degrees and odd coins -60 to 0 degrees from up, shifted
                 // by the parent's z rotation for chests.

@@ -14,12 +14,14 @@ public class ItemGravity : MonoBehaviour
     protected GravityPoint _newGravityPoint;
     protected Vector2 _gravityPointDirection = Vector2.zero;
     private Vector3 _dir;
+    private float _initialGravityScale;
     
     public GravityPoint ClosestGravityPoint { get { return _closestGravityPoint; } }
 
     private void Start()
     {
         _rb2d = GetComponent<Rigidbody2D>();
+        _initialGravityScale = _rb2d.gravityScale;
     }
 
     void Update()
@@ -80,8 +82,7 @@ public class ItemGravity : MonoBehaviour
 
         if (_closestGravityPoint != null)
         {
-            // Gravity scale is never restored here, so once a point was in range the item keeps
-            // zero gravity after leaving it.
+            // Normal gravity is off while a point is in range, and restored once none is.
             _rb2d.gravityScale = 0f;
 
             _newGravityPoint = _lastGravityPoint == null ? _closestGravityPoint : _lastGravityPoint;
@@ -99,6 +100,10 @@ public class ItemGravity : MonoBehaviour
             _dir = Quaternion.AngleAxis(angle, Vector3.forward) * Vector3.right;
             // Cleared every frame, so _newGravityPoint always ends up as the closest point.
             _lastGravityPoint = null;
+        }
+        else
+        {
+            _rb2d.gravityScale = _initialGravityScale;
         }
     }
 }

@@ -91,7 +91,8 @@ public class ItemObtainedInfoText : MonoBehaviour
 
         textTMP.text += "\" ";
 
-        string obtenido = Localization.GetLocalizedString("Item.Obtained");
+        // As for the item, English stands in for a missing translation, and nothing for a missing key.
+        string obtenido = Localization.GetLocalizedString("Item.Obtained") ?? Localization.GetEnglishString("Item.Obtained") ?? "";
         for (int i = 0; i < obtenido.Length; i++)
         {
             textTMP.text += $"{obtenido[i]}";

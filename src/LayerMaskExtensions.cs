@@ -19,18 +19,17 @@ public static class LayerMaskExtensions
     }
 
     /// <summary>
-    /// LayerMask is a struct passed by value, so this changes only the local copy and the caller's
-    /// mask stays the same.
+    /// LayerMask is a struct, so it is passed by reference and the caller's mask gets the layers.
     /// </summary>
-    public static void Add(this LayerMask layerMask, LayerMask addLayerMask)
+    public static void Add(this ref LayerMask layerMask, LayerMask addLayerMask)
     {
         layerMask.value |= addLayerMask.value;
     }
 
     /// <summary>
-    /// Also works on a copy, so the caller's mask is unchanged.
+    /// Also by reference, so the caller's mask loses the layers.
     /// </summary>
-    public static void Subtract(this LayerMask layerMask, LayerMask subtractLayerMask)
+    public static void Subtract(this ref LayerMask layerMask, LayerMask subtractLayerMask)
     {
         layerMask.value &= ~subtractLayerMask.value;
     }

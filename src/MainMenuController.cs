@@ -1045,7 +1045,7 @@ public class MainMenuController : MonoBehaviour
 
     public void DisableOptionsMenu()
     {
-        if (optionsMenuCanvas.GetInteger(Status) != -1)
+        if (optionsMenuCanvas.GetInteger(Status) > 0)
         {
             returnFormOptionsFeedbacks?.PlayFeedbacks();
             optionsMenuCanvas.SetInteger(Status, 0);

@@ -66,6 +66,7 @@ public class QuestListMenuHUD : MonoBehaviour {
         
         CheckQuestsStage();
         SelectFirst();
+        if(!_scrollInList) { return; }
         _scrollDownCoroutine = StartCoroutine(ScrollDownCoroutine());
         _scrollUpCoroutine = StartCoroutine(ScrollUpCoroutine());
     }

@@ -66,6 +66,11 @@ public class HelpersTests : EngineTest
         Assert.False(mask.Match((LayerMask)(1 << 2)));
         Assert.Equal(0b1100, mask.Combine(1 << 2).value);
         Assert.Equal(3, mask.GetLayerIndex());
+
+        mask.Add(1 << 2);
+        Assert.Equal(0b1100, mask.value);
+        mask.Subtract(1 << 3);
+        Assert.Equal(0b0100, mask.value);
     }
 
     [Fact]

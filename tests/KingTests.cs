@@ -43,6 +43,30 @@ public class KingTests : EngineTest
     }
 
     [Fact]
+    public void TheDoctorSpendsTheFullBarOnOneHealWhenLessThanAHealIsMissing()
+    {
+        CharacterHealing healing = Level();
+        KingPerks.AcquirePerk(KingPerks.PerkId.TheDoctor);
+        healing.CurrentHealingLoads = 3;
+        healing.CurrentHealingResource = 100f;
+        KingVariables._health.CurrentHealth = 9;
+
+        HoldHeal(true);
+        try
+        {
+            Engine.Run(0.7f);
+        }
+        finally
+        {
+            HoldHeal(false);
+        }
+
+        Assert.Equal(10, KingVariables._health.CurrentHealth);
+        Assert.Equal(0f, healing.CurrentHealingResource);
+        Assert.Equal(3, healing.CurrentHealingLoads);
+    }
+
+    [Fact]
     public void ACastIsCancelledByReleasingHealAndNeedsFootingAndTheResource()
     {
         CharacterHealing healing = Level();

@@ -303,6 +303,7 @@ public class PickupTests : EngineTest
         Point(60, 10);
         GameObject item = Scenes.Asleep("Item", 30, 10);
         var body = item.AddComponent<Rigidbody2D>();
+        body.gravityScale = 2f;
         item.AddComponent<ItemGravity>();
         item.SetActive(true);
 
@@ -314,6 +315,11 @@ public class PickupTests : EngineTest
         Assert.Equal(0f, body.gravityScale);
         Assert.Equal(fall - 60f * 0.02f * 2, body.velocity.y, 3);
         Assert.Equal(0f, body.velocity.x, 3);
+
+        // Out of every point's range, its own gravity pulls it again.
+        item.transform.position = new Vector3(45, 10);
+        Engine.Step();
+        Assert.Equal(2f, body.gravityScale);
     }
 
     [Fact]

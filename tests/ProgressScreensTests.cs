@@ -70,6 +70,35 @@ public class ProgressScreensTests : EngineTest
     }
 
     [Fact]
+    public void TheQuestLogReopenedOnTheDescriptionLeavesTheListStill()
+    {
+        World.InLevel();
+        QuestManager.Instance.SetQuestStage(QuestId.Quest9, 1);
+        QuestManager.Instance.SetQuestStage(QuestId.Quest1, 1);
+        GameObject pause = GUIManager.Instance.PauseScreen;
+        pause.SetActive(true);
+        Engine.Step();
+        Player player = ReInput.players.GetPlayer(0);
+        player.SetButton(16, true);
+        Engine.Step();
+        player.SetButton(16, false);
+        pause.SetActive(false);
+        Engine.Step();
+        pause.SetActive(true);
+
+        player.SetAxis(VerticalAxis, -1f);
+        try
+        {
+            Engine.Step();
+        }
+        finally
+        {
+            player.SetAxis(VerticalAxis, 0f);
+        }
+        Assert.True(Hud<RectTransform>("List content").GetChild(0).GetComponent<QuestItem>().Selected);
+    }
+
+    [Fact]
     public void TheBestiaryCountsKillsShowsEnemiesAtTheirThresholdAndPays()
     {
         World.InLevel();
@@ -104,8 +133,8 @@ public class ProgressScreensTests : EngineTest
         Assert.Equal(4, ESAsync.Load("Quest.Quest3", 0));
         Assert.True(ESAsync.LoadGlobal(AchievementConstants.Challenges.DefeatPhoenixWithoutTeleportArrow, false));
         Assert.True(ESAsync.LoadGlobal(AchievementConstants.Challenges.DefeatRobotWithoutDoubleJump, false));
-        // A boss stays at one kill, so each of its kills meets the threshold and pays again.
-        Assert.Equal(coins + 250 + 3 * 2000, GameManager.Instance.currentCoins);
+        // A boss stays at one kill and pays on its first kill only.
+        Assert.Equal(coins + 250 + 2 * 2000, GameManager.Instance.currentCoins);
     }
 
     [Fact]
@@ -243,6 +272,22 @@ public class ProgressScreensTests : EngineTest
         Engine.Run(2f);
         Assert.Equal(0, panel.GetInteger("status"));
         Assert.StartsWith("<color=\"yellow\">\"K", text.text);
+    }
+
+    [Fact]
+    public void AnItemIsShownWithoutTheObtainedTextWhereTheLanguageHasNone()
+    {
+        World.Start(1);
+        SceneManager.sceneLoaded += (scene, mode) => new GameObject("Localization").AddComponent<Localization>()
+            .With("localizationFile", new TextAsset("Key,Description,Standard\nItem.Bow,,Bow\nItem.Key,,Key\n"));
+        SceneManager.LoadScene(Scenes.Level);
+        Engine.Run(0.1f);
+        var items = Object.FindObjectOfType<ItemObtainedInfoText>();
+
+        items.ItemObtainedText("Bow");
+        items.ItemObtainedText("Key");
+        Engine.Run(4f);
+        Assert.StartsWith("<color=\"yellow\">\"K", Hud<TextMeshProUGUI>("Text").text);
     }
 
     /// <summary>Raises the event as the dark shield's own code would.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using MoreMountains.Tools;
 using MoreMountains.Feedbacks;
@@ -170,7 +171,7 @@ namespace MoreMountains.CorgiEngine
 				_sceneConfigs[x - 1] = new SceneConfig
 				{
 					sceneName = line[0],
-					zoneLevel = float.TryParse(line[1], out float zl) ? zl : 1f,
+					zoneLevel = float.TryParse(line[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float zl) ? zl : 1f,
 					worldMapZoneName = line[2]
 				};
 			}
@@ -813,6 +814,7 @@ namespace MoreMountains.CorgiEngine
 
 		protected virtual void OnDestroy()
 		{
+			Application.lowMemory -= OnLowMemory;
 			this.MMEventStopListening<MMGameEvent>();
 			this.MMEventStopListening<CorgiEngineEvent>();
 			this.MMEventStopListening<CorgiEnginePointsEvent>();

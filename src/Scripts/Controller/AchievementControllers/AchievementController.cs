@@ -51,19 +51,19 @@ namespace Scripts.Controller.AchievementControllers
 
             foreach (var achievement in AchievementConstants.Game.GameAchievements)
             {
-                _achievements.Add(achievement.id, achievement);
+                _achievements[achievement.id] = achievement;
             }
             foreach (var achievement in AchievementConstants.Lore.LoreAchievements)
             {
-                _achievements.Add(achievement.id, achievement);
+                _achievements[achievement.id] = achievement;
             }
             foreach (var achievement in AchievementConstants.Challenges.ChallengeAchievements)
             {
-                _achievements.Add(achievement.id, achievement);
+                _achievements[achievement.id] = achievement;
             }
             foreach (var achievement in AchievementConstants.Additional.AdditionalAchievements)
             {
-                _achievements.Add(achievement.id, achievement);
+                _achievements[achievement.id] = achievement;
             }
             
             // Flags are read only when a save slot is active.

@@ -252,8 +252,9 @@ namespace Scripts.Controller.MobsCollectionControllers
             // Names not in the registry are ignored, and nothing is saved for them.
             if (_killRegistry.ContainsKey(enemy))
             {
-                // A boss count never goes past 1. Repeat kills leave it at 1, so the equality
-                // checks in the notification and reward steps match again.
+                // A boss count never goes past 1. Repeat kills leave it at 1, so only the kill that
+                // makes the enemy visible goes on to the notification and reward steps.
+                bool wasVisible = IsEnemyVisible(_killRegistry[enemy]);
                 if (_killRegistry[enemy].Type == MobType.Boss)
                     _killRegistry[enemy].KillCount = 1;
                 else
@@ -265,6 +266,8 @@ namespace Scripts.Controller.MobsCollectionControllers
                 // The count is updated first so the achievement checks and the collection
                 // percentage include this kill.
                 checkAchievementForMobKills(enemy);
+                if (wasVisible)
+                    return;
                 CheckVisibleForNotification(enemy, _killRegistry[enemy]);
                 CheckForRewards(_killRegistry[enemy]);
             }
