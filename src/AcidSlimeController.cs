@@ -126,10 +126,10 @@ public class AcidSlimeController : MonoBehaviour
         var aux = model.localScale; aux.y = Mathf.Abs(aux.y);
         model.localScale = aux;
 
-        Vector3 temp = _crystalInstantiationPos.localPosition; temp.y = -Mathf.Abs(temp.y); temp.y -= 2;
+        Vector3 temp = _crystalInstantiationPos.localPosition; temp.y = -Mathf.Abs(temp.y - 2);
         _crystalInstantiationPos.localPosition = temp;
 
-        Vector3 temp2 = _smokeSlime.transform.localPosition; temp2.y = -Mathf.Abs(temp2.y); temp2.y -= 1;
+        Vector3 temp2 = _smokeSlime.transform.localPosition; temp2.y = -Mathf.Abs(temp2.y - 1);
         _smokeSlime.transform.localPosition = temp2;
     }
     

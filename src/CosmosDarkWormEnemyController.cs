@@ -194,6 +194,7 @@ public class CosmosDarkWormEnemyController : IController
         _canTurn = false;
         _nextTimeCanTurn = 0f;
         _chaseOverTime = 0f;
+        characterHorizontalMovement.MovementSpeedMultiplier = 1;
         characterAnimator.SetFloat(AnimatorWalkSpeed, 1);
         crawlFeedbacks?.PlayFeedbacks();
     }

@@ -158,9 +158,10 @@ public class EnemyOptimizer : MonoBehaviour
 
         if (character != null && character.CharacterModel != null)
             character.CharacterModel.SetActive(true);
-        // Entries that were destroyed while off are not null-checked here.
+        // Entries that were destroyed while off are skipped.
         foreach (Behaviour behaviour in _modifiedBehaviours)
-            behaviour.enabled = true;
+            if (behaviour != null)
+                behaviour.enabled = true;
         _modifiedBehaviours.Clear();
     }
 }

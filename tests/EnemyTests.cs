@@ -244,6 +244,12 @@ public class EnemyTests : EngineTest
         Assert.True(animator.GetBool("Death"));
         Assert.False(bite.IsPlaying);
         Assert.True(worm != null);
+
+        MoveKing(19);
+        worm.GetComponent<Health>().Revive();
+        float revived = X(worm.gameObject);
+        Engine.Run(0.5f);
+        Assert.InRange(Math.Abs(X(worm.gameObject) - revived), 1f, 2f);
     }
 
     [Fact]
@@ -465,6 +471,7 @@ public class EnemyTests : EngineTest
         Assert.Equal(0.5f, slime.transform.position.y, 3);
         Assert.True(controller.Parameters.Gravity < 0 && model.localScale.y > 0);
         Assert.Equal(1, Crystals("Crystal"));
+        Assert.Equal(0.2f, Array.Find(Object.FindObjectsOfType<Spawned>(), c => c.name == "Crystal(Clone)").transform.position.y, 3);
     }
 
     private static KillPlayerOnTouch Hazard(string layer, float x, string kind = null)

@@ -56,7 +56,7 @@ namespace MoreMountains.CorgiEngine
 
         public override void OnExitState()
         {
-            base.OnEnterState();
+            base.OnExitState();
             // Restores the speed captured in Initialization so each charge starts from the base
             // again.
             aiSpeedWhenActive = baseSpeed;

@@ -383,10 +383,12 @@ namespace MoreMountains.CorgiEngine
                     _raycastOrigin.x = transform.position.x + (DetectionOriginOffset.x / 2);
                     _raycastOrigin.y = transform.position.y + DetectionOriginOffset.y;
                 }
+                // The character is grabbed only in play mode; outside it the zone faces right too.
+                bool facingRight = !Application.isPlaying || _character.IsFacingRight;
 
                 if ((DetectionDirection == DetectionDirections.Both)
-                    || ((DetectionDirection == DetectionDirections.Front) && !_character.IsFacingRight)
-                    || ((DetectionDirection == DetectionDirections.Back) && _character.IsFacingRight))
+                    || ((DetectionDirection == DetectionDirections.Front) && !facingRight)
+                    || ((DetectionDirection == DetectionDirections.Back) && facingRight))
                 {
                     _gizmoCenter = _raycastOrigin + Vector2.left * DetectionDistance / 2;
                     _gizmoSize.x = DetectionDistance;
@@ -396,8 +398,8 @@ namespace MoreMountains.CorgiEngine
                 }
 
                 if ((DetectionDirection == DetectionDirections.Both)
-                    || ((DetectionDirection == DetectionDirections.Front) && _character.IsFacingRight)
-                    || ((DetectionDirection == DetectionDirections.Back) && !_character.IsFacingRight))
+                    || ((DetectionDirection == DetectionDirections.Front) && facingRight)
+                    || ((DetectionDirection == DetectionDirections.Back) && !facingRight))
                 {
                     _gizmoCenter = _raycastOrigin + Vector2.right * DetectionDistance / 2;
                     _gizmoSize.x = DetectionDistance;
