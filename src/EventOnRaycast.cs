@@ -58,14 +58,14 @@ public class EventOnRaycast : MonoBehaviour, Respawnable, MMEventListener<CorgiE
     {
         if (eventType.EventType != CorgiEngineEventTypes.Respawn || !resetOnPlayerDeath) return;
         _fired = false;
-        feedbacks.StopFeedbacks();
+        feedbacks?.StopFeedbacks();
     }
 
     public void OnPlayerRespawn(CheckPoint checkpoint, Character player)
     {
         if (!resetOnPlayerDeath) return;
         _fired = false;
-        feedbacks.StopFeedbacks();
+        feedbacks?.StopFeedbacks();
     }
 
     protected virtual void OnEnable()

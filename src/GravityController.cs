@@ -31,10 +31,10 @@ public class GravityController : MonoBehaviour
             _characterGravity.SetGravityAngle(angulo += 180);
         }
         else if (_corgiController.State.IsCollidingLeft && activateLeft) {
-            _characterGravity.SetGravityAngle(-90);
+            _characterGravity.SetGravityAngle(angulo = -90);
         }
         else if (_corgiController.State.IsCollidingRight && activateRight) {
-            _characterGravity.SetGravityAngle(90);
+            _characterGravity.SetGravityAngle(angulo = 90);
         }
     }
 }

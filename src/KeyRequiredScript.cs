@@ -34,9 +34,12 @@ public class KeyRequiredScript : ButtonActivated
 
     protected override void OnTriggerEnter2D(Collider2D collider)
     {
-        // Keeps the last collider that entered, which is the inventory holder read by
+        // Keeps the last player collider that entered, which is the inventory holder read by
         // TriggerButtonAction.
-        _collidingObject = collider;
+        if (collider.CompareTag("Player"))
+        {
+            _collidingObject = collider;
+        }
         base.OnTriggerEnter2D(collider);
     }
     

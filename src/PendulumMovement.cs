@@ -61,6 +61,8 @@ public class PendulumMovement : MonoBehaviour
 
     private void Update()
     {
+        if (!_canMove) return;
+
         // The angle stays between -maxAngleRange and +maxAngleRange degrees, and maxSpeed acts as
         // radians per second. For example, 30 and 2 give a full swing every π seconds, about 3.14.
         var zRotation = maxAngleRange * Mathf.Sin((Time.time + _random) * maxSpeed);

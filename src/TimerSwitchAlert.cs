@@ -22,7 +22,7 @@ public class TimerSwitchAlert : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collider)
     {
-        if (collider.CompareTag("Player"))
+        if (_isWorking && collider.CompareTag("Player"))
         {
             alertFeedbacks?.StopFeedbacks();
             victoryFeedbacks?.PlayFeedbacks();

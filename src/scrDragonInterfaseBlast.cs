@@ -46,11 +46,11 @@ public class ScrDragonInterfaseBlast : MonoBehaviour
     /// </summary>
     IEnumerator RayTracking()
     {
-        // This fills _hits with every platform along the ray, ordered by distance, so Impact can
-        // disable all of them.
+        // This fills _hits with every platform along the ray up to finalTarget, ordered by
+        // distance, so Impact can disable all of them.
         Physics2D.Raycast(transform.position,
             new Vector2(finalTarget.position.x - transform.position.x, finalTarget.position.y - transform.position.y),
-    	    filter, _hits, Mathf.Infinity);
+    	    filter, _hits, Vector2.Distance(transform.position, finalTarget.position));
         
     	if (_hits.Count > 0)
     	{

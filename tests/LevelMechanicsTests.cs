@@ -346,7 +346,12 @@ public class LevelMechanicsTests : EngineTest
         Engine.Run(3f);
         Assert.Equal(1, fail.PlayCount);
         Assert.False(alert.IsPlaying);
+        // After the failure, reaching the goal wins nothing.
+        MoveKing(15);
+        Engine.Run(0.1f);
+        Assert.Equal(0, victory.PlayCount);
 
+        MoveKing(0);
         Engine.Run(0.5f);
         Attack();
         MoveKing(15);
