@@ -59,9 +59,9 @@ public class WaterfallMaterialParameters : MonoBehaviour
         MaterialPropertyBlock properties = new MaterialPropertyBlock();
         spriteRenderer.GetPropertyBlock(properties);
 
-        // Renderer.material makes a per-renderer copy of the material, so it reads shader defaults
-        // without touching the shared asset.
-        Material material = spriteRenderer.material;
+        // Renderer.sharedMaterial reads the material's own values without making a per-renderer
+        // copy of it.
+        Material material = spriteRenderer.sharedMaterial;
         
         speed = material.GetFloat(ShaderSpeed);
         normalStrength = material.GetFloat(ShaderNormalStrength);

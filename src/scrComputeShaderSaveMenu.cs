@@ -82,9 +82,9 @@ public class scrComputeShaderSaveMenu : MonoBehaviour
         computeShader.SetFloat("rotIntensity", rotIntensity);
         computeShader.SetFloat("rotSpeed", rotSpeed);
         computeShader.SetFloat("time", Time.time);
-        // Dispatch counts use integer division, so fewer than 8 objects gives zero groups, e.g. 20
-        // objects gives 2 x 2.
-        computeShader.Dispatch(0, data.Length / 8, data.Length / 8, 1);
+        // Dispatch counts round up, so every object gets a thread, e.g. 3 objects gives 1 x 1 and
+        // 20 objects gives 3 x 3.
+        computeShader.Dispatch(0, (data.Length + 7) / 8, (data.Length + 7) / 8, 1);
         // GetData reads the results back synchronously, so the CPU waits for the GPU here.
         bufferData.GetData(data);
 

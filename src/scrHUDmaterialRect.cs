@@ -17,7 +17,12 @@ public class scrHUDmaterialRect : MonoBehaviour
     void OnEnable()
     {
         img = GetComponent<Image>();
-        mat = img.material;
+        // Images may share a material, so each writes its rect into a copy of its own.
+        if (mat == null)
+        {
+            mat = new Material(img.material);
+            img.material = mat;
+        }
 
         spr = img.sprite;
         // The sprite's atlas rect is passed as (x, y, width, height) in 0–1 UVs so the shader can
@@ -32,10 +37,23 @@ public class scrHUDmaterialRect : MonoBehaviour
     void OnValidate()
     {
         img = GetComponent<Image>();
-        mat = img.material;
+        if (mat == null)
+        {
+            mat = new Material(img.material);
+            img.material = mat;
+        }
 
         spr = img.sprite;
         Rect uv = SpriteExtensions.GetUVs(spr);
         mat.SetVector (SpriteRect, new Vector4 (uv.x, uv.y, uv.width, uv.height));
+    }
+
+    /// <summary>
+    /// The image's copy of the material goes with it; DestroyImmediate, as this runs in edit mode
+    /// too.
+    /// </summary>
+    void OnDestroy()
+    {
+        DestroyImmediate(mat);
     }
 }

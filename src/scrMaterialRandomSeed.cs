@@ -13,4 +13,10 @@ public class scrMaterialRandomSeed : MonoBehaviour
         var seed = Random.Range(randomSeed.x, randomSeed.y);
         GetComponent<SpriteRenderer>().material.SetFloat(paramName, seed);
     }
+
+    void OnDestroy()
+    {
+        // The instance goes with the object.
+        Destroy(GetComponent<SpriteRenderer>().material);
+    }
 }

@@ -18,6 +18,11 @@ public class scrMaterialSetParameterArrayMultipleMats : MonoBehaviour
     void OnEnable()
     {
         properties = new MaterialPropertyBlock();
+        // The UV parameters read their sprite from the last SpriteRenderer in rend.
+        if (rend != null)
+        {
+            sprRend = System.Array.FindLast(rend, r => r is SpriteRenderer) as SpriteRenderer;
+        }
 
         foreach (var p in startparameters)
         {
@@ -33,8 +38,7 @@ public class scrMaterialSetParameterArrayMultipleMats : MonoBehaviour
                     break;
                 case StartParameter.VariableType.SpriteUVs:
                     Sprite sprite;
-                    // sprRend is only assigned in the renderer loop below, so the first pass
-                    // through here falls back to spriteVar.
+                    // spriteVar is the fallback when rend holds no SpriteRenderer.
                     if (sprRend != null)
                     {
                         sprite = sprRend.sprite;
@@ -113,8 +117,8 @@ public class scrMaterialSetParameterArrayMultipleMats : MonoBehaviour
             }
 
             // This needs sprRend, which is set only once OnEnable has found a SpriteRenderer in
-            // rend and processed at least one start parameter.
-            if (p.UVs)
+            // rend.
+            if (p.UVs && sprRend != null)
             {
                 var sprite = sprRend.sprite;
                 float x = -getUVs(sprite).x;
@@ -231,7 +235,7 @@ public class scrMaterialSetParameterArrayMultipleMats : MonoBehaviour
                     properties.SetVector(p.lossyScaleParamName, p.transform.lossyScale);
                 }
 
-                if (p.UVs)
+                if (p.UVs && sprRend != null)
                 {
                     var sprite = sprRend.sprite;
                     float x = -getUVs(sprite).x;

@@ -96,12 +96,19 @@ public class MaterialTests : EngineTest
     {
         GameObject waterfall = Scenes.Asleep("Waterfall");
         var renderer = waterfall.AddComponent<SpriteRenderer>();
-        waterfall.AddComponent<WaterfallMaterialParameters>().With("speed", 2f).With("normalStrength", 0.5f);
+        var shared = new Material(new Shader("Universal/Waterfall"));
+        shared.SetFloat("_Speed", 3f);
+        renderer.sharedMaterial = shared;
+        var parameters = waterfall.AddComponent<WaterfallMaterialParameters>().With("speed", 2f).With("normalStrength", 0.5f);
         waterfall.SetActive(true);
 
         Engine.Step();
 
         Assert.Equal((2f, 0.5f), (Block(renderer).GetFloat("_Speed"), Block(renderer).GetFloat("_NormalStrength")));
+        // The reset button reads the shared material's values and keeps drawing with it.
+        parameters.LoadDefaultProperties();
+        Assert.Equal(3f, Block(renderer).GetFloat("_Speed"));
+        Assert.Same(shared, renderer.sharedMaterial);
     }
 
     [Fact]

@@ -103,15 +103,23 @@ public class RenderingScriptsTests : EngineTest
     [Fact]
     public void HudMaterialRectGetsTheSpriteUVs()
     {
-        GameObject icon = Scenes.Asleep("Icon");
-        var image = icon.AddComponent<Image>();
-        image.sprite = Sprite.Create(new Texture2D(256, 256), new Rect(64, 0, 32, 128), Vector2.zero);
-        image.material = new Material(new Shader("UI/HUD"));
-        icon.AddComponent<scrHUDmaterialRect>();
+        var material = new Material(new Shader("UI/HUD"));
+        Image Icon(Rect rect)
+        {
+            GameObject icon = Scenes.Asleep("Icon");
+            var image = icon.AddComponent<Image>();
+            image.sprite = Sprite.Create(new Texture2D(256, 256), rect, Vector2.zero);
+            image.material = material;
+            icon.AddComponent<scrHUDmaterialRect>();
+            icon.SetActive(true);
+            return image;
+        }
 
-        icon.SetActive(true);
+        Image image = Icon(new Rect(64, 0, 32, 128));
+        Image other = Icon(new Rect(0, 128, 128, 64));
 
         Assert.Equal(new Vector4(0.25f, 0, 0.125f, 0.5f), image.material.GetVector("_SpriteRect"));
+        Assert.Equal(new Vector4(0, 0.5f, 0.5f, 0.25f), other.material.GetVector("_SpriteRect"));
     }
 
     [Fact]
@@ -183,6 +191,32 @@ public class RenderingScriptsTests : EngineTest
             Assert.Equal(0.75f, block.GetFloat("_Glow"));
             Assert.Equal(new Vector4(7, 8, 0, 0), block.GetVector("_Target"));
         }
+    }
+
+    [Fact]
+    public void ParameterArrayFeedsSpriteUVsWithNoStartParameters()
+    {
+        var front = new GameObject("Front").AddComponent<SpriteRenderer>();
+        front.sprite = Sprite.Create(new Texture2D(256, 256), new Rect(128, 0, 64, 32), Vector2.zero);
+        var back = new GameObject("Back").AddComponent<MeshRenderer>();
+        foreach (Renderer renderer in new Renderer[] { front, back })
+        {
+            GameObject feeder = Scenes.Asleep("Feeder");
+            var script = feeder.AddComponent<scrMaterialSetParameterArrayMultipleMats>().With("rend", new[] { renderer });
+            Type type = script.GetType();
+            script.With("updateparameters", Parameters(type, "UpdateParameter",
+                Parameter(type, "UpdateParameter", ("floatParamName", "_Glow"), ("floatValue", 0.75f), ("positionParamName", ""),
+                    ("rotationParamName", ""), ("scaleParamName", ""), ("lossyScaleParamName", ""), ("UVs", true), ("uvParam", "_UV"))));
+            feeder.SetActive(true);
+        }
+
+        Engine.Step();
+
+        var block = new MaterialPropertyBlock();
+        front.GetPropertyBlock(block);
+        Assert.Equal(new Vector4(-0.5f, 0, 0.25f, 0.125f), block.GetVector("_UV"));
+        back.GetPropertyBlock(block);
+        Assert.Equal(0.75f, block.GetFloat("_Glow"));
     }
 
     [Fact]
