@@ -49,8 +49,8 @@ public class PendulumMovement : MonoBehaviour
 
     IEnumerator Start()
     {
-        // The same random value delays the looping cue and offsets the sine phase, so pendulums
-        // placed together swing out of step.
+        // The same random value delays the swing and its looping cue and offsets the sine phase, so
+        // pendulums placed together swing out of step.
         _random = UnityEngine.Random.Range(delayRandomRange.x, delayRandomRange.y);
 
         yield return new WaitForSeconds(_random);

@@ -226,7 +226,7 @@ public class PickupTests : EngineTest
         var reward = enemy.AddComponent<DarkMatterOnDeath>();
         reward.darkMatterToAdd = 5;
         reward.lowestPebblesToAdd = 2;
-        reward.highestPebblesToAdd = 3;
+        reward.highestPebblesToAdd = 2;
         reward.darkMatterAbsorb = fx;
         enemy.SetActive(true);
         Engine.Step();
