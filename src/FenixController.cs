@@ -925,8 +925,8 @@ public class FenixController : IController
 
     private IEnumerator ThrowRocksCoroutine()
     {
-        // The integer Range excludes its upper bound, so this gives 1 to 9.
-        int rock = UnityEngine.Random.Range(1, 10);
+        // The integer Range excludes its upper bound, so this gives 1 to 10.
+        int rock = UnityEngine.Random.Range(1, 11);
         // Seven entries cover every pattern except those that reallocate to eleven.
         _rocks = new GameObject[7];
         switch (rock)

@@ -834,9 +834,8 @@ public class UnderseaBossController : MonoBehaviour
         while (isActiveAndEnabled && _currentState == State.Blue)
         {
             yield return new WaitForFixedUpdate();
-            // Vector2.Angle is unsigned (0 to 180), so a trail moving downward gets the same
-            // rotation as its upward mirror.
-            var rotation = Quaternion.AngleAxis(Vector2.Angle(Vector2.right, minionsJoined.velocity), Vector3.forward);
+            // The angle is signed, so a trail moving downward is turned downward, along its movement.
+            var rotation = Quaternion.AngleAxis(Vector2.SignedAngle(Vector2.right, minionsJoined.velocity), Vector3.forward);
             Instantiate(damageTrailPrefab, minionsJoined.position, rotation);
             yield return new WaitForSeconds(_currentPhase.blueStateConfig.timeBetweenDamageTrail);
         }
@@ -878,10 +877,11 @@ public class UnderseaBossController : MonoBehaviour
 
     private void OnMinionsDeath()
     {
-        // The state loop is stopped here; MinionsDeath restarts it after the fused form breaks.
+        // The state loop is stopped here, with the state that it runs; MinionsDeath restarts it
+        // after the fused form breaks.
         if (_loopCoroutine != null)
         {
-            StopCoroutine(_loopCoroutine);
+            StopAllCoroutines();
             _loopCoroutine = null;
         }
 

@@ -352,11 +352,8 @@ public class UnderseaBossMinionController : MonoBehaviour
         otherMinion.EnableShield();
 
         var endTime = Time.time + _currentPhase.greenStateConfig.duration;
-        // This waits up to the duration but ends early if the partner dies. The fixed wait on the
-        // next line then adds a second full duration, so the shield stays on for between one and
-        // two durations.
+        // This waits up to the duration but ends early if the partner dies.
         yield return new WaitWhile(() => Time.time < endTime && otherMinion.CurrentState != State.Death);
-        yield return new WaitForSeconds(_currentPhase.greenStateConfig.duration);
         
         _currentPhase.greenStateConfig.shootShieldFeedbacks?.StopFeedbacks();
         _currentPhase.greenStateConfig.stopShootShieldFeedbacks?.PlayFeedbacks();
@@ -575,8 +572,8 @@ public class UnderseaBossMinionController : MonoBehaviour
 
     private IEnumerator TotalDeathState()
     {
-        // _currentState is set to TotalDeath before this coroutine starts, so none of these
-        // branches match when it is called from TotalDeath. Only the Joined branch can run.
+        // _currentState still holds the attack that was interrupted, so only that attack's effects
+        // are torn down here. It is overwritten with TotalDeath only afterwards.
         if (_currentState == State.Green)
         {
             otherMinion.DisableShield();
@@ -598,6 +595,7 @@ public class UnderseaBossMinionController : MonoBehaviour
             _paused = false;
         }
         
+        _currentState = State.TotalDeath;
         // This falls under gravity with no revive. The coroutine ends right after, and nothing
         // restarts the loop.
         transform.DOKill();
@@ -806,9 +804,6 @@ public class UnderseaBossMinionController : MonoBehaviour
     public void TotalDeath()
     {
         StopAllCoroutines();
-        // The state is set before the coroutine starts, which is why TotalDeathState's attack
-        // cleanup branches do not match.
-        _currentState = State.TotalDeath;
         StartCoroutine(TotalDeathState());
     }
 

@@ -13,8 +13,8 @@ using Random = UnityEngine.Random;
 public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
 {
     /// <summary>
-    /// Working stays true after StopWork until a platform spawned with the stop flag set finishes
-    /// its sequence.
+    /// Working stays true after StopWork until a platform in flight finishes its sequence; with
+    /// none in flight it goes off at once.
     /// </summary>
     public bool Working { get; private set; } = false;
     public bool HardMode { get; set; } = false;
@@ -42,6 +42,7 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
     /// </summary>
     private bool workDone = false;
     private bool _stopWork = false;
+    private int _platformsInFlight = 0;
 
     public void DoWork()
     {
@@ -56,6 +57,11 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
         // platform.
         workDone = false;
         _stopWork = true;
+        // With no platform in flight, no sequence ends to turn Working off, so it goes off here.
+        if (_platformsInFlight == 0)
+        {
+            Working = false;
+        }
         // Stops spawning, but tweens already started keep running and still destroy their
         // platforms on completion.
         StopAllCoroutines();
@@ -75,6 +81,7 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
             
             Transform platform = Instantiate(platformPrefab, transform.position, Quaternion.identity).transform; 
             MovingPlatform movingPlatform = platform.GetComponent<MovingPlatform>();
+            _platformsInFlight++;
             
             Sequence sequence = DOTween.Sequence();
 
@@ -118,8 +125,8 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
                 float platformHardSpeed = Random.Range(speed.x, speed.y);
 
                 // Built from the position read now, before the first tween has moved the platform,
-                // so the second target is measured from the spawn height.
-                sequenceTween = platform.DOMoveY(platform.position.y + distance, distance / platformHardSpeed)
+                // so the second target adds the first rise to the spawn height.
+                sequenceTween = platform.DOMoveY(platform.position.y + platformStartX + distance, distance / platformHardSpeed)
                     .SetEase(Ease.Linear).OnUpdate(() =>
                     {
                         movingPlatform.CurrentSpeed = Vector3.up * platformHardSpeed;
@@ -133,6 +140,12 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
             }
             else
             {
+                // Clears the speed once risen so riders are not pushed while the platform fades.
+                sequence.AppendCallback(() =>
+                {
+                    movingPlatform.CurrentSpeed = Vector3.zero;
+                });
+
                 if (platform.TryGetComponent(out SpriteRenderer platformSpriteRenderer))
                 {
                     Color color = platformSpriteRenderer.color;
@@ -151,6 +164,7 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
             sequence.onComplete += () =>
             {
                 Destroy(platform.gameObject);
+                _platformsInFlight--;
                 // Only turns Working off when the sequence ends after StopWork was called.
                 if (_stopWork)
                 {

@@ -386,6 +386,7 @@ public class BossTests : EngineTest
         Engine.Run(1.5f);
         Assert.Equal(1f, first.transform.position.y, 3);
         Assert.InRange(first.GetComponent<SpriteRenderer>().color.a, 0.1f, 0.9f);
+        Assert.Equal(Vector3.zero, first.CurrentSpeed);
         spawner.StopWork();
         Engine.Run(0.6f);
         Assert.True(first == null);
@@ -405,10 +406,19 @@ public class BossTests : EngineTest
         Assert.Equal(2, moved.PlayCount);
         Assert.Equal(Vector3.up * 4, first.CurrentSpeed);
         Assert.Equal(1f, first.GetComponent<SpriteRenderer>().color.a);
+        // It moves on at the speed that it gives its riders.
+        float height = first.transform.position.y;
+        Engine.Run(0.5f);
+        Assert.Equal(height + 2, first.transform.position.y, 1);
         spawner.StopWork();
         Engine.Run(3f);
         Assert.False(spawner.Working);
         Assert.Empty(Object.FindObjectsOfType<MovingPlatform>());
+        // Stopped before its first platform, it stops working at once.
+        spawner.DoWork();
+        Engine.Run(0.5f);
+        spawner.StopWork();
+        Assert.False(spawner.Working);
 
         // The missile bursts once into six souls, 60° apart, which fly 2 out at 4 a second and vanish.
         GameObject soul = Engine.NewPrefab("Soul");

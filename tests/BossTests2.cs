@@ -453,7 +453,7 @@ public class BossTests2 : EngineTest
         Engine.Step();
         Assert.False(left.gameObject.activeSelf);
 
-        // The room starts the fight, its dialog lets it go on; the minions come in and one shields the other.
+        // The room starts the fight, its dialog lets it go on; the minions come in and one shields the other a while.
         boss.Play();
         Engine.Step();
         Assert.Equal(UnderseaBossController.State.Dialog, boss.CurrentState);
@@ -465,6 +465,7 @@ public class BossTests2 : EngineTest
         Health shielded = (Shielded(left) ? left : right).GetComponent<Health>();
         shielded.Damage(10, King, 0, 0);
         Assert.Equal(20, shielded.CurrentHealth);
+        RunUntil(() => !shielded.Invulnerable, 0.4f);
 
         // After two attacks each they fuse: at full health the core attacks with its waves and its bounces, then they part.
         RunUntil(() => left.Joined && right.Joined, 20);
@@ -475,10 +476,11 @@ public class BossTests2 : EngineTest
         Assert.True(Count("Trail") > 0);
 
         // Both minions fall at once: the core opens to hits, with its laser, and they come back.
-        void KillMinions()
+        void KillMinions(float between = 0)
         {
             RunUntil(() => left.Playing && right.Playing && !left.GetComponent<Health>().Invulnerable && !right.GetComponent<Health>().Invulnerable, 20);
             left.GetComponent<Health>().Damage(20, King, 0, 0);
+            Engine.Run(between);
             right.GetComponent<Health>().Damage(20, King, 0, 0);
             Engine.Run(1.1f);
             Assert.Equal(UnderseaBossController.State.Vulnerable, boss.CurrentState);
@@ -506,9 +508,20 @@ public class BossTests2 : EngineTest
         Assert.Equal(60, health.CurrentHealth);
         Assert.False(audio.isPlaying);
 
-        // Down again after they part, it loses its first phase's battery to its next one, then its last, and dies.
+        // Broken in that attack, the fused body stops at once, and the attack with it.
+        int waves = Spawned.Positions.Count;
+        fused.GetComponent<Health>().Damage(100, King, 0, 0);
+        Engine.Run(1.6f);
+        Assert.Equal(Vector2.zero, fused.velocity);
+        Assert.Equal(waves, Spawned.Positions.Count);
+
+        // Down again after they part, the second minion falling in the last frame before the first gets up again, which
+        // then attacks. The core loses its first phase's battery to its next one, then its last, and dies, ending that attack.
         RunUntil(() => !left.Joined && !right.Joined && left.Playing, 30);
-        KillMinions();
+        KillMinions(1.48f);
+        Collider2D laser = left.Read<BoxCollider2D>("laserCollider");
+        bool Attacking() => laser.enabled || left.GetComponent<Rigidbody2D>().freezeRotation;
+        RunUntil(Attacking, 3);
         health.Damage(60, King, 0, 0);
         Assert.Equal(2, batteries[0].GetInteger("status"));
         Assert.Equal(1, batteries[1].GetInteger("status"));
@@ -516,6 +529,7 @@ public class BossTests2 : EngineTest
         health.Damage(100, King, 0, 0);
         Assert.True(ESAsync.Load("Progress.bossDefeated9", false));
         Assert.Equal(UnderseaBossMinionController.State.TotalDeath, left.CurrentState);
+        Assert.False(Attacking());
         Engine.Run(1.1f);
         Assert.Equal(3, animator.GetInteger("status"));
         Assert.Equal(3, animator.GetInteger("roomstatus"));

@@ -399,9 +399,18 @@ namespace UnityEngine
             return coroutine;
         }
 
+        /// <summary>Stops the coroutine. As in Unity, an IEnumerator that it yielded runs as a coroutine
+        /// of its own, which goes on to its end.</summary>
         internal static void StopCoroutine(Coroutine coroutine)
         {
-            if (coroutine != null) Finish(coroutine);
+            if (coroutine == null) return;
+            Finish(coroutine);
+            if (coroutine.stack.Count < 2) return;
+            IEnumerator[] nested = coroutine.stack.Reverse().Skip(1).ToArray();
+            var child = new Coroutine(coroutine.owner, nested[0])
+                { waitingFor = coroutine.waitingFor, resumeAt = coroutine.resumeAt, frame = coroutine.frame };
+            foreach (IEnumerator routine in nested.Skip(1)) child.stack.Push(routine);
+            coroutines.Add(child);
         }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)
