@@ -249,15 +249,21 @@ public class ProgressScreensTests : EngineTest
         Assert.False(cooldown.gameObject.activeSelf);
     }
 
-    [Fact]
-    public void ObtainedItemsAreTypedOneAfterAnother()
+    /// <summary>The level's item pop-up, with the texts of a localization file.</summary>
+    private static ItemObtainedInfoText ObtainedItems(string texts)
     {
         World.Start(1);
         SceneManager.sceneLoaded += (scene, mode) => new GameObject("Localization").AddComponent<Localization>()
-            .With("localizationFile", new TextAsset("Key,Description,Standard\nItem.Bow,,Bow\nItem.Key,,Key\nItem.Obtained,,obtained\n"));
+            .With("localizationFile", new TextAsset("Key,Description,Standard\nItem.Bow,,Bow\nItem.Key,,Key\n" + texts));
         SceneManager.LoadScene(Scenes.Level);
         Engine.Run(0.1f);
-        var items = Object.FindObjectOfType<ItemObtainedInfoText>();
+        return Object.FindObjectOfType<ItemObtainedInfoText>();
+    }
+
+    [Fact]
+    public void ObtainedItemsAreTypedOneAfterAnother()
+    {
+        ItemObtainedInfoText items = ObtainedItems("Item.Obtained,,obtained\n");
         TextMeshProUGUI text = Hud<TextMeshProUGUI>("Text");
         Animator panel = Hud<Animator>("Item obtained");
 
@@ -277,12 +283,7 @@ public class ProgressScreensTests : EngineTest
     [Fact]
     public void AnItemIsShownWithoutTheObtainedTextWhereTheLanguageHasNone()
     {
-        World.Start(1);
-        SceneManager.sceneLoaded += (scene, mode) => new GameObject("Localization").AddComponent<Localization>()
-            .With("localizationFile", new TextAsset("Key,Description,Standard\nItem.Bow,,Bow\nItem.Key,,Key\n"));
-        SceneManager.LoadScene(Scenes.Level);
-        Engine.Run(0.1f);
-        var items = Object.FindObjectOfType<ItemObtainedInfoText>();
+        ItemObtainedInfoText items = ObtainedItems("");
 
         items.ItemObtainedText("Bow");
         items.ItemObtainedText("Key");
