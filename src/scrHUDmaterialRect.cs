@@ -17,8 +17,13 @@ public class scrHUDmaterialRect : MonoBehaviour
     void OnEnable()
     {
         img = GetComponent<Image>();
-        // Images may share a material, so each writes its rect into a copy of its own.
-        if (mat == null)
+        // Images may share a material, so in play each writes its rect into a copy of its own, made
+        // once; in the editor it writes into the image's material.
+        if (!Application.isPlaying)
+        {
+            mat = img.material;
+        }
+        else if (mat == null)
         {
             mat = new Material(img.material);
             img.material = mat;
@@ -37,11 +42,7 @@ public class scrHUDmaterialRect : MonoBehaviour
     void OnValidate()
     {
         img = GetComponent<Image>();
-        if (mat == null)
-        {
-            mat = new Material(img.material);
-            img.material = mat;
-        }
+        mat = img.material;
 
         spr = img.sprite;
         Rect uv = SpriteExtensions.GetUVs(spr);
@@ -49,11 +50,13 @@ public class scrHUDmaterialRect : MonoBehaviour
     }
 
     /// <summary>
-    /// The image's copy of the material goes with it; DestroyImmediate, as this runs in edit mode
-    /// too.
+    /// The copy made in play goes with the image.
     /// </summary>
     void OnDestroy()
     {
-        DestroyImmediate(mat);
+        if (Application.isPlaying)
+        {
+            Destroy(mat);
+        }
     }
 }
