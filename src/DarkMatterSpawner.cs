@@ -27,7 +27,7 @@ public class DarkMatterSpawner : MonoBehaviour
     {
         // The amount is split across every point and wave; 100 over 4 points and 2 waves gives
         // 12.5, cut to 12 per pebble, so remainders are lost.
-        float amountPerItem = (float)amount / (float)spawnPoints.Length / waves;
+        float amountPerItem = (float)amount / spawnPoints.Length / waves;
 
         for (int i = 0; i < waves; i++)
         {
@@ -62,7 +62,7 @@ public class DarkMatterSpawner : MonoBehaviour
     
     private IEnumerator SpawnCoinsCoroutine(int amount, int waves)
     {
-        float amountPerItem = (float)amount / (float)coinSpawnPoints.Length / waves;
+        float amountPerItem = (float)amount / coinSpawnPoints.Length / waves;
 
         for (int i = 0; i < waves; i++)
         {

@@ -247,11 +247,11 @@ namespace MoreMountains.CorgiEngine
 			yield return new WaitForEndOfFrame();
 			GL.Clear(true, true, Color.black);
 
-			float desiredRatio = (float)16 / (float)9;
+			float desiredRatio = 16f / 9f;
 			// Current aspect divided by 16:9. At 1920x1200 this is 1.6 / 1.778 = 0.9, so the
 			// viewport keeps full width, gets height 0.9 and sits at y 0.05, giving bars top and
 			// bottom.
-			float scaleheight = ((float)Screen.width / (float)Screen.height) / desiredRatio; 
+			float scaleheight = ((float)Screen.width / Screen.height) / desiredRatio; 
 			Rect rect = Rect.zero;
 			if (scaleheight < 1.0f)
 			{
