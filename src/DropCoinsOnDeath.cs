@@ -96,17 +96,17 @@ public class DropCoinsOnDeath : MonoBehaviour
             _dropChance = 100;
             // Zone level 12 gives gold 12/5 = 2.4, truncated to 2; the perk count does not widen
             // this range.
-            float _levelAmountFloat = (float)(_mapLevel)/5f;
+            float _levelAmountFloat = _mapLevel/5f;
             _levelAmount = (int)Random.Range(_levelAmountFloat, _levelAmountFloat);
         }
         else if(isSilver){
             _dropChance = 100;
-            float _levelAmountFloat = (float)(_mapLevel)/3f;
+            float _levelAmountFloat = _mapLevel/3f;
             _levelAmount = (int)Random.Range(_levelAmountFloat,_levelAmountFloat + 2*KingVariables._moreCoinsPerks);
         }
         else{
             _dropChance = 100;
-            float _levelAmountFloat = (float)(_mapLevel)/2f;
+            float _levelAmountFloat = _mapLevel/2f;
             _levelAmount = (int)Random.Range(_levelAmountFloat,_levelAmountFloat + 2*KingVariables._moreCoinsPerks);
         }
 

@@ -18,7 +18,7 @@ public class ProgressEndGame : MonoBehaviour
 
     private void Awake()
     {
-        float progress = (float)ESAsync.Load<float>("nPercent", 0.008f);
+        float progress = ESAsync.Load<float>("nPercent", 0.008f);
         // Stored as a 0–1 fraction; e.g. 0.008 shows "0.8%".
         progressPercentText.text = $"{(progress * 100f):0.#}%";
         int deaths = ESAsync.Load<int>("Progress.deathCounter", 0);
