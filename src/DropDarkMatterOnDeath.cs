@@ -45,7 +45,7 @@ public class DropDarkMatterOnDeath : MonoBehaviour
 
         if(_health != null){
             expAmount = isSlime ? (_health.MaximumHealth/2) : _health.MaximumHealth;
-            if((int)PersistentSingleton<GameManager>.Instance._difficulty == 0){
+            if(PersistentSingleton<GameManager>.Instance._difficulty == Difficulty.Easy){
                 expAmount = (int)(expAmount * easyModeMultiplier);
             }
         }else{
