@@ -190,13 +190,13 @@ public class QuestListMenuHUD : MonoBehaviour {
 
         var viewportCorners = new Vector3[4];
         listViewport.GetWorldCorners(viewportCorners);
-        var selectedRemCorners = new Vector3[4];
-        _currentSelected.RTransform.GetWorldCorners(selectedRemCorners);
+        var selectedCorners = new Vector3[4];
+        _currentSelected.RTransform.GetWorldCorners(selectedCorners);
 
-        if(viewportCorners[0].y > selectedRemCorners[0].y) {
-            scrollMovement = viewportCorners[0].y - selectedRemCorners[0].y;
-        } else if(viewportCorners[1].y < selectedRemCorners[1].y) {
-            scrollMovement = viewportCorners[1].y - selectedRemCorners[1].y;
+        if(viewportCorners[0].y > selectedCorners[0].y) {
+            scrollMovement = viewportCorners[0].y - selectedCorners[0].y;
+        } else if(viewportCorners[1].y < selectedCorners[1].y) {
+            scrollMovement = viewportCorners[1].y - selectedCorners[1].y;
         }
 
         var endPos = listContent.position + Vector3.up * scrollMovement;
