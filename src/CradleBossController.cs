@@ -215,7 +215,7 @@ public class CradleBossController : IController
     {
         base.Awake();
         // These keys must match the cases handled in Decide: 1 Fingers, 2 Charge, 3 Hands, 4
-        // RotatingLaser. NextState2 only ever returns one of these keys, so adding an attack needs
+        // RotatingLaser. NextState only ever returns one of these keys, so adding an attack needs
         // a new key here and a new case there.
         statesCount[1] = 0;
         statesCount[2] = 0;
@@ -332,7 +332,7 @@ public class CradleBossController : IController
             }
             else
             {
-                switch (NextState2())
+                switch (NextState())
                 {
                     case 1:
                         StartCoroutine(Fingers());
@@ -1093,7 +1093,7 @@ rightDamage.SetActive(false);
     /// ends, because two or more distinct keys cannot all equal _lastState. A single candidate is
     /// taken even if it repeats the last attack.
     /// </summary>
-    private int NextState2() {
+    private int NextState() {
         var lowerValue = statesCount.Min(x => x.Value);
         var possibleStates = statesCount.Where(x => x.Value == lowerValue).ToDictionary(x => x.Key, x => x.Value);
 

@@ -658,10 +658,10 @@ public class QueenBossController : IController
                 {
                     // Invulnerable is forced off only for the Damage call and then set back to its
                     // previous value.
-                    var _bool = KingVariables._health.Invulnerable;
+                    var invulnerable = KingVariables._health.Invulnerable;
                     KingVariables._health.Invulnerable = false;
                     KingVariables._health.Damage(30, gameObject, 2, 2, false);
-                    KingVariables._health.Invulnerable = _bool;
+                    KingVariables._health.Invulnerable = invulnerable;
 
                     // The achievement fails only if the hit landed while the dark shield was not
                     // active.
@@ -1675,26 +1675,26 @@ public class QueenBossController : IController
         {
             // Health is refilled for the phase that comes next; NextState advances _currentPhase to
             // it afterwards.
-            QueenBossConfig _currentPhase = phases[_currentPhaseIndex + 1];
+            QueenBossConfig nextPhase = phases[_currentPhaseIndex + 1];
             switch (GameManager.Instance._difficulty)
             {
                 case Difficulty.Easy:
-                    health.InitialHealth = _currentPhase.easyHealth;
-                    health.MaximumHealth = _currentPhase.easyHealth;
-                    health.CurrentHealth = _currentPhase.easyHealth;
-                    health.BaseHealth = _currentPhase.easyHealth;
+                    health.InitialHealth = nextPhase.easyHealth;
+                    health.MaximumHealth = nextPhase.easyHealth;
+                    health.CurrentHealth = nextPhase.easyHealth;
+                    health.BaseHealth = nextPhase.easyHealth;
                     break;
                 case Difficulty.Normal:
-                    health.InitialHealth = _currentPhase.normalHealth;
-                    health.MaximumHealth = _currentPhase.normalHealth;
-                    health.CurrentHealth = _currentPhase.normalHealth;
-                    health.BaseHealth = _currentPhase.normalHealth;
+                    health.InitialHealth = nextPhase.normalHealth;
+                    health.MaximumHealth = nextPhase.normalHealth;
+                    health.CurrentHealth = nextPhase.normalHealth;
+                    health.BaseHealth = nextPhase.normalHealth;
                     break;
                 case Difficulty.Hard:
-                    health.InitialHealth = _currentPhase.hardHealth;
-                    health.MaximumHealth = _currentPhase.hardHealth;
-                    health.CurrentHealth = _currentPhase.hardHealth;
-                    health.BaseHealth = _currentPhase.hardHealth;
+                    health.InitialHealth = nextPhase.hardHealth;
+                    health.MaximumHealth = nextPhase.hardHealth;
+                    health.CurrentHealth = nextPhase.hardHealth;
+                    health.BaseHealth = nextPhase.hardHealth;
                     break;
             }
 

@@ -819,7 +819,7 @@ public class QueenGeneralBossController : IController
             characterAnimator.SetInteger(AnimatorStatus, 13);
             yield return new WaitForSeconds(0.833f);
             yield return new WaitForSeconds(0.917f);
-            StartCoroutine(HardHBAura());   
+            StartCoroutine(HardBHAura());   
             
             hardBulletHellConfig.startFireModeFeedbacks?.PlayFeedbacks();
             for (int i = 0; i < hardBulletHellConfig.burstsAmount; i++)
@@ -889,7 +889,7 @@ public class QueenGeneralBossController : IController
             }
         }
 
-        private IEnumerator HardHBAura()
+        private IEnumerator HardBHAura()
         {
             // The aura grows at 1/4, 2/4 and 3/4 of the total barrage time. Example: 4 bursts of
             // (1.5 + 0.5) s make 8 s, so steps fall at 2, 4 and 6 s.

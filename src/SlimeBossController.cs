@@ -223,7 +223,7 @@ public class SlimeBossController : IController {
     {
         // Any value that parses as a State, including Spawn, Split or the death states, overrides
         // the picker; "--NONE--" fails to parse and falls through to normal selection.
-        if (Enum.TryParse(forceState, out State mState)) return mState;
+        if (Enum.TryParse(forceState, out State forcedState)) return forcedState;
         
         if (mainBoss)
         {

@@ -801,7 +801,7 @@ public class SwordBossController : AIActionAeterna
     {
         // Any forceState that parses as a State overrides the whole cycle, including puzzle
         // pacing; the dropdown's "NONE" entry fails to parse and so leaves normal selection on.
-        if (System.Enum.TryParse(forceState, out State fState)) return fState;
+        if (System.Enum.TryParse(forceState, out State forcedState)) return forcedState;
         // With statesForPuzzle = 3 the order is three attacks, then a puzzle, then the counter
         // restarts from zero.
         if (_statesForPuzzleCounter >= statesForPuzzle)

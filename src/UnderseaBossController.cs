@@ -466,7 +466,7 @@ public class UnderseaBossController : MonoBehaviour
         );
         _currentPhase.greenStateConfig.arenaSystem.StartArena();
 
-        var layerMask = new ContactFilter2D
+        var contactFilter = new ContactFilter2D
         {
             useLayerMask = true,
             layerMask = LayerMask.GetMask("Platforms"),
@@ -480,7 +480,7 @@ public class UnderseaBossController : MonoBehaviour
 
         while (Time.time < evadeEndTime && !_currentPhase.greenStateConfig.arenaSystem.Ended)
         {
-            var contacts = minionsJoined.GetContacts(layerMask, _contacts);
+            var contacts = minionsJoined.GetContacts(contactFilter, _contacts);
 
             // Speed is highest when the player is close and drops to zero at repulseMaxDistance or
             // beyond. With max distance 8 and max speed 6, a player 2 away gives speed 4.5.
@@ -632,7 +632,7 @@ public class UnderseaBossController : MonoBehaviour
         _currentPhase.blueStateConfig.startMoveFeedbacks?.PlayFeedbacks();
 
         var trailCoroutine = StartCoroutine(DamageTrail());
-        var layerMask = new ContactFilter2D
+        var contactFilter = new ContactFilter2D
         {
             useLayerMask = true,
             layerMask = LayerMask.GetMask("Platforms"),
@@ -666,7 +666,7 @@ public class UnderseaBossController : MonoBehaviour
         {
             // A bounce is taken only when the contact normal changes. Staying in contact with the
             // same surface over several steps would otherwise flip the velocity back and forth.
-            if (minionsJoined.GetContacts(layerMask, _contacts) > 0 && lastNormal != _contacts[0].normal)
+            if (minionsJoined.GetContacts(contactFilter, _contacts) > 0 && lastNormal != _contacts[0].normal)
             {
                 lastNormal = _contacts[0].normal;
                 var angleBetween = Vector2.Angle(Vector2.right, _contacts[0].normal);

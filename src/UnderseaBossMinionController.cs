@@ -299,11 +299,11 @@ public class UnderseaBossMinionController : MonoBehaviour
     {
         // The debug override wins over everything, including pause. forcePhase must hold a valid
         // index once a state is forced, or int.Parse and the array lookup throw.
-        if (Enum.TryParse(forceState, out State s))
+        if (Enum.TryParse(forceState, out State forcedState))
         {
             _currentPhaseIndex = int.Parse(forcePhase);
             _currentPhase = phasesConfig[_currentPhaseIndex];
-            return s;
+            return forcedState;
         }
         
         // While paused, this returns Pause before AttacksCounter is bumped, so pauses are not
@@ -321,14 +321,14 @@ public class UnderseaBossMinionController : MonoBehaviour
         {
             // With the partner dead or reviving there is nobody to shield, so Green is dropped.
             // The current state is also excluded, which leaves one or two choices and never zero.
-            var except = _attackStates.Where(state => state != State.Green && state != _currentState).ToArray();
-            return except[Random.Range(0, except.Length)];
+            var exceptGreen = _attackStates.Where(state => state != State.Green && state != _currentState).ToArray();
+            return exceptGreen[Random.Range(0, exceptGreen.Length)];
         }
         
         // This avoids the partner's current attack and repeating our own. Because the partner is
         // never Green while we are Green, at least one of the three states is always left.
-        var except2 = _attackStates.Where(state => state != otherMinion.CurrentState && state != _currentState).ToArray();
-        return except2[Random.Range(0, except2.Length)];
+        var exceptPartner = _attackStates.Where(state => state != otherMinion.CurrentState && state != _currentState).ToArray();
+        return exceptPartner[Random.Range(0, exceptPartner.Length)];
     }
 
     private IEnumerator SpawnState()

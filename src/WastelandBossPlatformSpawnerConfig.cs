@@ -40,7 +40,7 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
     /// Makes only the first hard-mode platform after a StopWork wait before moving again; later
     /// ones move on at once.
     /// </summary>
-    private bool workDone = false;
+    private bool _hardWaitDone = false;
     private bool _stopWork = false;
     private int _platformsInFlight = 0;
 
@@ -53,9 +53,9 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
 
     public void StopWork()
     {
-        // Resetting workDone means the next hard-mode run gets its pause back on its first
+        // Resetting _hardWaitDone means the next hard-mode run gets its pause back on its first
         // platform.
-        workDone = false;
+        _hardWaitDone = false;
         _stopWork = true;
         // With no platform in flight, no sequence ends to turn Working off, so it goes off here.
         if (_platformsInFlight == 0)
@@ -85,12 +85,12 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
             
             Sequence sequence = DOTween.Sequence();
 
-            float platformStartX = HardMode ? Random.Range(hardModeInitialDistance.x, hardModeInitialDistance.y) : Random.Range(initialDistance.x, initialDistance.y);
+            float platformDistance = HardMode ? Random.Range(hardModeInitialDistance.x, hardModeInitialDistance.y) : Random.Range(initialDistance.x, initialDistance.y);
             float platformSpeed = Random.Range(initialSpeed.x, initialSpeed.y);
 
             // Duration is distance over speed, e.g. 10 units at 5 per second takes 2 seconds; a
             // zero speed gives an infinite duration.
-            var sequenceTween = platform.DOMoveY(platform.position.y + platformStartX, platformStartX / platformSpeed)
+            var sequenceTween = platform.DOMoveY(platform.position.y + platformDistance, platformDistance / platformSpeed)
                 .SetEase(Ease.Linear).OnUpdate(() =>
                 {
                     // Feeds the tween's speed to MovingPlatform every update so riders on the
@@ -103,13 +103,13 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
             {
                 float hardWaitTime = Random.Range(waitBeforeMove.x, waitBeforeMove.y);
 
-                if (workDone)
+                if (_hardWaitDone)
                 {
                     hardWaitTime = 0;
                 }
                 else
                 {
-                    workDone = true;
+                    _hardWaitDone = true;
                 }
                 
                 // Clears the speed while paused so riders are not pushed by a platform that is
@@ -126,7 +126,7 @@ public class WastelandBossPlatformSpawnerConfig : MonoBehaviour
 
                 // Built from the position read now, before the first tween has moved the platform,
                 // so the second target adds the first rise to the spawn height.
-                sequenceTween = platform.DOMoveY(platform.position.y + platformStartX + distance, distance / platformHardSpeed)
+                sequenceTween = platform.DOMoveY(platform.position.y + platformDistance + distance, distance / platformHardSpeed)
                     .SetEase(Ease.Linear).OnUpdate(() =>
                     {
                         movingPlatform.CurrentSpeed = Vector3.up * platformHardSpeed;
