@@ -392,28 +392,28 @@ public class CradleBossController : IController
             var cutPoint = new Vector2(Random.Range(fingerBottomLeftCut.position.x, fingerTopRightCut.position.x), Random.Range(fingerBottomLeftCut.position.y, fingerTopRightCut.position.y));
             var position = new Vector2(fingerBottomLeftOrigin.position.x, Random.Range(fingerBottomLeftOrigin.position.y, fingerTopRightOrigin.position.y));
             var rotation = Quaternion.AngleAxis(Vector2.SignedAngle(Vector2.right, cutPoint - position), Vector3.forward);
-            fingers.Add(Instantiate(fingerPrefab1, (Vector3) position, rotation));
+            fingers.Add(Instantiate(fingerPrefab1, position, rotation));
             yield return new WaitForSeconds(fingerBetweenTime);
 
             // The second finger of each pair spawns 10 to 14 units above the first. The integer
             // overload of Random.Range excludes the upper bound, so 15 is never reached. It keeps
             // the first finger's rotation.
             position += Vector2.up * Random.Range(10, 15);
-            fingers.Add(Instantiate(fingerPrefab2, (Vector3) position, rotation));
+            fingers.Add(Instantiate(fingerPrefab2, position, rotation));
             yield return new WaitForSeconds(fingerBetweenTime);
 
             position = new Vector2(fingerTopRightOrigin.position.x, Random.Range(fingerBottomLeftOrigin.position.y, fingerTopRightOrigin.position.y));
             rotation = Quaternion.AngleAxis(Vector2.SignedAngle(Vector2.right, cutPoint - position), Vector3.forward);
-            fingers.Add(Instantiate(fingerPrefab3, (Vector3) position, rotation));
+            fingers.Add(Instantiate(fingerPrefab3, position, rotation));
             yield return new WaitForSeconds(fingerBetweenTime);
 
             position += Vector2.up * Random.Range(10, 15);
-            fingers.Add(Instantiate(fingerPrefab4, (Vector3) position, rotation));
+            fingers.Add(Instantiate(fingerPrefab4, position, rotation));
             yield return new WaitForSeconds(fingerBetweenTime);
 
             position = new Vector2(Random.Range(fingerBottomLeftOrigin.position.x, fingerTopRightOrigin.position.x), fingerTopRightOrigin.position.y);
             rotation = Quaternion.AngleAxis(Vector2.SignedAngle(Vector2.right, cutPoint - position), Vector3.forward);
-            fingers.Add(Instantiate(fingerPrefab5, (Vector3) position, rotation));
+            fingers.Add(Instantiate(fingerPrefab5, position, rotation));
             yield return new WaitForSeconds(fingerBetweenTime);
 
             // The sixth finger ignores the shifted position. It always spawns 30 units below the

@@ -282,7 +282,7 @@ public class QueenBossController : IController
         {
             // Each state yields its coroutine as a nested routine, so the loop resumes only after
             // that coroutine has fully finished.
-            var _ = NextState() switch
+            yield return NextState() switch
             {
                 State.Spawn => Spawn(),
                 State.Attack => Attacks(),
@@ -291,7 +291,6 @@ public class QueenBossController : IController
                 State.Death => Death(),
                 _ => throw new ArgumentOutOfRangeException()
             };
-            yield return _;
             // Drops references to hazards that were destroyed during the state just run.
             _instantiatedObjects = _instantiatedObjects.Where(obj => obj != null).ToList();
         }
@@ -395,7 +394,7 @@ public class QueenBossController : IController
     {
         _currentState = State.Attack;
 
-        IEnumerator _ = NextAttack() switch
+        yield return NextAttack() switch
         {
             Attack.SwordSlashes => SwordSlashes(),
             Attack.LightDead => LightDead(),
@@ -405,8 +404,6 @@ public class QueenBossController : IController
             Attack.MeleeAttacks => MeleeAttacks(),
             _ => throw new ArgumentOutOfRangeException()
         };
-
-        yield return _;
     }
 
     /// <summary>

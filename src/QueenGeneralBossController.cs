@@ -138,8 +138,7 @@ public class QueenGeneralBossController : IController
         
         // Health is set from the difficulty only here; any other value keeps the component's own
         // health settings.
-        Difficulty difficulty = GameManager.Instance._difficulty;
-        switch (difficulty)
+        switch (GameManager.Instance._difficulty)
         {
             case Difficulty.Easy:
                 health.InitialHealth = easyHealth;
