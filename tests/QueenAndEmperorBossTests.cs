@@ -25,7 +25,7 @@ public class FungusCall : Command
     }
 }
 
-public class BossTests3 : EngineTest
+public class QueenAndEmperorBossTests : EngineTest
 {
     private static GameObject King => KingVariables._theKing;
 

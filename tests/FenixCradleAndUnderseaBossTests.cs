@@ -10,7 +10,7 @@ using Xunit;
 using static BossTests;
 using Object = UnityEngine.Object;
 
-public class BossTests2 : EngineTest
+public class FenixCradleAndUnderseaBossTests : EngineTest
 {
     private static GameObject King => KingVariables._theKing;
 
