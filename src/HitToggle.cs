@@ -182,13 +182,13 @@ public class HitToggle : MonoBehaviour
 	/// them must have an Animator.
 	/// </summary>
 	public void polarizeToggle() {
-		HitToggle[] _theIrisess = FindObjectsOfType<HitToggle>();
+		HitToggle[] toggles = FindObjectsOfType<HitToggle>();
 
-		foreach (HitToggle t in _theIrisess) {
-			Animator anim_go = t.GetComponent<Animator>();
+		foreach (HitToggle t in toggles) {
+			Animator animator = t.GetComponent<Animator>();
 
-			if (anim_go.GetInteger("status") == 0) anim_go.SetInteger("status", 1);
-			else anim_go.SetInteger("status", 0);
+			if (animator.GetInteger("status") == 0) animator.SetInteger("status", 1);
+			else animator.SetInteger("status", 0);
 		}
 	}
 }

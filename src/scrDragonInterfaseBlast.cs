@@ -101,9 +101,9 @@ public class ScrDragonInterfaseBlast : MonoBehaviour
                 _hits[i].collider.GetComponent<BoxCollider2D>().enabled = false;
                 _hits[i].collider.GetComponent<MMFeedbacks>()?.PlayFeedbacks();
 		
-                GameObject obj_ = impactFeedbacks.gameObject;
-                obj_.transform.position = _hits[i].point;
-                obj_.transform.rotation = sprite.rotation;
+                GameObject impactObject = impactFeedbacks.gameObject;
+                impactObject.transform.position = _hits[i].point;
+                impactObject.transform.rotation = sprite.rotation;
 
                 yield return null;
                 impactFeedbacks?.PlayFeedbacks();
