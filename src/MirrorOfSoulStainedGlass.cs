@@ -63,8 +63,7 @@ public class MirrorOfSoulStainedGlass : MonoBehaviour
     /// </summary>
     public void GiveRewards(int newPi)
     {
-        var newPieces = newPi;
-        var newCurrentPieces = _currentPieces + newPieces;
+        var newCurrentPieces = _currentPieces + newPi;
 
         foreach (var reward in rewards.OrderBy(r => r.piecesAmount).Where(r => r.piecesAmount > _currentPieces && !(r.piecesAmount > newCurrentPieces)))
             reward.rewardFeedbacks?.PlayFeedbacks();
