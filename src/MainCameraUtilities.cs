@@ -35,7 +35,7 @@ public class MainCameraUtilities : MonoBehaviour
         // Pads the bounds by 2 units on each side, which matches ViewOffset 4, so objects just
         // outside the view still count.
         Rect rect = new Rect(bounds.center + new Vector3(-extends.x - 2f, -extends.y - 2f),
-            (Vector2)(extends * 2f + ViewOffset));
+            extends * 2f + ViewOffset);
         return _mainCameraRect.Overlaps(rect);
     }
 

@@ -16,7 +16,7 @@ public class PC2DAddOrRemoveCameraTargetMixerBehaviour : PlayableBehaviour
         var inputCount = playable.GetInputCount();
         // Uses the root playable's time, which is the whole timeline's clock rather than this
         // track's.
-        var timelinePlayable = (Playable)playable.GetGraph().GetRootPlayable(0);
+        var timelinePlayable = playable.GetGraph().GetRootPlayable(0);
         var timelineTime = (float)timelinePlayable.GetTime();
             
         for (int i = 0; i < inputCount; i++)
