@@ -14,8 +14,8 @@ public class PC2DAddOrRemoveCameraTargetTrack : TrackAsset
     {
         foreach (var timelineClip in GetClips())
         {
-            var rockdropAsset = timelineClip.asset as PC2DAddOrRemoveCameraTargetClip;
-            if (rockdropAsset != null) rockdropAsset.ClipReference = timelineClip;
+            var clipAsset = timelineClip.asset as PC2DAddOrRemoveCameraTargetClip;
+            if (clipAsset != null) clipAsset.ClipReference = timelineClip;
         }
 
         return ScriptPlayable<PC2DAddOrRemoveCameraTargetMixerBehaviour>.Create (graph, inputCount);

@@ -119,16 +119,16 @@ public class ScrLightAura2D : MonoBehaviour
 
         // Each loop pass writes one fan triangle: the centre, vertex j and the next rim vertex.
         int[] triangles = new int[segments * 3];
-        int y2 = 0;
+        int triangleIndex = 0;
 
         for(int j = 0; j < segments; j++)
         {
 
-            print(triangles[y2] = vertices.Length - 1);
-            print(triangles[y2 + 1] = j);
-            print(triangles[y2 + 2] = (j + 1) % segments);
+            print(triangles[triangleIndex] = vertices.Length - 1);
+            print(triangles[triangleIndex + 1] = j);
+            print(triangles[triangleIndex + 2] = (j + 1) % segments);
 
-            y2 += 3;
+            triangleIndex += 3;
         }
 
         _mesh.triangles = triangles;

@@ -64,13 +64,13 @@ public class scrComputeShaderSaveMenu : MonoBehaviour
     {
         // The stride adds up 4 x 12 + 8 + 4 = 64 bytes, one per Object field; it must equal the
         // struct size or SetData rejects the buffer.
-        var sizeofVector3up = sizeof(float) * 3;
-        var sizeofVector3down = sizeof(float) * 3;
-        var sizeofVector3right = sizeof(float) * 3;
-        var sizeofVector3left = sizeof(float) * 3;
+        var sizeofPosition = sizeof(float) * 3;
+        var sizeofStartPos = sizeof(float) * 3;
+        var sizeofRotation = sizeof(float) * 3;
+        var sizeofStartRot = sizeof(float) * 3;
         var sizeofVector2 = sizeof(float) * 2;
         var sizeofFloat = sizeof(float) * 1;
-        var dataSize = sizeofVector3down + sizeofVector3up + sizeofVector3right + sizeofVector3left + sizeofVector2 + sizeofFloat;
+        var dataSize = sizeofStartPos + sizeofPosition + sizeofRotation + sizeofStartRot + sizeofVector2 + sizeofFloat;
         // The buffer is created and disposed every frame.
         var bufferData = new ComputeBuffer(data.Length, dataSize);
         bufferData.SetData(data);

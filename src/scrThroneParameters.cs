@@ -22,15 +22,15 @@ public class scrThroneParameters : MonoBehaviour
     private void Start()
     {
         _properties = new MaterialPropertyBlock();
-        GetChild(transform);
+        SetZRangeBelow(transform);
     }
 
     /// <summary>
     /// Recurses depth-first through all descendants, not only direct children.
     /// </summary>
-    private void GetChild(Transform father)
+    private void SetZRangeBelow(Transform parent)
     {
-        foreach (Transform child in father)
+        foreach (Transform child in parent)
         {
             if (child.TryGetComponent(out SpriteRenderer spriteRenderer))
             {
@@ -42,7 +42,7 @@ public class scrThroneParameters : MonoBehaviour
                 spriteRenderer.SetPropertyBlock(_properties);
             }
 
-            GetChild(child);
+            SetZRangeBelow(child);
         }
     }
 }
